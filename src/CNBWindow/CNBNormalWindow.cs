@@ -1,0 +1,30 @@
+using UnityEngine;
+
+namespace CNBWindow
+{
+    /// <summary>
+    /// Normal windows go through WindowManager and always pass 10 when shown.
+    /// </summary>
+    public class CNBNormalWindow : Singleton<CNBNormalWindow>
+    {
+        public bool CheckView(string windowName)
+        {
+            return WindowManager.GetView(windowName) != null;
+        }
+
+        public GameObject ShowView(string windowName)
+        {
+            return WindowManager.ShowView(windowName, 10);
+        }
+
+        public GameObject GetView(string windowNamw)
+        {
+            return WindowManager.GetView(windowNamw);
+        }
+
+        public void CloseView(string windowName)
+        {
+            WindowManager.CloseView(windowName);
+        }
+    }
+}

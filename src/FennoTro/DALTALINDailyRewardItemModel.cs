@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace FennoTro
+{
+    /// <summary>
+    /// One row of the daily reward table: the day, the reward kind, its amount and, for chests,
+    /// their contents.
+    /// </summary>
+    public class DALTALINDailyRewardItemModel
+    {
+        /// <summary>
+        ///一周的第几天
+        /// </summary>
+        public int Day;
+        public DALTALINData.DailyRewardType Type;
+        public float RewardCount;
+
+        public Dictionary<string, float> BoxReward = new Dictionary<string, float>();
+
+        /// <summary>
+        /// Loads "CSVTable/&lt;fileName&gt;" and returns the rows ordered by Day. Bad numbers or
+        /// unknown Type names throw FormatException or ArgumentException.
+        /// </summary>
+        public static List<DALTALINDailyRewardItemModel> GetDailyRewardItemConfig(string fileName)
+        {
+            List<DALTALINDailyRewardItemModel> listInfo = new List<DALTALINDailyRewardItemModel>();
+            CSVLoader loader = new CSVLoader();
+            CSVTable table = loader.LoadCSV("CSVTable/" + fileName);
+            foreach (var record in table.Records)
+            {
+                DALTALINDailyRewardItemModel cycleInfo = new DALTALINDailyRewardItemModel();
+                foreach (string header in table.Headers)
+                {
+                    if (string.Equals(header, "Day"))
+                    {
+                        cycleInfo.Day = Convert.ToInt32(record.GetField(header));
+                    }
+                    else if (string.Equals(header, "Type"))
+                    {
+                        cycleInfo.Type = (DALTALINData.DailyRewardType)Enum.Parse(typeof(DALTALINData.DailyRewardType), record.GetField(header));
+                    }
+                    else if (string.Equals(header, "RewardCount"))
+                    {
+                        cycleInfo.RewardCount = float.Parse(record.GetField(header));
+                    }
+                    else if (string.Equals(header, "BoxReward"))
+                    {
+                        // BoxReward is "key_value_key_value", e.g. "Coin_500_Coins_30" gives
+                        // {Coin:500, Coins:30}. An odd trailing piece is dropped, and a repeated
+                        // key throws on Add.
+                        var arr = record.GetField(header).Split('_');
+                        for (int i=0;i< arr.Length / 2; i++)
+                        {
+                            cycleInfo.BoxReward.Add(arr[i*2], float.Parse(arr[i*2+1]));
+                        }
+                    }
+                }
+                listInfo.Add(cycleInfo);
+            }
+            // Subtraction is fine as a comparer because day numbers are small.
+            listInfo.Sort((a, b) => a.Day - b.Day);
+            return listInfo;
+        }
+    }
+}

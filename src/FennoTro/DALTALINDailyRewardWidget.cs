@@ -1,0 +1,40 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace FennoTro
+{
+    /// <summary>
+    /// Home screen entry button for the daily reward window plus its tip marker.
+    /// </summary>
+    public class DALTALINDailyRewardWidget : MonoBehaviour
+    {
+        private Dictionary<string, GameObject> _allObjects;
+        private Button enterBtn;
+        private GameObject tip;
+        /// <summary>
+        /// Each call adds another click listener and creates another tip, so it must be called only
+        /// once per instance.
+        /// </summary>
+        public void Init()
+        {
+            _allObjects = GameUIUtils.CollectAllGameObjects(gameObject);
+            enterBtn = _allObjects["EnterBtn"].GetComponent<Button>();
+            tip = MonoSingleton<DALTALINData.DALTALINDailyFunctionDataManager>.Instance.CreatWidgetTip(transform,new Vector2(-79, 46));
+            enterBtn.onClick.AddListener(() =>
+            {
+                Hashtable packageTable = new Hashtable();
+                // The currency bar is switched to its daily reward state before the transition,
+                // and the view is opened under cover of the transition.
+                packageTable.Add("HideCoinsAdd", false);
+                packageTable.Add("DiamondAddStatu", false);
+                packageTable.Add("WithAnim", false);
+                NotificationCenter.DefaultCenter.PostNotification(this, DALTALINGame.DALTALINGameNotificationConst.OnUserPackageShowStateChange, packageTable);
+                MonoSingleton<EvveRix.DALTALINTransitionMask>.Instance.PlayOnce(()=> {
+                    WindowManager.ShowView("DailyReward/DALTALINDailyRewardView", 10);
+                }, null);
+            });
+        }
+    }
+}

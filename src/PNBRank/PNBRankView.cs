@@ -1,0 +1,152 @@
+using System;
+using CNBData;
+using GiftClient;
+using GiftUnityNetwork;
+using SuperScrollView;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace PNBRank
+{
+    /// <summary>
+    /// Leaderboard list: top entries, a pinned row for the user's own rank, and the loop-event
+    /// countdown.
+    /// </summary>
+    public class PNBRankView : MonoBehaviour
+    {
+        [SerializeField] private LoopListView2 _loopListView;
+        [SerializeField] private PNBRankViewItem _curUserRankItem;
+        [SerializeField] private Text _countDownText;
+        public ScrollRect parentScroll;
+        
+        private List<LeaderBoardTopListInfo> _topList = new List<LeaderBoardTopListInfo>();
+        
+        private void Start()
+        {
+            CreatItem();
+
+            // The countdown text and the refresh hook are attached only in loop mode once the
+            // manager has a countdown, and OnDestroy detaches them under the same check.
+            if (MonoSingleton<PNBRankManager>.Instance.CanShowLoopRank() &&
+                MonoSingleton<PNBRankManager>.Instance.CountDownUtil != null)
+            {
+                SetCounDownUI(MonoSingleton<PNBRankManager>.Instance.CountDownUtil.GetRemainTime());
+                MonoSingleton<PNBRankManager>.Instance.CountDownUtil.OnCountDown += SetCounDownUI;
+                NotificationCenter.DefaultCenter.AddObserver(this, "OnRankCountDownFinish");
+            }
+
+        }
+
+        private void OnDestroy()
+        {
+            if (MonoSingleton<PNBRankManager>.Instance.CanShowLoopRank() &&
+                MonoSingleton<PNBRankManager>.Instance.CountDownUtil != null)
+            {
+                MonoSingleton<PNBRankManager>.Instance.CountDownUtil.OnCountDown -= SetCounDownUI;
+                NotificationCenter.DefaultCenter.RemoveObserver(this, "OnRankCountDownFinish");
+            }
+        }
+
+        private void CreatItem()
+        {
+            var loading = Instantiate(AssetUtils.GetView("Animation/FennoTroLoadingWidget"), transform);
+            MonoSingleton<PNBRankManager>.Instance.FetchLeaderBoardInfo(onSuccess =>
+            {
+                Destroy(loading);
+                MonoSingleton<PNBRankManager>.Instance.CurUserRank = onSuccess.user_rank;
+                if (onSuccess.nearby_list.Count > 0)
+                {
+                    MonoSingleton<PNBRankManager>.Instance.ResultLeaderBoardNearbyList.Clear();
+                    MonoSingleton<PNBRankManager>.Instance.ResultLeaderBoardNearbyList.AddRange(onSuccess.nearby_list);
+                    MonoSingleton<PNBRankManager>.Instance.SaveResultLeaderBoardNearbyList();
+                }
+                
+                _topList.AddRange(onSuccess.top_list);
+                // When the user ranks below the top list, one extra slot is added. It has no entry
+                // in _topList, so OnGetItemByIndex hides it.
+                if (onSuccess.user_rank > _topList.Count)
+                {
+                    _loopListView.InitListView(_topList.Count + 1, OnGetItemByIndex);
+                }
+                else
+                {
+                    _loopListView.InitListView(_topList.Count, OnGetItemByIndex);
+                }
+
+                // The pinned row is filled only for rank 8 or worse, and only if the user appears
+                // in the nearby list.
+                if (onSuccess.user_rank >= 8)
+                {
+                    foreach (var rank in onSuccess.nearby_list)
+                    {
+                        if (onSuccess.user_rank == rank.rank)
+                        {
+                            _curUserRankItem.gameObject.SetActive(true);
+                            _curUserRankItem.RefreshUI(rank);
+                        }
+                    }
+                }
+            }, onFail =>
+            {
+                
+            });
+        }
+
+        private void OnRankCountDownFinish()
+        {
+            // The list is refilled from the manager's top list, which was already replaced when
+            // the next event was fetched.
+            _topList.Clear();
+            _topList.AddRange(MonoSingleton<PNBRankManager>.Instance.CurLoopEventTopList);
+            _loopListView.RefreshAllShownItem();
+        }
+
+        private void SetCounDownUI(long remainTime)
+        {
+            var timeSpan = TimeSpan.FromSeconds(remainTime);
+            // The two largest non-zero units are shown, e.g. 90061 s gives "1d 1h". Under a
+            // minute, the text is left unchanged.
+            if (timeSpan.Days > 0)
+            {
+                _countDownText.text = string.Format("{0}d {1}h", timeSpan.Days, timeSpan.Hours);
+            } else if (timeSpan.Hours > 0)
+            {
+                _countDownText.text = string.Format("{0}h {1}m", timeSpan.Hours, timeSpan.Minutes);
+            } else if (timeSpan.Minutes > 0)
+            {
+                _countDownText.text = string.Format("{0}m {1}s", timeSpan.Minutes, timeSpan.Seconds);
+            }
+        }
+
+        private void Update()
+        {
+            var item = _loopListView.GetShownItemByItemIndex(MonoSingleton<PNBRankManager>.Instance.CurUserRank);
+            if (item != null)
+            {
+                // The pinned row is shown only while the user's list row sits below it on screen.
+                _curUserRankItem.gameObject.SetActive(item.transform.position.y < _curUserRankItem.transform.position.y);
+            }
+        }
+
+        private LoopListViewItem2 OnGetItemByIndex(LoopListView2 listView, int index)
+        {
+            if (index < 0)
+            {
+                return null;
+            }
+            
+            LoopListViewItem2 item = listView.NewListViewItem("RankViewItem");
+            var itemScript = item.GetComponent<PNBRankViewItem>();
+            if (_topList.Count > index)
+            {
+                itemScript.RefreshUI(_topList[index]);    
+            }
+            else
+            {
+                itemScript.HideItem();
+            }
+            return item;
+        }
+    }
+}
