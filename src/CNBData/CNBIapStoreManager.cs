@@ -4,13 +4,10 @@ using EvveRix;
 using CNBWindow;
 using DG.Tweening;
 using GiftClient;
-using GiftCore.Agent;
 using GiftCore.Iap;
 using LitJson;
 using UnityEngine;
-using UIAlert;
 using Random = UnityEngine.Random;
-using GiftCore.Statistics;
 
 namespace CNBData
 {

@@ -3,9 +3,7 @@ using System.Collections;
 using EvveRix;
 using CNBWindow;
 using DG.Tweening;
-using UIAlert;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 namespace CNBData
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CNBGame.Sound;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,4 @@
 using System.Collections.Concurrent;
-using CNBAd;
 using CNBData;
 using GiftClient;
 using UnityEngine;

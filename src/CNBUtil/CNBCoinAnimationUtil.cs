@@ -1,5 +1,4 @@
 using System;
-using BubbleShooterGame;
 using DG.Tweening;
 using UnityEngine;
 

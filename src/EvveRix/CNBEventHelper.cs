@@ -1,8 +1,6 @@
 using System;
-using GiftActiveMessageBox;
 using GiftInterstitialAds;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 
 namespace EvveRix

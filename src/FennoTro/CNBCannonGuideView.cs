@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BubbleShooterGame;
 using CNBWindow;
 using DG.Tweening;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using BubbleShooterGame;
 using CNBData;
 using DG.Tweening;
 using UnityEngine;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using CNBData;
 using GiftClient;
 using GiftCore.Iap;
-using GiftUnityAdsHelper;
 using UnityEngine.UI;
 using DG.Tweening;
 using CNBUtil;

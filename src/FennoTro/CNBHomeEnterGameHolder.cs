@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using DG.Tweening.Plugins.Options;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using CNBUtil;

@@ -7,7 +7,6 @@ using UnityEngine;
 using CNBWindow;
 using CNBUtil;
 using EvveRix;
-using TAB;
 
 namespace FennoTro
 {
@@ -89,8 +88,8 @@ namespace FennoTro
                                 {"WithAnim", false}
                             };
                             NotificationCenter.DefaultCenter.PostNotification(this, CNBGame.CNBGameNotificationConst.OnUserPackageShowStateChange, hashtable);
-                            var g = Singleton<CNBNormalWindow>.Instance.ShowView("DailyReward/CNBDailyRewardView");
-                            g.GetComponent<CNBDailyRewardView>().OnCloseWindow = OpenViewInQueue;
+                            var g = Singleton<CNBNormalWindow>.Instance.ShowView("DailyReward/DALTALINDailyRewardView");
+                            g.GetComponent<DALTALINDailyRewardView>().OnCloseWindow = OpenViewInQueue;
                         });
                     }));
                     break;

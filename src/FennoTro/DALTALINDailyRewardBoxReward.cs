@@ -1,6 +1,6 @@
-using DALTALINData;
-using DALTALINUtil;
-using DALTALINWindow;
+using CNBData;
+using CNBUtil;
+using CNBWindow;
 using DG.Tweening;
 using System;
 using System.Collections.Generic;
@@ -33,7 +33,7 @@ namespace FennoTro
         private Text rewardDes;
         private Text rewardCount;
         private Transform statuTransform;
-        private DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType curPropType;
+        private CNBTimeLimitAdditionFunctionManager.DoubleFunctionType curPropType;
         private float propTime;
         private int coinValue;
 
@@ -74,14 +74,14 @@ namespace FennoTro
             reward.SetActive(false);
             boxAnimator.gameObject.SetActive(true);
             boxAnimator.SetBool("IsStart", true);
-            StartCoroutine(DALTALINCoroutineUtil.DelayAction(0.95f, () =>
+            StartCoroutine(CNBCoroutineUtil.DelayAction(0.95f, () =>
             {
                 openEffect.Play();
                 // The Animator is turned off so it does not override the scale tween that follows.
                 boxAnimator.enabled = false;
                 boxAnimator.transform.DOScale(0, 0.1f).SetAutoKill().SetUpdate(true);
-                rewardIcon.sprite = DALTALINSpriteLoadHelper.LoadSprite("DailyReward", "daltalin_dr_box_reward_coin");
-                StartCoroutine(DALTALINCoroutineUtil.DelayAction(0.6f, () =>
+                rewardIcon.sprite = CNBSpriteLoadHelper.LoadSprite("DailyReward", "daltalin_dr_box_reward_coin");
+                StartCoroutine(CNBCoroutineUtil.DelayAction(0.6f, () =>
                 {
                     // Starts from zero scale so the 0.21s overshoot to 1.1 and 0.105s settle to 1
                     // read as a pop.
@@ -90,9 +90,9 @@ namespace FennoTro
                     DOTween.Sequence().Append(reward.transform.DOScale(1.1f, 0.21f)).Append(reward.transform.DOScale(Vector3.one, 0.105f)).SetAutoKill().SetUpdate(true);
                     rewardParticle.Play();
                 }));
-                StartCoroutine(DALTALINCoroutineUtil.DelayAction(1f, () =>
+                StartCoroutine(CNBCoroutineUtil.DelayAction(1f, () =>
                 {
-                    rewardDes.text = DALTALINDataMananger.NumberFormat(coinValue, false);
+                    rewardDes.text = CNBDataMananger.NumberFormat(coinValue, false);
                     rewardCount.text = string.Empty;
                     DOTween.Sequence().Append(rewardDes.DOFade(1, 0.5f)).Append(continueText.DOFade(1, 0.5f));
                     coinIcon.DOFade(1, 0.5f);
@@ -105,9 +105,9 @@ namespace FennoTro
                         // again.
                         continueBtn.interactable = false;
 
-                        Singleton<DALTALINDataMananger>.Instance.Coin += coinValue;
+                        Singleton<CNBDataMananger>.Instance.Coin += coinValue;
 
-                        Singleton<DALTALINTopWindow>.Instance.CloseView("DailyReward/DALTALINDailyRewardBoxReward");
+                        Singleton<CNBTopWindow>.Instance.CloseView("DailyReward/DALTALINDailyRewardBoxReward");
                         if (OnBackToView != null)
                         {   
                             OnBackToView();
@@ -128,20 +128,20 @@ namespace FennoTro
             {
                 if (item.Key == "Coin")
                 {
-                    coinValue = (int)MonoSingleton<DALTALINDailyFunctionDataManager>.Instance.DailyRewardCoinCount(item.Value);
+                    coinValue = (int)MonoSingleton<CNBDailyFunctionDataManager>.Instance.DailyRewardCoinCount(item.Value);
                 }
                 else
                 {
                     propTime = item.Value;
-                    DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType type = (DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType)Enum.Parse(typeof(DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType), item.Key);
+                    CNBTimeLimitAdditionFunctionManager.DoubleFunctionType type = (CNBTimeLimitAdditionFunctionManager.DoubleFunctionType)Enum.Parse(typeof(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType), item.Key);
                     curPropType = type;
                     switch (type)
                     {
-                        case DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType.Coins:
+                        case CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.Coins:
                             propSprite = "double_coins";
                             propName = "Double coins";
                             break;
-                        case DALTALINTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed:
+                        case CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.FireSpeed:
                             propSprite = "double_fire_speed";
                             propName = "Double fire speed";
                             break;

@@ -65,17 +65,17 @@ namespace FennoTro
             curDay = day;
             switch (model.Type)
             {
-                case DALTALINData.DailyRewardType.Coin:
+                case CNBData.DailyRewardType.Coin:
                     rewardIconPath = "daltalin_dr_reward_coins";
                     // Coins go through DailyRewardCoinCount, so the shown number can differ from
                     // the raw config value; diamonds show the config value cut to an int.
-                    rewardCount.text = DALTALINData.DALTALINDataMananger.NumberFormat(MonoSingleton<DALTALINData.DALTALINDailyFunctionDataManager>.Instance.DailyRewardCoinCount(model.RewardCount), true);
+                    rewardCount.text = CNBData.CNBDataMananger.NumberFormat(MonoSingleton<CNBData.CNBDailyFunctionDataManager>.Instance.DailyRewardCoinCount(model.RewardCount), true);
                     break;
-                case DALTALINData.DailyRewardType.Diamond:
+                case CNBData.DailyRewardType.Diamond:
                     rewardIconPath = "daltalin_dr_reward_diamonds";
-                    rewardCount.text = DALTALINData.DALTALINDataMananger.NumberFormat((int)model.RewardCount, true);
+                    rewardCount.text = CNBData.CNBDataMananger.NumberFormat((int)model.RewardCount, true);
                     break;
-                case DALTALINData.DailyRewardType.Box:
+                case CNBData.DailyRewardType.Box:
                     rewardIconPath = "daltalin_dr_reward_chest";
                     rewardCount.text = " chest ";
                     break;
@@ -83,7 +83,7 @@ namespace FennoTro
             // Coin and diamond icons come in three tiers by day: 1-5 gives suffix 1, 6-10 gives 2,
             // 11 and up gives 3. Day 7 coins load "daltalin_dr_reward_coins2". Chests have a single
             // icon.
-            if (model.Type != DALTALINData.DailyRewardType.Box)
+            if (model.Type != CNBData.DailyRewardType.Box)
             {
                 if (curDay > 10)
                 {
@@ -113,20 +113,20 @@ namespace FennoTro
             {
                 case DailyRewardStatus.HasGot:
                     OnChangeStatu("Claimed", ColorUtil.HexToColor("#619cca"),
-                        DALTALINUtil.DALTALINSpriteLoadHelper.LoadSprite("DailyReward", rewardIconPath + "_got"),
-                        DALTALINUtil.DALTALINSpriteLoadHelper.LoadSprite("DailyReward", SelectBgPath), DALTALINUtil.DALTALINSpriteLoadHelper.LoadSprite("DailyReward", FramePath), rewardFontSize, _iconSize, Vector2.zero, rewardSize, ColorUtil.HexToColor("#6dbbf9ff"), textSize);
+                        CNBUtil.CNBSpriteLoadHelper.LoadSprite("DailyReward", rewardIconPath + "_got"),
+                        CNBUtil.CNBSpriteLoadHelper.LoadSprite("DailyReward", SelectBgPath), CNBUtil.CNBSpriteLoadHelper.LoadSprite("DailyReward", FramePath), rewardFontSize, _iconSize, Vector2.zero, rewardSize, ColorUtil.HexToColor("#6dbbf9ff"), textSize);
                     // The star is only ever hidden here, never shown again by this class.
                     star.SetActive(false);
                     break;
                 case DailyRewardStatus.CurReward:
                     OnChangeStatu("Today", Color.white,
-                       DALTALINUtil.DALTALINSpriteLoadHelper.LoadSprite("DailyReward", rewardIconPath + "_cur"),
-                       DALTALINUtil.DALTALINSpriteLoadHelper.LoadSprite("DailyReward", SelectBgPath), DALTALINUtil.DALTALINSpriteLoadHelper.LoadSprite("DailyReward", CurFramePath), selectRewardFontSize, curIconSize, curIconPos, currentRewardSize, ColorUtil.HexToColor("#e89202ff"), textSelectSize);
+                       CNBUtil.CNBSpriteLoadHelper.LoadSprite("DailyReward", rewardIconPath + "_cur"),
+                       CNBUtil.CNBSpriteLoadHelper.LoadSprite("DailyReward", SelectBgPath), CNBUtil.CNBSpriteLoadHelper.LoadSprite("DailyReward", CurFramePath), selectRewardFontSize, curIconSize, curIconPos, currentRewardSize, ColorUtil.HexToColor("#e89202ff"), textSelectSize);
                     break;
                 case DailyRewardStatus.willGet:
                     OnChangeStatu("Day " + curDay, ColorUtil.HexToColor("#619cca"),
-                        DALTALINUtil.DALTALINSpriteLoadHelper.LoadSprite("DailyReward", rewardIconPath),
-                        DALTALINUtil.DALTALINSpriteLoadHelper.LoadSprite("DailyReward", SelectBgPath), DALTALINUtil.DALTALINSpriteLoadHelper.LoadSprite("DailyReward", FramePath), rewardFontSize, _iconSize, Vector2.zero, rewardSize, Color.white, textSize);
+                        CNBUtil.CNBSpriteLoadHelper.LoadSprite("DailyReward", rewardIconPath),
+                        CNBUtil.CNBSpriteLoadHelper.LoadSprite("DailyReward", SelectBgPath), CNBUtil.CNBSpriteLoadHelper.LoadSprite("DailyReward", FramePath), rewardFontSize, _iconSize, Vector2.zero, rewardSize, Color.white, textSize);
                     break;
 
             }

@@ -14,7 +14,7 @@ namespace FennoTro
         ///一周的第几天
         /// </summary>
         public int Day;
-        public DALTALINData.DailyRewardType Type;
+        public CNBData.DailyRewardType Type;
         public float RewardCount;
 
         public Dictionary<string, float> BoxReward = new Dictionary<string, float>();
@@ -39,7 +39,7 @@ namespace FennoTro
                     }
                     else if (string.Equals(header, "Type"))
                     {
-                        cycleInfo.Type = (DALTALINData.DailyRewardType)Enum.Parse(typeof(DALTALINData.DailyRewardType), record.GetField(header));
+                        cycleInfo.Type = (CNBData.DailyRewardType)Enum.Parse(typeof(CNBData.DailyRewardType), record.GetField(header));
                     }
                     else if (string.Equals(header, "RewardCount"))
                     {

@@ -1,8 +1,6 @@
-using DALTALINWindow;
-using DALTALINBussinessModel;
-using DALTALINData;
-using DALTALINTutorial;
-using DALTALINUtil;
+using CNBWindow;
+using CNBData;
+using CNBUtil;
 using EvveRix;
 using System.Collections;
 using System.Collections.Generic;
@@ -33,8 +31,8 @@ namespace FennoTro
         private GameObject CurrentRewardObj;
         private DALTALINDailyRewardItemModel CurrentReward;
         private GameObject videoBtnTag;
-        private DALTALINBtnFlashAnimation btnFlashAnimation;
-        private DALTALINBtnFlashAnimation btnFlashAnimation2;
+        private CNBBtnFlashAnimation btnFlashAnimation;
+        private CNBBtnFlashAnimation btnFlashAnimation2;
         private Text clickDes;
         private Text curRewardText;
         private Text videoDes;
@@ -45,12 +43,12 @@ namespace FennoTro
             _allObjects = GameUIUtils.CollectAllGameObjects(gameObject);
             // The list is taken as is; entry i-1 is treated as day i, so it must be sorted and
             // continuous from day 1.
-            rewardList = MonoSingleton<DALTALINDailyFunctionDataManager>.Instance.DailyRewardList;
+            rewardList = MonoSingleton<CNBDailyFunctionDataManager>.Instance.DailyRewardList;
             scrollContent = _allObjects["Content"].transform;
             claimBtn = _allObjects["ClickBtn"].GetComponent<Button>();
             videoClaimBtn = _allObjects["DoubleBtn"].GetComponent<Button>();
-            btnFlashAnimation = _allObjects["BtnFlashAnimation"].GetComponent<DALTALINBtnFlashAnimation>();
-            btnFlashAnimation2 = _allObjects["BtnFlashAnimation2"].GetComponent<DALTALINBtnFlashAnimation>();
+            btnFlashAnimation = _allObjects["BtnFlashAnimation"].GetComponent<CNBBtnFlashAnimation>();
+            btnFlashAnimation2 = _allObjects["BtnFlashAnimation2"].GetComponent<CNBBtnFlashAnimation>();
             clickDes = _allObjects["ClickDes"].GetComponent<Text>();
             videoDes = _allObjects["VideoDes"].GetComponent<Text>();
             curRewardText = _allObjects["curRewardCount"].GetComponent<Text>();
@@ -65,7 +63,7 @@ namespace FennoTro
             Hashtable showTable = new Hashtable();
             showTable.Add("showDR", true);
             NotificationCenter.DefaultCenter.PostNotification(this, "OnMainTabHide", showTable);   
-            int day = DALTALINDataMananger.Instance.GameDay;
+            int day = CNBDataMananger.Instance.GameDay;
             // Analytics caps the day at 30, so every day after 30 logs as "day_30".
             EventLogger.Instance.LogEvent("daily_gift", $"day_{(day > 30 ? 30 : day)}", "show", null);
             CreatItem();
@@ -104,10 +102,10 @@ namespace FennoTro
             packageTable.Add("HideCoinsAdd", false);
             packageTable.Add("DiamondAddStatu", false);
             packageTable.Add("WithAnim", false);
-            NotificationCenter.DefaultCenter.PostNotification(this, DALTALINGame.DALTALINGameNotificationConst.OnUserPackageShowStateChange, packageTable);
+            NotificationCenter.DefaultCenter.PostNotification(this, CNBGame.CNBGameNotificationConst.OnUserPackageShowStateChange, packageTable);
             // CurrentReward is only set in CreatItem when DailyRewardDay falls inside
             // 1..rewardList.Count; outside that range it is null here and this throws.
-            if (CurrentReward.Type == DALTALINData.DailyRewardType.Box || !(CNBADShowManager.Instance.IsVideoReady()))
+            if (CurrentReward.Type == CNBData.DailyRewardType.Box || !(CNBADShowManager.Instance.IsVideoReady()))
             {
                 videoClaimBtn.gameObject.SetActive(false);
                 RectTransform rect = claimBtn.GetComponent<RectTransform>();
@@ -136,7 +134,7 @@ namespace FennoTro
             // Templates used only for Instantiate below.
             GameObject itemPre = AssetUtils.GetView(itemPrefabPath, null, true);
             GameObject nextPre = AssetUtils.GetView(nextIconPrefabPath, null, true);
-            int DayIndex = DALTALINDailyFunctionDataManager.Instance.DailyRewardDay;
+            int DayIndex = CNBDailyFunctionDataManager.Instance.DailyRewardDay;
             for (int i = 1; i <= rewardList.Count; i++)
             {
                 if (DayIndex > i)
@@ -171,42 +169,42 @@ namespace FennoTro
         /// </summary>
         private void OnClickClaim(int rate)
         {
-            int day = DALTALINDataMananger.Instance.GameDay;
+            int day = CNBDataMananger.Instance.GameDay;
             switch (CurrentReward.Type)
             {
-                case DALTALINData.DailyRewardType.Coin:
+                case CNBData.DailyRewardType.Coin:
                     OnClickItemEffect();
                     // Coins are scaled before the multiply and cast after it; diamonds are cast
                     // before the multiply, so 2.5 diamonds give 2, or 4 when doubled.
-                    CoinDiamondAnimation(DALTALINUtil.AnimationType.coin, (int)(MonoSingleton<DALTALINDailyFunctionDataManager>.Instance.DailyRewardCoinCount(CurrentReward.RewardCount)*rate));
+                    CoinDiamondAnimation(CNBUtil.AnimationType.coin, (int)(MonoSingleton<CNBDailyFunctionDataManager>.Instance.DailyRewardCoinCount(CurrentReward.RewardCount)*rate));
                     break;
-                case DALTALINData.DailyRewardType.Diamond:
+                case CNBData.DailyRewardType.Diamond:
                     OnClickItemEffect();
-                    CoinDiamondAnimation(DALTALINUtil.AnimationType.diamond, (int)CurrentReward.RewardCount*rate);
+                    CoinDiamondAnimation(CNBUtil.AnimationType.diamond, (int)CurrentReward.RewardCount*rate);
                     break;
-                case DALTALINData.DailyRewardType.Box:
+                case CNBData.DailyRewardType.Box:
                     // Chests ignore rate; the box window pays its coins on Continue and then calls
                     // OnClickBack.
-                    GameObject rewardWindow = DALTALINTopWindow.Instance.ShowView("DailyReward/DALTALINDailyRewardBoxReward");
+                    GameObject rewardWindow = CNBTopWindow.Instance.ShowView("DailyReward/DALTALINDailyRewardBoxReward");
                     rewardWindow.GetComponent<DALTALINDailyRewardBoxReward>().ShowBoxReward(CurrentReward);
                     rewardWindow.GetComponent<DALTALINDailyRewardBoxReward>().OnBackToView = OnClickBack;
                     break;
             }
             EventLogger.Instance.LogEvent("daily_gift", $"day_{(day > 30 ? 30 : day)}", "claim", null);
-            MonoSingleton<DALTALINDailyFunctionDataManager>.Instance.DailyRewardDay += 1;
+            MonoSingleton<CNBDailyFunctionDataManager>.Instance.DailyRewardDay += 1;
             CurrentRewardObj.GetComponent<DALTALINDailyRewardItem>().UpdateStatu(DailyRewardStatus.HasGot);
             claimBtn.interactable = false;
             videoClaimBtn.interactable = false;
             if (rate == 1)
             {
-                claimBtn.GetComponent<Image>().sprite = DALTALINSpriteLoadHelper.LoadSprite("DailyReward", afterClaimBtnBgPath);
+                claimBtn.GetComponent<Image>().sprite = CNBSpriteLoadHelper.LoadSprite("DailyReward", afterClaimBtnBgPath);
                 clickDes.text = "Claimed";
                 clickDes.color = ColorUtil.HexToColor("#FFFFFF5C");
                 btnFlashAnimation.StopFlashAnimation();
             }
             else
             {
-                videoClaimBtn.GetComponent<Image>().sprite = DALTALINSpriteLoadHelper.LoadSprite("DailyReward", afterClaimBtnBgPath);
+                videoClaimBtn.GetComponent<Image>().sprite = CNBSpriteLoadHelper.LoadSprite("DailyReward", afterClaimBtnBgPath);
                 videoDes.text = "Claimed";
                 videoDes.color = ColorUtil.HexToColor("#FFFFFF5C");
                 videoBtnTag.SetActive(false);
@@ -224,30 +222,30 @@ namespace FennoTro
         /// A mask blocks input during the fly-in. The currency is added only when the particles
         /// land, and the window closes 0.86s later.
         /// </summary>
-        private void CoinDiamondAnimation(DALTALINUtil.AnimationType type,int reward)
+        private void CoinDiamondAnimation(CNBUtil.AnimationType type,int reward)
         {
-            DALTALINUtil.DALTALINMaskUtil.ShowMask();
-            DALTALINUserPackage.PackageType packageType = DALTALINUserPackage.PackageType.Coin;
-            if (type== DALTALINUtil.AnimationType.diamond)
+            CNBUtil.CNBMaskUtil.ShowMask();
+            CNBUserPackage.PackageType packageType = CNBUserPackage.PackageType.Coin;
+            if (type== CNBUtil.AnimationType.diamond)
             {
-                packageType = DALTALINUserPackage.PackageType.Diamond;
+                packageType = CNBUserPackage.PackageType.Diamond;
             }
-            DALTALINCoinAnimationUtil.BlastParticleEffect(curRewardIcon.transform, () =>
+            CNBCoinAnimationUtil.BlastParticleEffect(curRewardIcon.transform, () =>
             {
                 switch (type)
                 {
-                    case DALTALINUtil.AnimationType.coin:
-                        MonoSingleton<DALTALINHomeUserPackage>.Instance.CoinScaleAnimation();
-                        Singleton<DALTALINDataMananger>.Instance.Coin += reward;
+                    case CNBUtil.AnimationType.coin:
+                        MonoSingleton<CNBHomeUserPackage>.Instance.CoinScaleAnimation();
+                        Singleton<CNBDataMananger>.Instance.Coin += reward;
                         break;
-                    case DALTALINUtil.AnimationType.diamond:
-                        MonoSingleton<DALTALINHomeUserPackage>.Instance.DiamondScaleAnimation();
-                        Singleton<DALTALINDataMananger>.Instance.Diamond += reward;
+                    case CNBUtil.AnimationType.diamond:
+                        MonoSingleton<CNBHomeUserPackage>.Instance.DiamondScaleAnimation();
+                        Singleton<CNBDataMananger>.Instance.Diamond += reward;
                         break;
                 }
-                StartCoroutine(DALTALINCoroutineUtil.DelayAction(0.86f, () =>
+                StartCoroutine(CNBCoroutineUtil.DelayAction(0.86f, () =>
                 {
-                    DALTALINUtil.DALTALINMaskUtil.CloseMask();
+                    CNBUtil.CNBMaskUtil.CloseMask();
                     OnClickBack();
                 }));
             }, type);
@@ -258,7 +256,7 @@ namespace FennoTro
         /// </summary>
         private void OnClickBack()
         {
-            MonoSingleton<DALTALINTransitionMask>.Instance.PlayOnce(()=> {
+            MonoSingleton<CNBTransitionMask>.Instance.PlayOnce(()=> {
                 Hashtable showTable = new Hashtable();
                 showTable.Add("show", true);
                 NotificationCenter.DefaultCenter.PostNotification(this, "OnMainTabHide", showTable);
@@ -266,7 +264,7 @@ namespace FennoTro
                 packageTable.Add("HideCoinsAdd", true);
                 packageTable.Add("DiamondAddStatu", true);
                 packageTable.Add("WithAnim", true);
-                NotificationCenter.DefaultCenter.PostNotification(this, DALTALINGame.DALTALINGameNotificationConst.OnUserPackageShowStateChange, packageTable);
+                NotificationCenter.DefaultCenter.PostNotification(this, CNBGame.CNBGameNotificationConst.OnUserPackageShowStateChange, packageTable);
                 WindowManager.CloseView("DailyReward/DALTALINDailyRewardView");
             },()=> {
                 OnCloseWindow?.Invoke();

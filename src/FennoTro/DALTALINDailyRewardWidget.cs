@@ -21,7 +21,7 @@ namespace FennoTro
         {
             _allObjects = GameUIUtils.CollectAllGameObjects(gameObject);
             enterBtn = _allObjects["EnterBtn"].GetComponent<Button>();
-            tip = MonoSingleton<DALTALINData.DALTALINDailyFunctionDataManager>.Instance.CreatWidgetTip(transform,new Vector2(-79, 46));
+            tip = MonoSingleton<CNBData.CNBDailyFunctionDataManager>.Instance.CreatWidgetTip(transform,new Vector2(-79, 46));
             enterBtn.onClick.AddListener(() =>
             {
                 Hashtable packageTable = new Hashtable();
@@ -30,8 +30,8 @@ namespace FennoTro
                 packageTable.Add("HideCoinsAdd", false);
                 packageTable.Add("DiamondAddStatu", false);
                 packageTable.Add("WithAnim", false);
-                NotificationCenter.DefaultCenter.PostNotification(this, DALTALINGame.DALTALINGameNotificationConst.OnUserPackageShowStateChange, packageTable);
-                MonoSingleton<EvveRix.DALTALINTransitionMask>.Instance.PlayOnce(()=> {
+                NotificationCenter.DefaultCenter.PostNotification(this, CNBGame.CNBGameNotificationConst.OnUserPackageShowStateChange, packageTable);
+                MonoSingleton<EvveRix.CNBTransitionMask>.Instance.PlayOnce(()=> {
                     WindowManager.ShowView("DailyReward/DALTALINDailyRewardView", 10);
                 }, null);
             });

@@ -1,6 +1,5 @@
 using System;
 using GiftUnityNetwork;
-using GiftUnityAdsHelper;
 using CNBUtil;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,0 +1,13 @@
+namespace BestHTTP.Authentication
+{
+    /// <summary>
+    /// Type of the Authentication.
+    /// </summary>
+    public enum AuthenticationTypes
+    {
+        /// <summary>
+        /// The type is not known yet.
+        /// </summary>
+        Unknown,
+    }
+}

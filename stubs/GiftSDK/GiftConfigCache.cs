@@ -1,0 +1,53 @@
+// Stand-in for the maker's SDK remote config (GiftClient.GiftConfigCache and its root config type):
+// serves the plain config held in stubs/GiftSDK/remote_config.json; no network.
+using System;
+using System.IO;
+using LitJson;
+using GiftCore.Iap;
+
+namespace GiftClient
+{
+    public class GiftConfigCache : Singleton<GiftConfigCache>
+    {
+        /// <summary>
+        /// Null until LoadRemoteConfig has read the config file.
+        /// </summary>
+        public GiftRemoteConfig RemoteConfig { get; set; }
+
+        /// <summary>
+        /// Reads the served config; returns false and leaves RemoteConfig null when the file is missing.
+        /// </summary>
+        public bool LoadRemoteConfig()
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, "stubs", "GiftSDK", "remote_config.json");
+            RemoteConfig = File.Exists(path) ? JsonMapper.ToObject<GiftRemoteConfig>(File.ReadAllText(path)) : null;
+            return RemoteConfig != null;
+        }
+    }
+
+    public class GiftRemoteConfig
+    {
+        public GiftMiscConfig misc_config;
+        public GiftSwitcherConfig switchers_config;
+        public GiftIAPConfig iap_config;
+        public GiftUIParamsConfig ui_params_config;
+        public GiftBonusConfig bonus_config;
+    }
+
+    public class GiftBonusConfig
+    {
+        public GiftLikeBonusConfig like_bonus;
+    }
+
+    public class GiftLikeBonusConfig
+    {
+        public bool enable;
+        public GiftBonusRequirement effect_requirement;
+        public int reward;
+    }
+
+    public class GiftBonusRequirement
+    {
+        public int level;
+    }
+}

@@ -1,0 +1,64 @@
+// Stands in for the Spine runtime's UI skeleton component and its data asset: it holds the asset
+// and the animation set on each track as data; nothing is drawn.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Spine.Unity
+{
+    public class SkeletonDataAsset : Object
+    {
+    }
+
+    public class SkeletonGraphic : MonoBehaviour
+    {
+        public SkeletonDataAsset skeletonDataAsset;
+
+        public Spine.AnimationState AnimationState { get; private set; }
+
+        private void Awake()
+        {
+            Initialize(false);
+        }
+
+        /// <summary>
+        /// Builds the skeleton from skeletonDataAsset; overwrite rebuilds it, clearing the tracks.
+        /// Without an asset there is no skeleton and no AnimationState.
+        /// </summary>
+        public void Initialize(bool overwrite)
+        {
+            if (AnimationState != null && !overwrite)
+            {
+                return;
+            }
+            AnimationState = skeletonDataAsset != null ? new Spine.AnimationState() : null;
+        }
+    }
+}
+
+namespace Spine
+{
+    public class TrackEntry
+    {
+        public int TrackIndex;
+        public string AnimationName;
+        public bool Loop;
+    }
+
+    public class AnimationState
+    {
+        private readonly Dictionary<int, TrackEntry> _tracks = new Dictionary<int, TrackEntry>();
+
+        public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
+        {
+            var entry = new TrackEntry { TrackIndex = trackIndex, AnimationName = animationName, Loop = loop };
+            _tracks[trackIndex] = entry;
+            return entry;
+        }
+
+        public TrackEntry GetCurrent(int trackIndex)
+        {
+            TrackEntry entry;
+            return _tracks.TryGetValue(trackIndex, out entry) ? entry : null;
+        }
+    }
+}
