@@ -187,7 +187,7 @@ namespace CNBGame
         public void OnFingerDown(FingerDownEvent downEvent)
         {
             _inFire = true;
-            CNBGunCarriage.Instance.StartFire();
+            CNBGunCarriage.Instance.StartFire(true);
 
             _bulletCount = 0;
             _extraBulletCount = 0;

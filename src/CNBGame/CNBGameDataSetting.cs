@@ -56,7 +56,7 @@ namespace CNBGame
         public static readonly float ResultBonusTriggerPercent = 0.2f;
 
         /*single ball way*/
-        private static Dictionary<int, CNBSingleBrickScoreLevelParameterModel>
+        internal static Dictionary<int, CNBSingleBrickScoreLevelParameterModel>
             SingleBrickScoreStageLevelParameterCountConfig;
         /*single ball way*/
 
@@ -81,7 +81,7 @@ namespace CNBGame
 
 
         /*齿轮逻辑随着失败次数变化*/
-        private static List<CNBCurFailTimesLevelDifficultyDynamicChangeModel>
+        internal static List<CNBCurFailTimesLevelDifficultyDynamicChangeModel>
             CurFailTimesLevelDifficultyDynamicChangeConfig;
         /*齿轮逻辑随着失败次数变化*/
 

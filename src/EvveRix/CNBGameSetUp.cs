@@ -44,12 +44,14 @@ namespace EvveRix
         }
 
         /// <summary>
-        /// Without a remote config nothing is initialised: the loading view shows its no-network
-        /// view, and dismissing that calls this again.
+        /// A config already held is kept; otherwise it is fetched. Without one nothing is
+        /// initialised: the loading view shows its no-network view, and dismissing that calls this
+        /// again.
         /// </summary>
         public void DoSetup()
         {
-            if (Singleton<GiftConfigCache>.Instance.RemoteConfig == null)
+            var configCache = Singleton<GiftConfigCache>.Instance;
+            if (configCache.RemoteConfig == null && !configCache.LoadRemoteConfig())
             {
                 PostLoadingChange(CNBLoadingViewNotificationConst.NetworkError, true);
                 return;

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using CNBData;
 using CNBGame;
 using CNBWindow;
+using CNBUtil;
 using System.Collections.Generic;
 
 namespace FennoTro

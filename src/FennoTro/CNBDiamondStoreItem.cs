@@ -244,7 +244,7 @@ namespace FennoTro
 			
 			// Plays toward the user package view when it is open, otherwise toward the home
 			// package.
-			if (WindowManagerV2.GetView("CNBUserPackageView") != null)
+			if (WindowManagerV2.GetView("CNBUserPackageView", 6) != null)
 			{
 				CNBCoinAnimationUtil.BlastParticleEffect(itemImg.transform,
 					() =>

@@ -299,7 +299,7 @@ namespace FennoTro
                 MonoSingleton<EvveRix.CNBTransitionMask>.Instance.PlayOnce(() =>
                 {
                     MonoSingleton<CNBGame.CNBGunCarriage>.Instance.MoveGunCarriage(0,
-                        MonoSingleton<CNBGame.CNBGunCarriage>.Instance.oPosition.y);
+                        MonoSingleton<CNBGame.CNBGunCarriage>.Instance.oPosition.y, false);
                     // The level counter is incremented before RealGame continues play, so the game
                     // resumes at the next level.
                     MonoSingleton<CNBGame.CNBGameController>.Instance.CurrentGameLevel++;
@@ -394,7 +394,7 @@ namespace FennoTro
             MonoSingleton<CNBGame.CNBBrickLauncher>.Instance.ClearScene();
             MonoSingleton<CNBGame.CNBGunCarriage>.Instance.Init();
             MonoSingleton<CNBGame.CNBGunCarriage>.Instance.MoveGunCarriage(0f,
-                MonoSingleton<CNBGame.CNBGunCarriage>.Instance.oPosition.y);
+                MonoSingleton<CNBGame.CNBGunCarriage>.Instance.oPosition.y, false);
             // Returning to the main map at game level 6 sets the left wing plane id to 1.
             if (MonoSingleton<CNBData.CNBGameData>.Instance.GameLevel == 6)
             {

@@ -46,9 +46,10 @@ public static class FingerGestures
 
     private static void RaiseAll<T>(Action<T> raise) where T : GestureDetector
     {
+        Detectors.RemoveAll(detector => detector == null);
         foreach (var detector in Detectors.ToArray())
         {
-            if (detector != null && detector is T)
+            if (detector is T)
             {
                 raise((T)detector);
             }

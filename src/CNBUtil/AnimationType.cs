@@ -1,0 +1,11 @@
+namespace CNBUtil
+{
+    /// <summary>
+    /// What CNBCoinAnimationUtil.BlastParticleEffect flies to the user package.
+    /// </summary>
+    public enum AnimationType
+    {
+        coin,
+        diamond
+    }
+}
