@@ -82,7 +82,7 @@ public class TrashManRecycleBin
 
     /// <summary>
     /// Re-parents (keeping local values) before raising onDespawnedEvent, so handlers see the
-    /// object already gone from its old parent but can still read its position there.
+    /// object already gone from its old parent but can still read its position and values.
     /// </summary>
     public void Despawn(GameObject go, Transform parent)
     {
@@ -92,10 +92,11 @@ public class TrashManRecycleBin
         }
         go.SetActive(false);
         go.transform.SetParent(parent, false);
-        _inactive.Add(go);
         if (onDespawnedEvent != null)
         {
             onDespawnedEvent(go);
         }
+        // Pooled only after the handlers ran, so an object spawned by a handler is never this one.
+        _inactive.Add(go);
     }
 }
