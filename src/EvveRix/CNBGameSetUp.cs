@@ -60,9 +60,8 @@ namespace EvveRix
         }
 
         /// <summary>
-        /// The order matters: the game data setting reads the game controller's level and mode,
-        /// the skin manager reads the data manager and the upgrade tables, and the day count needs
-        /// the data manager.
+        /// The order matters: the skin manager reads the data manager and the upgrade tables, so
+        /// they come first. One step runs per frame, and the progress after the last one is 1.
         /// </summary>
         private IEnumerator SetUpSteps()
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -27,11 +28,22 @@ namespace Game.Tests
         public static void Reset()
         {
             EngineLoop.Reset();
+            GiftClient.Client.ResetServer();
             foreach (var type in Game.GetTypes())
             {
                 if (type.IsGenericTypeDefinition)
                 {
                     continue;
+                }
+
+                // Static caches (sprite atlases, observers, window registries, …) start empty.
+                foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+                {
+                    if (!f.IsLiteral && (typeof(IDictionary).IsAssignableFrom(f.FieldType) || typeof(IList).IsAssignableFrom(f.FieldType) && !f.FieldType.IsArray))
+                    {
+                        (f.GetValue(null) as IDictionary)?.Clear();
+                        (f.GetValue(null) as IList)?.Clear();
+                    }
                 }
 
                 for (var t = type; t != null; t = t.BaseType)
@@ -45,6 +57,46 @@ namespace Game.Tests
                     }
                 }
             }
+        }
+
+        /// <summary>The atlas prefabs CNBSpriteLoadHelper loads, each with a CNBSpriteData holding no sprites (there is no art).</summary>
+        public static void Atlases()
+        {
+            foreach (var atlas in new[] { "Bullet", "Game", "MainView", "DailyReward", "DailyTasks", "DiamondStore", "Map", "Rank" })
+            {
+                EngineLoop.CreatePrefab("Prefabs/Atlas/CNBAtlas" + atlas).AddComponent<CNBUtil.CNBSpriteData>().sprites = new Sprite[0];
+            }
+        }
+
+        /// <summary>Sets a private or serialized field, as a prefab's saved values would.</summary>
+        public static void Set(object target, string field, object value)
+        {
+            for (var t = target.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f != null)
+                {
+                    f.SetValue(target, value);
+                    return;
+                }
+            }
+
+            throw new ArgumentException(field);
+        }
+
+        /// <summary>Reads a private field.</summary>
+        public static T Get<T>(object target, string field)
+        {
+            for (var t = target.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f != null)
+                {
+                    return (T)f.GetValue(target);
+                }
+            }
+
+            throw new ArgumentException(field);
         }
 
         /// <summary>Runs frames for the given seconds.</summary>
