@@ -68,22 +68,6 @@ public static class WindowManagerV2
     }
 
     /// <summary>
-    /// The view open under that name in any window.
-    /// </summary>
-    public static GameObject GetView(string name)
-    {
-        foreach (var window in _views.Keys)
-        {
-            var view = GetView(name, window);
-            if (view != null)
-            {
-                return view;
-            }
-        }
-        return null;
-    }
-
-    /// <summary>
     /// Closes every view of the window; the window root stays.
     /// </summary>
     public static void CloseView(int window)

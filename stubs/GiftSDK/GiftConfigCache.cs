@@ -15,12 +15,16 @@ namespace GiftClient
         public GiftRemoteConfig RemoteConfig { get; set; }
 
         /// <summary>
+        /// Where the served config is read from.
+        /// </summary>
+        public static string ConfigPath = Path.Combine(AppContext.BaseDirectory, "stubs", "GiftSDK", "remote_config.json");
+
+        /// <summary>
         /// Reads the served config; returns false and leaves RemoteConfig null when the file is missing.
         /// </summary>
         public bool LoadRemoteConfig()
         {
-            string path = Path.Combine(AppContext.BaseDirectory, "stubs", "GiftSDK", "remote_config.json");
-            RemoteConfig = File.Exists(path) ? JsonMapper.ToObject<GiftRemoteConfig>(File.ReadAllText(path)) : null;
+            RemoteConfig = File.Exists(ConfigPath) ? JsonMapper.ToObject<GiftRemoteConfig>(File.ReadAllText(ConfigPath)) : null;
             return RemoteConfig != null;
         }
     }
