@@ -23,6 +23,7 @@ namespace CNBData
         private const string UNITY_CNB_DAILY_SPIN_TIMES = "UNITY_CNB_DAILY_SPIN_TIMES";
         private const string UNITY_CNB_DAILY_TASKS_STATUS = "UNITY_CNB_DAILY_TASKS_STATUS";
         private const string UNITY_CNB_DAILY_REWARD_DAY = "UNITY_CNB_DAILY_REWARD_DAY";
+        private const string UNITY_CNB_DAILY_REWARD_GOT_DAY = "UNITY_CNB_DAILY_REWARD_GOT_DAY";
         // Written by CNBUpdateDataHelper on the first launch; game days count 24-hour blocks from it.
         private const string KEY_FIRST_ENTER_TIME = "first_enter_time";
         private const long DaySeconds = 60 * 60 * 24;
@@ -204,12 +205,24 @@ namespace CNBData
 
         /// <summary>
         /// 1-based day of the reward strip that is claimed next; after the last day it starts
-        /// again at day 1.
+        /// again at day 1. Moving it on is the claim, so it also stores the game day of the claim.
         /// </summary>
         public int DailyRewardDay
         {
             get { return GetValue(UNITY_CNB_DAILY_REWARD_DAY, 1); }
-            set { SaveValue(UNITY_CNB_DAILY_REWARD_DAY, value > _dailyRewardList.Count ? 1 : value); }
+            set
+            {
+                SaveValue(UNITY_CNB_DAILY_REWARD_DAY, value > _dailyRewardList.Count ? 1 : value);
+                SaveValue(UNITY_CNB_DAILY_REWARD_GOT_DAY, Singleton<CNBDataMananger>.Instance.GameDay);
+            }
+        }
+
+        /// <summary>
+        /// One reward per game day: due until a claim has been made on the current game day.
+        /// </summary>
+        public bool HasDailyReward()
+        {
+            return GetValue(UNITY_CNB_DAILY_REWARD_GOT_DAY, 0) < Singleton<CNBDataMananger>.Instance.GameDay;
         }
 
         public int DailyRewardCoinCount(float rewardCount)

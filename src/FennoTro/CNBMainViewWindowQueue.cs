@@ -44,8 +44,8 @@ namespace FennoTro
             switch (windowType)
             {
                 case WindowType.UpgradeGuide:
-                    // The guide has no close callback here, so once it is shown or skipped the
-                    // queue stops until something calls this again.
+                    // The guide has no close callback here: the guide view calls this again
+                    // when it exits. Once skipped, the queue stops until something calls this again.
                     if (Singleton<CNBDataMananger>.Instance.HasShowUpgradeGuide)
                     {
                         return;
@@ -70,6 +70,12 @@ namespace FennoTro
                     }
                     break;
                 case WindowType.DailyReward:
+                    // Like the offline bonus, nothing opens and the queue stops once today's
+                    // reward is claimed.
+                    if (!MonoSingleton<CNBDailyFunctionDataManager>.Instance.HasDailyReward())
+                    {
+                        return;
+                    }
                     // The flag is set before the delay, so the reward counts as shown even if the
                     // view opens later.
                     MonoSingleton<CNBDailyFunctionDataManager>.Instance.HasShowDailyRewardInWindowQueue = true;

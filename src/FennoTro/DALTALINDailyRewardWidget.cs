@@ -24,6 +24,7 @@ namespace FennoTro
             tip = MonoSingleton<CNBData.CNBDailyFunctionDataManager>.Instance.CreatWidgetTip(transform,new Vector2(-79, 46));
             enterBtn.onClick.AddListener(() =>
             {
+                if (!MonoSingleton<CNBData.CNBDailyFunctionDataManager>.Instance.HasDailyReward()) return;
                 Hashtable packageTable = new Hashtable();
                 // The currency bar is switched to its daily reward state before the transition,
                 // and the view is opened under cover of the transition.

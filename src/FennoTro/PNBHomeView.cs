@@ -45,6 +45,24 @@ namespace FennoTro
 
             windowNormal = GameObject.Find("Window(Normal)").transform;
             window5 = GameObject.Find("Window(5)").transform;
+
+            // The home pop-ups open one after another, each once the one before closes: the
+            // upgrade guide while it is unseen and an upgrade is affordable, the offline bonus
+            // while coins wait, and the daily reward once per session.
+            var windowQueue = MonoSingleton<CNBMainViewWindowQueue>.Instance;
+            if (!CNBDataMananger.Instance.HasShowUpgradeGuide && CNBUpgradeManager.Instance.CanUpgrade())
+            {
+                windowQueue.EnQueue(WindowType.UpgradeGuide);
+            }
+            if (MonoSingleton<CNBOfflineDataManager>.Instance.HasOfflineCoins())
+            {
+                windowQueue.EnQueue(WindowType.OfflineBonus);
+            }
+            if (!MonoSingleton<CNBDailyFunctionDataManager>.Instance.HasShowDailyRewardInWindowQueue)
+            {
+                windowQueue.EnQueue(WindowType.DailyReward);
+            }
+            windowQueue.OpenViewInQueue();
         }
 
         // Update is called once per frame

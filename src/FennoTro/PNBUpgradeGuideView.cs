@@ -83,6 +83,7 @@ namespace FennoTro
         private void ExitView()
         {
             CNBTopWindow.Instance.CloseView("PNBUpgradeGuideView");
+            MonoSingleton<CNBMainViewWindowQueue>.Instance.OpenViewInQueue();
         }
     }
 }

@@ -67,16 +67,16 @@ namespace Game.Tests
         public void WindowsShowFindAndCloseViews()
         {
             var normal = Singleton<CNBNormalWindow>.Instance;
-            TestEnv.Child(EngineLoop.CreatePrefab("Prefabs/View/Map/PNBMapInfo"), "Title", typeof(Text));
-            var view = normal.ShowView("Map/PNBMapInfo");
+            TestEnv.Child(EngineLoop.CreatePrefab("Prefabs/View/Plain/SampleView"), "Title", typeof(Text));
+            var view = normal.ShowView("Plain/SampleView");
             Assert.Equal("Window(Normal)", view.transform.parent.name);
             Assert.NotNull(view.transform.Find("Title"));
-            Assert.Same(view, normal.GetView("Map/PNBMapInfo"));
-            Assert.Same(view, normal.ShowView("Map/PNBMapInfo"));
-            normal.CloseView("Map/PNBMapInfo");
+            Assert.Same(view, normal.GetView("Plain/SampleView"));
+            Assert.Same(view, normal.ShowView("Plain/SampleView"));
+            normal.CloseView("Plain/SampleView");
             EngineLoop.Tick(0.02f);
             Assert.True(view == null);
-            Assert.False(normal.CheckView("Map/PNBMapInfo"));
+            Assert.False(normal.CheckView("Plain/SampleView"));
 
             var top = Singleton<CNBTopWindow>.Instance;
             top.CreateWindow();

@@ -41,14 +41,23 @@ namespace Game.Tests
         [Fact]
         public void StartLoadsTablesFillsBarAndOpensHome()
         {
-            StartScene();
+            var console = System.Console.Out;
+            var log = new StringWriter();
+            System.Console.SetOut(log);
+            try
+            {
+                StartScene();
+                TestEnv.Run(1f);
+                Assert.NotEqual("CNB_Main", SceneManager.GetActiveScene().name);
+                TestEnv.Run(1f);
+            }
+            finally
+            {
+                System.Console.SetOut(console);
+            }
 
-            TestEnv.Run(1f);
             Assert.Empty(EngineLoop.Errors);
-            Assert.NotEqual("CNB_Main", SceneManager.GetActiveScene().name);
-            TestEnv.Run(1f);
-
-            Assert.Empty(EngineLoop.Errors);
+            Assert.DoesNotContain("Error", log.ToString());
             Assert.Equal(new Vector2(866f, 76f), _process.GetComponent<RectTransform>().sizeDelta);
             Assert.Equal("CNB_Main", SceneManager.GetActiveScene().name);
             var controller = Object.FindObjectOfType<CNBGameController>();

@@ -1,0 +1,372 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using CNBAnimation;
+using CNBData;
+using CNBGame;
+using CNBGameGunCarriage;
+using CNBWindow;
+using EvveRix;
+using FennoTro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The in-game screens on a round entered as the map enters one (OnEnterGame), with the prefabs the screens bind.</summary>
+    public class InGameTests : GameTest
+    {
+        private CNBGameController _gc;
+        private TrashMan _pools;
+        private GameObject _bullet;
+        private CNBDiamondStoreView _store;
+
+        /// <summary>A child named after the field, bound to it as the prefab binds it (GameObject, Transform or the field's component).</summary>
+        private static GameObject Bind(Component view, string field, params Type[] components)
+        {
+            var go = TestEnv.Child(view.gameObject, field, components.Prepend(typeof(RectTransform)).ToArray());
+            Type type = null;
+            for (var t = view.GetType(); type == null; t = t.BaseType)
+            {
+                type = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.FieldType;
+            }
+            TestEnv.Set(view, field, type == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(type) ? go.transform : go.GetComponent(type) ?? go.AddComponent(type));
+            return go;
+        }
+
+        private static T View<T>(string path, params string[] fields) where T : Component
+        {
+            var view = EngineLoop.CreatePrefab("Prefabs/View/" + path).AddComponent<T>();
+            foreach (var f in fields)
+            {
+                Bind(view, f);
+            }
+            return view;
+        }
+
+        /// <summary>A window (CNBWindowBase) with its mask image and container.</summary>
+        private static T Window<T>(string path, params string[] fields) where T : CNBWindowBase
+        {
+            var view = View<T>(path, fields.Append("container").ToArray());
+            view.gameObject.AddComponent<Image>();
+            return view;
+        }
+
+        private GameObject Pool(string name, params Type[] components)
+        {
+            var prefab = EngineLoop.CreatePrefab("Pools/" + name, name);
+            foreach (var c in components)
+            {
+                prefab.AddComponent(c);
+            }
+            _pools.recycleBinCollection.Add(new TrashManRecycleBin { prefab = prefab });
+            return prefab;
+        }
+
+        private static void Bottom(Component view, string field)
+        {
+            var bottom = Bind(view, field).AddComponent<PNBResultBottom>();
+            foreach (var f in new[] { "_goToMain", "_goToUpgrade", "_goToPlay", "_playDes" })
+            {
+                Bind(bottom, f);
+            }
+        }
+
+        /// <summary>The start scene's set-up, then CNB_Main with the scene's objects, pools and the in-game prefabs.</summary>
+        private void LoadMain()
+        {
+            TestEnv.Atlases();
+            new GameObject("CNBGameSetUp").AddComponent<CNBGameSetUp>();
+            TestEnv.Run(0.5f);
+
+            _pools = new GameObject("TrashMan").AddComponent<TrashMan>();
+            for (var type = 1; type <= 3; type++)
+            {
+                var brick = Pool("CNBPlaneBrick" + type, typeof(RectTransform));
+                TestEnv.Child(brick, "BaseImage", typeof(Image));
+                TestEnv.Child(brick, "Number", typeof(Text));
+                brick.AddComponent<CNBPlaneBrick>();
+            }
+            Pool("CNBBrickSplitWhiteEffect", typeof(CNBBrickSplitBlackWhiteEffect));
+            Pool("CNBBulletHitBrickEffect", typeof(ParticleSystem), typeof(CNBBulletHitBrickEffect));
+            var coin = Pool("CNBGameCoinCollection", typeof(RectTransform));
+            TestEnv.Child(coin, "CoinImage", typeof(Image), typeof(RectTransform));
+            TestEnv.Child(coin, "CoinValue", typeof(Text));
+            TestEnv.Child(coin, "Star", typeof(ParticleSystem));
+            coin.AddComponent<CNBGameCoinCollection>();
+            var tool = Pool("CNBGameTool", typeof(Rigidbody2D)).AddComponent<CNBGameTool>();
+            tool.image = TestEnv.Child(tool.gameObject, "image", typeof(Image)).GetComponent<Image>();
+            tool.outside = TestEnv.Child(tool.gameObject, "outside", typeof(Image)).GetComponent<Image>();
+            var coins = new GameObject("CNBGameCoinCollectionLauncher");
+            TestEnv.Child(coins, "icon");
+            coins.AddComponent<CNBGameCoinCollectionLauncher>();
+            TestEnv.Set(new GameObject("CNBEffectLauncher").AddComponent<CNBEffectLauncher>(), "planeBoomSingle", new GameObject("PlaneBoom", typeof(ParticleSystem)));
+            new GameObject("CNBGameBGAnimation").AddComponent<CNBGameBGAnimation>();
+            _bullet = new GameObject("CNBBullet", typeof(RectTransform), typeof(CNBBullet));
+
+            var gameView = View<CNBGameView>("CNBGameView", "background", "frontBG");
+            var carriage = TestEnv.Child(gameView.gameObject, "GunCarriage", typeof(RectTransform), typeof(CNBGunCarriageMoveController));
+            carriage.GetComponent<CNBGunCarriageMoveController>().GameObjectType = CNBGameObjectType.GunCarriage;
+            TestEnv.Set(carriage.AddComponent<CNBGunCarriage>(), "_wingPlaneContainer", TestEnv.Child(carriage, "WingPlanes"));
+            var status = TestEnv.Child(gameView.gameObject, "DoubleStatus").AddComponent<CNBDoubleStatuView>();
+            Bind(status, "statusContent");
+            Bind(status, "statuPlane");
+            var pause = EngineLoop.CreatePrefab("Pools/CNBGamePauseWidget");
+            TestEnv.Child(pause, "PauseBg", typeof(Button));
+            pause.AddComponent<CNBInOutAnim>();
+            pause.AddComponent<CNBGamePauseWidget>();
+            TestEnv.Set(status, "pauseWidgetPre", pause);
+            var model = EngineLoop.CreatePrefab("Prefabs/Game/GunCarriageModel/CNBGunCarriageModel" + CNBDataMananger.Instance.CurrentCannonSkinID);
+            TestEnv.Child(model, "Body", typeof(Image));
+            TestEnv.Child(model, "Shield");
+            TestEnv.Child(model, "Fire");
+            model.AddComponent<CNBGunCarriageModel>();
+
+            var package = EngineLoop.CreatePrefab("Prefabs/View/CNBUserPackageView").AddComponent<CNBUserPackage>();
+            var coinView = TestEnv.Child(package.gameObject, "CNBCoinView", typeof(CNBInOutAnim)).AddComponent<CNBCoinView>();
+            Bind(coinView, "coinNum");
+            Bind(coinView, "coinUI", typeof(Button), typeof(Image));
+            Bind(coinView, "addImg");
+            Bind(coinView, "Icon");
+            var diamondView = TestEnv.Child(package.gameObject, "CNBDiamondView", typeof(CNBInOutAnim)).AddComponent<CNBDiamondView>();
+            Bind(diamondView, "diamondNum");
+            Bind(diamondView, "addDiamond", typeof(Image));
+            Bind(diamondView, "addImg");
+            Bind(diamondView, "Icon");
+
+            View<PNBHomeView>("HomeView/PNBHomeView", "_EnterGameBtn");
+            Window<PNBLeaveGameView>("PNBLeaveGameView", "ExitBtn", "BackBtn");
+            View<CNBGameTipView>("CNBGameTipView", "_tip");
+            View<CNBScoreView>("CNBScoreView", "score", "curLevel", "coinNum", "process", "bossIconRight", "bg", "coinUI");
+            var bossHp = View<CNBBossHPView>("CNBBossHPView", "process", "processAll", "tipBg", "tip");
+            TestEnv.Get<Transform>(bossHp, "process").localScale = new Vector3(0, 1, 1);
+            TestEnv.Get<GameObject>(bossHp, "processAll").SetActive(false);
+            var pauseView = Window<CNBPauseView>("CNBPauseView");
+            TestEnv.Child(pauseView.gameObject, "ResumeBtn", typeof(Button));
+            Window<CNBContinueView>("CNBContinueView", "videoBtn", "diamondBtn", "backBtn", "vipContinueBtn", "process", "diamondNum", "videoIcon");
+            // The store is another screen's: here it only answers the continue view's hook.
+            var store = EngineLoop.CreatePrefab("Prefabs/View/StoreView/CNBDiamondStoreView");
+            store.SetActive(false);
+            store.AddComponent<CNBDiamondStoreView>();
+            var result = View<CNBResultView>("CNBGameResultView", "normalBtn", "doubleBtn", "curScore", "bestScore", "bonusContainer", "bossIcon", "curLevel", "process",
+                "_rewardBtns", "_tipTextObj", "baseCoins", "multiple", "multipleCoins", "videoBtnContainer");
+            Bottom(result, "_bottomObj");
+            var levelUp = View<CNBLevelUpResultView>("CNBLevelUpResultView", "normalBtn", "doubleBtn", "curScore", "bestScore", "mask", "bonusContainer", "curLevel",
+                "baseCoins", "multiple", "multipleCoins", "videoBtnContainer", "_rewardBtns", "_tipTextObj", "coinContainer", "RateUsReward");
+            Bind(levelUp, "RateUs", typeof(Image)).AddComponent<CNBWindowBase>();
+            Bind(levelUp, "RateUsActionBtn", typeof(Button));
+            Bottom(levelUp, "_bottomObj");
+            foreach (var view in new Component[] { result, levelUp })
+            {
+                view.gameObject.AddComponent<CanvasGroup>();
+                TestEnv.Child(TestEnv.Get<Text>(view, "bestScore").gameObject, "Best");
+            }
+
+            SceneManager.LoadScene("CNB_Main");
+            _gc = CNBGameController.Instance;
+        }
+
+        private void StartRound(int level)
+        {
+            LoadMain();
+            _gc.CurrentGameLevel = level;
+            NotificationCenter.DefaultCenter.PostNotification(_gc, "OnEnterGame");
+            TestEnv.Run(2.2f);
+        }
+
+        private static T Open<T>(string name) where T : Component
+        {
+            return WindowManager.GetView(name)?.GetComponent<T>();
+        }
+
+        private static Button Btn(Component view, string field)
+        {
+            return TestEnv.Get<Button>(view, field);
+        }
+
+        private CNBPlaneBrick[] Bricks()
+        {
+            return CNBBrickLauncher.Instance.GetComponentsInChildren<CNBPlaneBrick>();
+        }
+
+        /// <summary>Plays the engine's physics: the bullet hits every brick once per 0.1 s until the condition holds.</summary>
+        private void ShootUntil(Func<bool> done, float seconds = 200f)
+        {
+            for (var t = 0f; !done() && t < seconds; t += 0.1f)
+            {
+                foreach (var brick in Bricks())
+                {
+                    brick.OnCollisionEnter2D(new Collision2D(_bullet));
+                }
+                TestEnv.Run(0.1f);
+            }
+            Assert.True(done());
+        }
+
+        /// <summary>A brick hits the plane: the crash freezes time for 1.8 real seconds, then the round offers the continue view.</summary>
+        private CNBContinueView Crash()
+        {
+            ShootUntil(() => Bricks().Length > 0);
+            Bricks()[0].OnCollisionEnter2D(new Collision2D(CNBGunCarriage.Instance.gameObject));
+            Assert.Equal(0f, Time.timeScale);
+            TestEnv.Run(1.9f);
+            Assert.Equal(CNBGameStatus.Wait, _gc.CurGameStatus);
+            return Open<CNBContinueView>("CNBContinueView");
+        }
+
+        /// <summary>HUD: the score view follows the score, the progress bar and the collected coins of the round.</summary>
+        [Fact]
+        public void ScoreViewFollowsScoreProgressAndCoins()
+        {
+            StartRound(1);
+            var score = Open<CNBScoreView>("CNBScoreView");
+            Assert.Equal("1", TestEnv.Get<Text>(score, "curLevel").text);
+            Assert.False(TestEnv.Get<Image>(score, "bossIconRight").gameObject.activeSelf);
+
+            ShootUntil(() => _gc.CurCoin > 0);
+            TestEnv.Run(0.3f);
+
+            Assert.Empty(EngineLoop.Errors);
+            Assert.True(_gc.CurScore > 0);
+            Assert.Equal(CNBDataMananger.DoubleNumberFormat(_gc.CurScore), TestEnv.Get<Text>(score, "score").text);
+            Assert.Equal((1 - _gc.CurUpGradeProcess) * 744, TestEnv.Get<RectTransform>(score, "process").sizeDelta.x, 2);
+            Assert.Equal(_gc.CurCoin.ToString(), TestEnv.Get<Text>(score, "coinNum").text);
+        }
+
+        /// <summary>On a boss level the boss brings the HP view (warning, then the bar filled), and the bar follows the boss's remaining number.</summary>
+        [Fact]
+        public void BossHpViewShowsAndFollowsTheBoss()
+        {
+            StartRound(5);
+            var score = Open<CNBScoreView>("CNBScoreView");
+            Assert.True(TestEnv.Get<Image>(score, "bossIconRight").gameObject.activeSelf);
+
+            ShootUntil(() => Open<CNBBossHPView>("CNBBossHPView") != null);
+            var hp = Open<CNBBossHPView>("CNBBossHPView");
+            var boss = Bricks().Single(b => b.CurBrickInfo == PNBLevelValueManager.Instance.GetBossBrickInfo());
+            Assert.False(TestEnv.Get<GameObject>(score, "bg").activeSelf);
+            TestEnv.Run(1f);
+            Assert.True(TestEnv.Get<GameObject>(hp, "tipBg").activeSelf);
+            TestEnv.Run(1.1f);
+            Assert.False(TestEnv.Get<GameObject>(hp, "tipBg").activeSelf);
+            Assert.True(TestEnv.Get<GameObject>(hp, "processAll").activeSelf);
+            TestEnv.Run(2f);
+            Assert.Equal(1f, TestEnv.Get<Transform>(hp, "process").localScale.x, 3);
+
+            boss.OnCollisionEnter2D(new Collision2D(_bullet));
+            TestEnv.Run(0.3f);
+
+            Assert.Empty(EngineLoop.Errors);
+            Assert.True(boss._curNumber < boss.CurBrickInfo.InitialNumber);
+            Assert.Equal((float)(boss._curNumber / boss.CurBrickInfo.InitialNumber), TestEnv.Get<Transform>(hp, "process").localScale.x, 3);
+        }
+
+        /// <summary>J18: the pause button pauses the round and freezes time under the pause view; resume ramps time back to 1 over 2 s and closes it.</summary>
+        [Fact]
+        public void PauseFreezesTimeAndResumeRestoresIt()
+        {
+            StartRound(1);
+            var widget = UnityEngine.Object.FindObjectOfType<CNBGamePauseWidget>();
+            var pauseBtn = widget.transform.Find("PauseBg").GetComponent<Button>();
+
+            pauseBtn.onClick.Invoke();
+            TestEnv.Run(0.1f);
+            pauseBtn.onClick.Invoke();
+
+            Assert.Equal(CNBGameStatus.Wait, _gc.CurGameStatus);
+            Assert.Equal(0f, Time.timeScale);
+            var pause = WindowManagerV2.GetView("CNBPauseView", 5);
+            Assert.Single(WindowManagerV2.GetWindow(5, false, 0).transform.Cast<Transform>());
+
+            pause.transform.Find("ResumeBtn").GetComponent<Button>().onClick.Invoke();
+            TestEnv.Run(1f);
+            Assert.Equal(CNBGameStatus.Gaming, _gc.CurGameStatus);
+            Assert.InRange(Time.timeScale, 0.01f, 0.2f);
+            TestEnv.Run(1.1f);
+
+            Assert.Empty(EngineLoop.Errors);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Null(WindowManagerV2.GetView("CNBPauseView", 5));
+        }
+
+        /// <summary>J18: on home, back opens the leave dialog; its Back closes it and Exit quits the application.</summary>
+        [Fact]
+        public void LeaveDialogBackClosesAndExitQuits()
+        {
+            LoadMain();
+            Application.QuitRequested = false;
+            TestEnv.Run(0.1f);
+            EngineLoop.KeyDown(KeyCode.Escape);
+            TestEnv.Run(0.1f);
+            var leave = WindowManagerV2.GetView("PNBLeaveGameView", 5).GetComponent<PNBLeaveGameView>();
+
+            leave.BackBtn.onClick.Invoke();
+            TestEnv.Run(0.5f);
+            Assert.Null(WindowManagerV2.GetView("PNBLeaveGameView", 5));
+            Assert.False(Application.QuitRequested);
+
+            EngineLoop.KeyDown(KeyCode.Escape);
+            TestEnv.Run(0.1f);
+            WindowManagerV2.GetView("PNBLeaveGameView", 5).GetComponent<PNBLeaveGameView>().ExitBtn.onClick.Invoke();
+
+            Assert.Empty(EngineLoop.Errors);
+            Assert.True(Application.QuitRequested);
+        }
+
+        /// <summary>J4: after a crash the continue view revives by diamonds (costing continueDiamondCost) or by video; the plane is invincible until its shield ends, and the round is Gaming again.</summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ContinueRevivesByDiamondsOrVideo(bool byVideo)
+        {
+            StartRound(1);
+            var cost = CNBDataMananger.Instance.continueDiamondCost;
+            CNBDataMananger.Instance.Diamond = cost + 2;
+            var view = Crash();
+            TestEnv.Run(0.1f);
+            Assert.Equal(cost.ToString(), TestEnv.Get<Text>(view, "diamondNum").text);
+
+            Btn(view, byVideo ? "videoBtn" : "diamondBtn").onClick.Invoke();
+            TestEnv.Run(0.5f);
+
+            Assert.Equal(byVideo ? cost + 2 : 2, CNBDataMananger.Instance.Diamond);
+            Assert.Equal(CNBGameStatus.Gaming, _gc.CurGameStatus);
+            Assert.Null(Open<CNBContinueView>("CNBContinueView"));
+            var model = CNBGunCarriage.Instance.GetComponentInChildren<CNBGunCarriageModel>();
+            Assert.True(model.IsInvincible);
+            Assert.Equal(CNBGameController.CNBGunCarriageInvincibleLayer, CNBGunCarriage.Instance.gameObject.layer);
+            TestEnv.Run(4f);
+            Assert.False(model.IsInvincible);
+            Assert.Equal(CNBGameController.CNBGunCarriageLayer, CNBGunCarriage.Instance.gameObject.layer);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        /// <summary>J4: with too few diamonds the diamond button only opens the store and stops the countdown; once the store is left the countdown runs out and the round is over, ending on the result view.</summary>
+        [Fact]
+        public void ContinueWithTooFewDiamondsOpensStoreAndCountdownEndsInGameOver()
+        {
+            StartRound(1);
+            CNBDataMananger.Instance.Diamond = CNBDataMananger.Instance.continueDiamondCost - 1;
+            var view = Crash();
+            TestEnv.Run(0.1f);
+
+            Btn(view, "diamondBtn").onClick.Invoke();
+            TestEnv.Run(6f);
+            Assert.Equal(CNBGameStatus.Wait, _gc.CurGameStatus);
+            Assert.Equal(CNBDataMananger.Instance.continueDiamondCost - 1, CNBDataMananger.Instance.Diamond);
+            var store = WindowManagerV2.GetView("StoreView/CNBDiamondStoreView", 5).GetComponent<CNBDiamondStoreView>();
+
+            store.OnClickBackBtn();
+            TestEnv.Run(5.2f);
+            Assert.Equal(CNBGameStatus.GameOver, _gc.CurGameStatus);
+            Assert.Null(Open<CNBResultView>("CNBGameResultView"));
+            TestEnv.Run(1.1f);
+
+            Assert.Empty(EngineLoop.Errors);
+            Assert.Null(Open<CNBScoreView>("CNBScoreView"));
+            Assert.NotNull(Open<CNBResultView>("CNBGameResultView"));
+        }
+    }
+}
