@@ -151,7 +151,11 @@ namespace CNBData
                     return currentMapSkinID;
                 }
             }
-            set { SaveValue(UNITY_CNB_CURRENT_MAP_SKIN, value); }
+            set
+            {
+                SaveValue(UNITY_CNB_CURRENT_MAP_SKIN, value);
+                NotificationCenter.DefaultCenter.PostNotification(null, CNBGame.CNBGameNotificationConst.OnMapSkinChange);
+            }
         }
 
         /// <summary>

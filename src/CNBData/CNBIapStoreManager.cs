@@ -56,15 +56,15 @@ namespace CNBData
 
             if (StoreUIParamIndex == 0 || StoreUIParamIndex == 1)
             {
-                if (price <= 9.99f)
+                if (price <= 9.99)
                 {
                     StoreUIParamIndex = 2;
                 }
-                else if (price > 9.99f && price < 39.99f)
+                else if (price > 9.99 && price < 39.99)
                 {
                     StoreUIParamIndex = 3;
                 }
-                else if (price >= 39.99f)
+                else if (price >= 39.99)
                 {
                     StoreUIParamIndex = 4;
                 }

@@ -269,6 +269,11 @@ namespace CNBGame
                                 anchoredPosition, transform.ConvertRectTransform().anchoredPosition, CurBrickInfo.BrickSize);
                 }
                 ShowBrickScore();
+                // The boss HP bar shows the boss brick's remaining share of its number.
+                if (CurBrickInfo == Singleton<PNBLevelValueManager>.Instance.GetBossBrickInfo())
+                {
+                    NotificationCenter.DefaultCenter.PostNotification(this, CNBGameNotificationConst.OnBossHPChange, new Hashtable {{FennoTro.CNBBossHPView.ShowHP, (float) (_curNumber / CurBrickInfo.InitialNumber)}});
+                }
             }
         }
 

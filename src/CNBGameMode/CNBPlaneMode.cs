@@ -188,6 +188,9 @@ namespace CNBGameMode
 
         private void LaunchBossBrick()
         {
+            // The boss HP view warns first and takes the score's place.
+            WindowManager.ShowView("CNBBossHPView", 10);
+            NotificationCenter.DefaultCenter.PostNotification(this, CNBGameNotificationConst.OnBossShow);
             var baseInfo = Singleton<PNBLevelValueManager>.Instance.GetBossBrickInfo();//boss砖块信息
             //发射初始位置
             float yP = (screenSize.y + PNBLevelValueManager.BrickSizeList[baseInfo.BrickSize]) / 2f;//初始化发射砖块的位置在屏幕可视范围上边缘的上方
@@ -202,6 +205,8 @@ namespace CNBGameMode
             Vector2 initialSpeed = new Vector2(0, PNBLevelValueManager.BrickSizeSpeed[baseInfo.BrickSize]*Mathf.Sin(launchDegree));
 
             LaunchlBrick(baseInfo, initialPostion,initialSpeed);
+            // The HP bar replaces the warning when its 2 s sound ends.
+            StartCoroutine(CNBUtil.CNBCoroutineUtil.DelayAction(2f, () => NotificationCenter.DefaultCenter.PostNotification(this, CNBGameNotificationConst.OnBossRealShow)));
         }
 
         #endregion

@@ -69,9 +69,9 @@ namespace PNBViewMap
 
         public void InitMap(bool needShowAnimation = false)
         {
-            // The level count is set to 0 here, so the guard below always returns before the list
-            // is set up.
-            _levelCount = 0;
+            // The map shows every level of the level table; without one the guard returns before
+            // the list is set up.
+            _levelCount = CNBGameDataSetting.SingleBrickScoreStageLevelParameterCountConfig.Count;
             var itemNum = CountInitItemNum(_levelCount);
             if (_levelCount < 1)
             {

@@ -29,7 +29,7 @@ namespace SuperScrollView
 
         /// <summary>
         /// Recycles every shown item and asks the callback again for each index; a null answer
-        /// leaves that index empty.
+        /// leaves that index empty until the next frame asks again.
         /// </summary>
         public void RefreshAllShownItem()
         {
@@ -50,6 +50,18 @@ namespace SuperScrollView
                     item.ItemIndex = i;
                 }
                 _shownItems.Add(item);
+            }
+        }
+
+        /// <summary>Each frame the list asks again for the indices still empty, as it fills its viewport.</summary>
+        private void Update()
+        {
+            for (int i = 0; i < _shownItems.Count; i++)
+            {
+                if (_shownItems[i] == null && (_shownItems[i] = _onGetItemByIndex(this, i)) != null)
+                {
+                    _shownItems[i].ItemIndex = i;
+                }
             }
         }
 

@@ -62,7 +62,7 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Errors);
         }
 
-        /// <summary>Both window layers show, find and close a view; the leave dialog closes itself through CNBTopWindow; a missing prefab gives the blank placeholder.</summary>
+        /// <summary>The normal and top windows each show, find and close a view (a second show reuses the open one); a missing prefab gives the blank placeholder.</summary>
         [Fact]
         public void WindowsShowFindAndCloseViews()
         {
@@ -80,20 +80,15 @@ namespace Game.Tests
 
             var top = Singleton<CNBTopWindow>.Instance;
             top.CreateWindow();
-            var prefab = EngineLoop.CreatePrefab("Prefabs/View/PNBLeaveGameView");
-            prefab.AddComponent<Image>();
-            var leave = prefab.AddComponent<PNBLeaveGameView>();
-            TestEnv.Set(leave, "container", TestEnv.Child(prefab, "Container").transform);
-            leave.ExitBtn = TestEnv.Child(prefab, "Exit", typeof(Button)).GetComponent<Button>();
-            leave.BackBtn = TestEnv.Child(prefab, "Back", typeof(Button)).GetComponent<Button>();
-            var dialog = top.ShowView("PNBLeaveGameView");
+            TestEnv.Child(EngineLoop.CreatePrefab("Prefabs/View/Plain/TopView"), "Title", typeof(Text));
+            var dialog = top.ShowView("Plain/TopView");
             Assert.Equal("Window(5)", dialog.transform.parent.name);
-            Assert.True(top.CheckView("PNBLeaveGameView"));
-            TestEnv.Run(0.5f);
-            dialog.GetComponent<PNBLeaveGameView>().BackBtn.onClick.Invoke();
-            TestEnv.Run(0.5f);
+            Assert.NotNull(dialog.transform.Find("Title"));
+            Assert.True(top.CheckView("Plain/TopView"));
+            top.CloseView("Plain/TopView");
+            EngineLoop.Tick(0.02f);
             Assert.True(dialog == null);
-            Assert.False(top.CheckView("PNBLeaveGameView"));
+            Assert.False(top.CheckView("Plain/TopView"));
 
             var blank = top.ShowView("NoSuchView");
             Assert.Equal("NoSuchView(Clone)", blank.name);

@@ -167,6 +167,11 @@ namespace Game.Tests
             Assert.Equal(2, MonoSingleton<CNBGameData>.Instance.CurSpeedLevel);
             Assert.Equal("100", TestEnv.Get<Text>(speed, "coinCost").text);
 
+            var store = EngineLoop.CreatePrefab("Prefabs/View/StoreView/CNBDiamondStoreView");
+            Node(store, "BackBtn", typeof(Button));
+            Node(store, "ViewContent");
+            var scroll = Node(store, "ViewScroll", typeof(ContentSizeFitter), typeof(ScrollRect));
+            store.AddComponent<CNBDiamondStoreView>().viewScroll = scroll.GetComponent<ScrollRect>();
             TestEnv.Get<Button>(speed, "upgradeBtn").onClick.Invoke();
             RunUntil(() => WindowManagerV2.GetView("StoreView/CNBDiamondStoreView", 5) != null, 1f);
             Assert.Equal(20, CNBDataMananger.Instance.Coin);
@@ -237,6 +242,9 @@ namespace Game.Tests
             HomePrefab();
             var tip = EngineLoop.CreatePrefab("Prefabs/View/CNBGameTipView");
             Bind(tip.AddComponent<CNBGameTipView>(), "_tip", tip);
+            var effect = EngineLoop.CreatePrefab("Prefabs/Particle/upgradeEffect");
+            effect.AddComponent<ParticleSystem>();
+            new GameObject("TrashMan").AddComponent<TrashMan>().recycleBinCollection.Add(new TrashManRecycleBin { prefab = effect });
             MonoSingleton<CNBDailyFunctionDataManager>.Instance.HasShowDailyRewardInWindowQueue = !daily;
             new GameObject("CNBGameSetUp").AddComponent<CNBGameSetUp>();
             TestEnv.Run(0.5f);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using CNBAnimation;
@@ -164,8 +165,11 @@ namespace Game.Tests
                 TestEnv.Child(TestEnv.Get<Text>(view, "bestScore").gameObject, "Best");
             }
 
+            // Today's reward was shown earlier in this session, so home opens no pop-up.
+            CNBDailyFunctionDataManager.Instance.HasShowDailyRewardInWindowQueue = true;
             SceneManager.LoadScene("CNB_Main");
             _gc = CNBGameController.Instance;
+            TestEnv.Run(0.1f);
         }
 
         private void StartRound(int level)
@@ -367,6 +371,88 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Errors);
             Assert.Null(Open<CNBScoreView>("CNBScoreView"));
             Assert.NotNull(Open<CNBResultView>("CNBGameResultView"));
+        }
+
+        /// <summary>The shown base coins (the round's coins adjusted to the shown multiple, x2 by the remote config) and the multiplied amount.</summary>
+        private int[] ShownCoins(Component view)
+        {
+            TestEnv.Run(1.1f);
+            Assert.True(Btn(view, "normalBtn").interactable && Btn(view, "doubleBtn").interactable);
+            var shown = int.Parse(TestEnv.Get<Text>(view, "baseCoins").text, NumberStyles.AllowThousands);
+            Assert.Contains(shown, new[] { _gc.CurCoin, (_gc.CurCoin * 3 + 1) / 2 });
+            Assert.Equal("x2", TestEnv.Get<Text>(view, "multiple").text);
+            Assert.Equal((shown * 2).ToString("0,0"), TestEnv.Get<Text>(view, "multipleCoins").text);
+            return new[] { shown, shown * 2 };
+        }
+
+        /// <summary>The coins are paid once, after the blast and a second, and the round ends on the home view.</summary>
+        private void AssertPaidOnceAndHome(int coinBefore, int paid)
+        {
+            TestEnv.Run(0.9f);
+            Assert.Equal(coinBefore, CNBDataMananger.Instance.Coin);
+            TestEnv.Run(3f);
+            Assert.Empty(EngineLoop.Errors);
+            Assert.Equal(coinBefore + paid, CNBDataMananger.Instance.Coin);
+            Assert.Equal(CNBGameStatus.Idle, _gc.CurGameStatus);
+            Assert.NotNull(Open<PNBHomeView>("HomeView/PNBHomeView"));
+            Assert.Null(Open<CNBScoreView>("CNBScoreView"));
+        }
+
+        /// <summary>J5: after a declined continue, the result view shows the round's coins and multiple and pays them once, plain or multiplied after a video, then goes home.</summary>
+        [Theory]
+        [InlineData("normalBtn")]
+        [InlineData("doubleBtn")]
+        public void ResultViewPaysCoinsOnceAndGoesHome(string button)
+        {
+            StartRound(1);
+            ShootUntil(() => _gc.CurCoin > 0);
+            Btn(Crash(), "backBtn").onClick.Invoke();
+            TestEnv.Run(1.2f);
+            var view = Open<CNBResultView>("CNBGameResultView");
+            Assert.Equal(CNBDataMananger.DoubleNumberFormat(_gc.CurScore), TestEnv.Get<Text>(view, "curScore").text);
+            var shown = ShownCoins(view);
+            var coinBefore = CNBDataMananger.Instance.Coin;
+
+            Btn(view, button).onClick.Invoke();
+
+            AssertPaidOnceAndHome(coinBefore, shown[button == "normalBtn" ? 0 : 1]);
+            Assert.Null(Open<CNBResultView>("CNBGameResultView"));
+        }
+
+        /// <summary>J5: after a victory the level-up view shows the coins and multiple and pays them once (plain, or multiplied after a video) before going home, or continues into the next level.</summary>
+        [Theory]
+        [InlineData("normalBtn")]
+        [InlineData("doubleBtn")]
+        [InlineData("next")]
+        public void LevelUpViewPaysOnceOrContinuesToNextLevel(string button)
+        {
+            StartRound(1);
+            ShootUntil(() => Open<CNBLevelUpResultView>("CNBLevelUpResultView") != null);
+            var view = Open<CNBLevelUpResultView>("CNBLevelUpResultView");
+            Assert.Equal(2, CNBGameData.Instance.GameLevel);
+            Assert.Null(Open<CNBScoreView>("CNBScoreView"));
+            var shown = ShownCoins(view);
+            var coinBefore = CNBDataMananger.Instance.Coin;
+            var vitality = CNBDataMananger.Instance.Vitality;
+
+            if (button != "next")
+            {
+                Btn(view, button).onClick.Invoke();
+                AssertPaidOnceAndHome(coinBefore, shown[button == "normalBtn" ? 0 : 1]);
+                Assert.Null(Open<CNBLevelUpResultView>("CNBLevelUpResultView"));
+                return;
+            }
+            TestEnv.Get<Button>(TestEnv.Get<GameObject>(view, "_bottomObj").GetComponent<PNBResultBottom>(), "_goToPlay").onClick.Invoke();
+            TestEnv.Run(2.5f);
+
+            Assert.Empty(EngineLoop.Errors);
+            Assert.Equal(coinBefore, CNBDataMananger.Instance.Coin);
+            Assert.Null(Open<CNBLevelUpResultView>("CNBLevelUpResultView"));
+            Assert.Equal(2, _gc.CurrentGameLevel);
+            Assert.Equal(CNBGameStatus.Gaming, _gc.CurGameStatus);
+            Assert.Equal(vitality - 5, CNBDataMananger.Instance.Vitality);
+            Assert.Equal("2", TestEnv.Get<Text>(Open<CNBScoreView>("CNBScoreView"), "curLevel").text);
+            Assert.True(Bricks().Length > 0);
         }
     }
 }
