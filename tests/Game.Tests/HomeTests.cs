@@ -5,8 +5,6 @@ using CNBGame;
 using CNBWindow;
 using EvveRix;
 using FennoTro;
-using Spine.Unity;
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -47,6 +45,7 @@ namespace Game.Tests
             Assert.Equal(24, store.GetComponent<Canvas>().sortingOrder);
             Assert.NotEqual(CNBGameStatus.Gaming, MonoSingleton<CNBGameController>.Instance.CurGameStatus);
             Assert.Equal(4, CNBDataMananger.Instance.Vitality);
+            Assert.Equal("4/100", TestEnv.Get<Text>(home.GetComponentInChildren<CNBHomeVITView>(), "VITNum").text);
             Assert.NotNull(WindowManager.GetView(HomeName));
         }
 
@@ -82,8 +81,8 @@ namespace Game.Tests
         {
             CNBDataMananger.Instance.Coin = 1000;
             PlayerPrefs.SetString(CNBOfflineDataManager.UNITY_CNB_OFFLINE_COIN_TIME, (TimeUtils.GetCurrentUTSeconds() - 1000).ToString());
-            var guide = GuidePrefab();
-            var offline = OfflineCoinPrefab();
+            GuidePrefab();
+            OfflineCoinPrefab();
             DailyRewardPrefab();
             Boot(daily: true);
             TestEnv.Run(0.5f);
@@ -166,6 +165,7 @@ namespace Game.Tests
             Assert.Equal(20, CNBDataMananger.Instance.Coin);
             Assert.Equal(2, MonoSingleton<CNBGameData>.Instance.CurSpeedLevel);
             Assert.Equal("100", TestEnv.Get<Text>(speed, "coinCost").text);
+            Assert.False(TestEnv.Get<GameObject>(home.GetComponentInChildren<PNBPlanesContainer>(), "_planeArrowObj").activeSelf);
 
             var store = EngineLoop.CreatePrefab("Prefabs/View/StoreView/CNBDiamondStoreView");
             Node(store, "BackBtn", typeof(Button));
@@ -295,6 +295,7 @@ namespace Game.Tests
             Node(holder, "Hand");
             Node(holder, "Tip", typeof(Text));
             holder.AddComponent<CNBHomeEnterGameHolder>();
+            Node(root, "GunCarriageHolder").AddComponent<CNBGunCarriageHolder>();
 
             var row = EngineLoop.CreatePrefab("Prefabs/View/HomeView/CNBMainBottomUpgradeItem");
             var container = Node(row, "ItemContainer");
@@ -332,7 +333,7 @@ namespace Game.Tests
             Bind(tab, "_tipText", tip);
         }
 
-        private static PNBUpgradeGuideView GuidePrefab()
+        private static void GuidePrefab()
         {
             var root = EngineLoop.CreatePrefab("Prefabs/View/PNBUpgradeGuideView");
             var guide = root.AddComponent<PNBUpgradeGuideView>();
@@ -344,10 +345,9 @@ namespace Game.Tests
             }
             Bind(guide, "_oval1", null, typeof(Image));
             Bind(guide, "_oval2", null, typeof(Image));
-            return guide;
         }
 
-        private static CNBOfflineCoinView OfflineCoinPrefab()
+        private static void OfflineCoinPrefab()
         {
             var root = EngineLoop.CreatePrefab("Prefabs/View/CNBOfflineCoinView");
             root.AddComponent<Image>();
@@ -359,7 +359,6 @@ namespace Game.Tests
             }
             Bind(view, "diamondNum", null, typeof(Outline));
             Bind(view, "diamondDes", null, typeof(Outline));
-            return view;
         }
 
         private static void DailyRewardPrefab()

@@ -381,13 +381,17 @@ namespace Game.Tests
             var shown = int.Parse(TestEnv.Get<Text>(view, "baseCoins").text, NumberStyles.AllowThousands);
             Assert.Contains(shown, new[] { _gc.CurCoin, (_gc.CurCoin * 3 + 1) / 2 });
             Assert.Equal("x2", TestEnv.Get<Text>(view, "multiple").text);
-            Assert.Equal((shown * 2).ToString("0,0"), TestEnv.Get<Text>(view, "multipleCoins").text);
+            Assert.Equal(CNBDataMananger.NumberFormat(shown * 2), TestEnv.Get<Text>(view, "multipleCoins").text);
             return new[] { shown, shown * 2 };
         }
 
-        /// <summary>The coins are paid once, after the blast and a second, and the round ends on the home view.</summary>
-        private void AssertPaidOnceAndHome(int coinBefore, int paid)
+        /// <summary>The button pays the coins once, after the blast and a second, and the round ends on the home view.</summary>
+        private void PayOnceAndGoHome(Component view, string button, int paid)
         {
+            // The offline bonus has just been collected, so home opens no pop-up.
+            CNBOfflineDataManager.Instance.CollectOfflineCoins();
+            var coinBefore = CNBDataMananger.Instance.Coin;
+            Btn(view, button).onClick.Invoke();
             TestEnv.Run(0.9f);
             Assert.Equal(coinBefore, CNBDataMananger.Instance.Coin);
             TestEnv.Run(3f);
@@ -411,11 +415,8 @@ namespace Game.Tests
             var view = Open<CNBResultView>("CNBGameResultView");
             Assert.Equal(CNBDataMananger.DoubleNumberFormat(_gc.CurScore), TestEnv.Get<Text>(view, "curScore").text);
             var shown = ShownCoins(view);
-            var coinBefore = CNBDataMananger.Instance.Coin;
 
-            Btn(view, button).onClick.Invoke();
-
-            AssertPaidOnceAndHome(coinBefore, shown[button == "normalBtn" ? 0 : 1]);
+            PayOnceAndGoHome(view, button, shown[button == "normalBtn" ? 0 : 1]);
             Assert.Null(Open<CNBResultView>("CNBGameResultView"));
         }
 
@@ -437,8 +438,7 @@ namespace Game.Tests
 
             if (button != "next")
             {
-                Btn(view, button).onClick.Invoke();
-                AssertPaidOnceAndHome(coinBefore, shown[button == "normalBtn" ? 0 : 1]);
+                PayOnceAndGoHome(view, button, shown[button == "normalBtn" ? 0 : 1]);
                 Assert.Null(Open<CNBLevelUpResultView>("CNBLevelUpResultView"));
                 return;
             }

@@ -29,6 +29,7 @@ namespace Game.Tests
         {
             EngineLoop.Reset();
             GiftClient.Client.ResetServer();
+            Set(typeof(PNBRank.PNBRankViewItem), "myName", null);
             foreach (var type in Game.GetTypes())
             {
                 if (type.IsGenericTypeDefinition)
@@ -68,15 +69,16 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>Sets a private or serialized field, as a prefab's saved values would.</summary>
+        /// <summary>Sets a private or serialized field, as a prefab's saved values would (a static one when the target is a Type).</summary>
         public static void Set(object target, string field, object value)
         {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
+            var flags = BindingFlags.Public | BindingFlags.NonPublic | (target is Type ? BindingFlags.Static : BindingFlags.Instance);
+            for (var t = target as Type ?? target.GetType(); t != null; t = t.BaseType)
             {
-                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                var f = t.GetField(field, flags);
                 if (f != null)
                 {
-                    f.SetValue(target, value);
+                    f.SetValue(target is Type ? null : target, value);
                     return;
                 }
             }
