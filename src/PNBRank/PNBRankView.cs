@@ -121,7 +121,8 @@ namespace PNBRank
 
         private void Update()
         {
-            var item = _loopListView.GetShownItemByItemIndex(MonoSingleton<PNBRankManager>.Instance.CurUserRank);
+            // Rows start at index 0 and ranks at 1, so the user's row is at rank - 1.
+            var item = _loopListView.GetShownItemByItemIndex(MonoSingleton<PNBRankManager>.Instance.CurUserRank - 1);
             if (item != null)
             {
                 // The pinned row is shown only while the user's list row sits below it on screen.

@@ -17,6 +17,7 @@ namespace Game.Tests
     {
         private const string HomeName = "HomeView/PNBHomeView";
 
+        /// <summary>J19: with enough vitality the start button starts a round behind the transition, charging 5 vitality, and swaps the home view for the score view.</summary>
         [Fact]
         public void EnterGameStartsARound()
         {
@@ -33,6 +34,7 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Errors);
         }
 
+        /// <summary>J19: below 5 vitality the start button opens the energy store above the other canvases and starts nothing.</summary>
         [Fact]
         public void EnterGameWithoutVitalityOpensTheEnergyStore()
         {
@@ -47,8 +49,10 @@ namespace Game.Tests
             Assert.Equal(4, CNBDataMananger.Instance.Vitality);
             Assert.Equal("4/100", TestEnv.Get<Text>(home.GetComponentInChildren<CNBHomeVITView>(), "VITNum").text);
             Assert.NotNull(WindowManager.GetView(HomeName));
+            Assert.Empty(EngineLoop.Errors);
         }
 
+        /// <summary>J19: a slot button shows the wing-plane tab; the start button off the plane tab only switches back to it.</summary>
         [Fact]
         public void TabsSwitchAndStartFirstReturnsToThePlaneTab()
         {
@@ -76,6 +80,7 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Errors);
         }
 
+        /// <summary>J19/J20: the home queue opens the upgrade guide, then the offline bonus when the guide exits, then the daily reward when the bonus closes.</summary>
         [Fact]
         public void QueuedPopUpsOpenOneAfterAnother()
         {
@@ -112,6 +117,7 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Errors);
         }
 
+        /// <summary>J20: the upgrade guide opens with the home view once; the next home view does not open it again.</summary>
         [Fact]
         public void UpgradeGuideShowsOnceAndRecordsIt()
         {
@@ -131,6 +137,7 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Errors);
         }
 
+        /// <summary>J20: the cannon guide closes itself and the home view and opens the upgrade view behind the transition.</summary>
         [Fact]
         public void CannonGuideSwapsHomeForTheUpgradeView()
         {
@@ -152,12 +159,12 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Errors);
         }
 
+        /// <summary>J6: a coin upgrade takes the cost, raises the level and shows the next cost; short of coins it buys nothing and opens the coin store.</summary>
         [Fact]
         public void UpgradeRowBuysWithCoinsOnlyWhenAffordable()
         {
             var home = Boot();
-            var rows = home.GetComponentsInChildren<CNBMainBottomUpgradeItem>(true);
-            var speed = rows[0];
+            var speed = home.GetComponentsInChildren<CNBMainBottomUpgradeItem>(true)[0];
             CNBDataMananger.Instance.Coin = 70;
             Assert.Equal("50", TestEnv.Get<Text>(speed, "coinCost").text);
 
@@ -180,6 +187,24 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Errors);
         }
 
+        /// <summary>J6: the upgrade to the top level of the table leaves the row completed and its button off.</summary>
+        [Fact]
+        public void UpgradeRowAtTheTopLevelShowsCompleted()
+        {
+            MonoSingleton<CNBGameData>.Instance.CurSpeedLevel = 4;
+            CNBDataMananger.Instance.Coin = 1000;
+            var speed = Boot().GetComponentsInChildren<CNBMainBottomUpgradeItem>(true)[0];
+            Assert.Equal("400", TestEnv.Get<Text>(speed, "coinCost").text);
+
+            TestEnv.Get<Button>(speed, "upgradeBtn").onClick.Invoke();
+            Assert.Equal(5, MonoSingleton<CNBGameData>.Instance.CurSpeedLevel);
+            Assert.Equal(600, CNBDataMananger.Instance.Coin);
+            Assert.Equal("Completed", TestEnv.Get<Text>(speed, "coinCost").text);
+            Assert.False(TestEnv.Get<Button>(speed, "upgradeBtn").interactable);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
+        /// <summary>J6: the free offer row upgrades after the video without coins, counts the day's free upgrade and goes back to coins.</summary>
         [Fact]
         public void FreeUpgradeByVideoRaisesTheLevelWithoutCoins()
         {
@@ -198,6 +223,7 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Errors);
         }
 
+        /// <summary>J7: a locked plane only shows its unlock level; an unlocked one fills the slot, and its power and special rows upgrade with coins.</summary>
         [Fact]
         public void WingPlaneIsChosenAndUpgradedWithCoins()
         {

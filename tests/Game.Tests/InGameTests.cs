@@ -22,9 +22,8 @@ namespace Game.Tests
         private CNBGameController _gc;
         private TrashMan _pools;
         private GameObject _bullet;
-        private CNBDiamondStoreView _store;
 
-        /// <summary>A child named after the field, bound to it as the prefab binds it (GameObject, Transform or the field's component).</summary>
+        /// <summary>A child named after the field and bound to it, as the prefab holds it.</summary>
         private static GameObject Bind(Component view, string field, params Type[] components)
         {
             var go = TestEnv.Child(view.gameObject, field, components.Prepend(typeof(RectTransform)).ToArray());
@@ -37,14 +36,18 @@ namespace Game.Tests
             return go;
         }
 
-        private static T View<T>(string path, params string[] fields) where T : Component
+        private static T Binds<T>(T view, params string[] fields) where T : Component
         {
-            var view = EngineLoop.CreatePrefab("Prefabs/View/" + path).AddComponent<T>();
             foreach (var f in fields)
             {
                 Bind(view, f);
             }
             return view;
+        }
+
+        private static T View<T>(string path, params string[] fields) where T : Component
+        {
+            return Binds(EngineLoop.CreatePrefab("Prefabs/View/" + path).AddComponent<T>(), fields);
         }
 
         /// <summary>A window (CNBWindowBase) with its mask image and container.</summary>
@@ -66,13 +69,9 @@ namespace Game.Tests
             return prefab;
         }
 
-        private static void Bottom(Component view, string field)
+        private static void Bottom(Component view)
         {
-            var bottom = Bind(view, field).AddComponent<PNBResultBottom>();
-            foreach (var f in new[] { "_goToMain", "_goToUpgrade", "_goToPlay", "_playDes" })
-            {
-                Bind(bottom, f);
-            }
+            Binds(Bind(view, "_bottomObj").AddComponent<PNBResultBottom>(), "_goToMain", "_goToUpgrade", "_goToPlay", "_playDes");
         }
 
         /// <summary>The start scene's set-up, then CNB_Main with the scene's objects, pools and the in-game prefabs.</summary>
@@ -106,14 +105,14 @@ namespace Game.Tests
             TestEnv.Set(new GameObject("CNBEffectLauncher").AddComponent<CNBEffectLauncher>(), "planeBoomSingle", new GameObject("PlaneBoom", typeof(ParticleSystem)));
             new GameObject("CNBGameBGAnimation").AddComponent<CNBGameBGAnimation>();
             _bullet = new GameObject("CNBBullet", typeof(RectTransform), typeof(CNBBullet));
+            TestEnv.Child(Pool("CNBBullet", typeof(RectTransform), typeof(Rigidbody2D)), "Image", typeof(Image)).transform.parent.gameObject.AddComponent<CNBBullet>();
+            EngineLoop.CreatePrefab("Prefabs/View/PNBFingerUpSlowView").AddComponent<PNBFingerUpSlowView>().gameObject.AddComponent<Image>();
 
             var gameView = View<CNBGameView>("CNBGameView", "background", "frontBG");
             var carriage = TestEnv.Child(gameView.gameObject, "GunCarriage", typeof(RectTransform), typeof(CNBGunCarriageMoveController));
             carriage.GetComponent<CNBGunCarriageMoveController>().GameObjectType = CNBGameObjectType.GunCarriage;
             TestEnv.Set(carriage.AddComponent<CNBGunCarriage>(), "_wingPlaneContainer", TestEnv.Child(carriage, "WingPlanes"));
-            var status = TestEnv.Child(gameView.gameObject, "DoubleStatus").AddComponent<CNBDoubleStatuView>();
-            Bind(status, "statusContent");
-            Bind(status, "statuPlane");
+            var status = Binds(TestEnv.Child(gameView.gameObject, "DoubleStatus").AddComponent<CNBDoubleStatuView>(), "statusContent", "statuPlane");
             var pause = EngineLoop.CreatePrefab("Pools/CNBGamePauseWidget");
             TestEnv.Child(pause, "PauseBg", typeof(Button));
             pause.AddComponent<CNBInOutAnim>();
@@ -126,16 +125,8 @@ namespace Game.Tests
             model.AddComponent<CNBGunCarriageModel>();
 
             var package = EngineLoop.CreatePrefab("Prefabs/View/CNBUserPackageView").AddComponent<CNBUserPackage>();
-            var coinView = TestEnv.Child(package.gameObject, "CNBCoinView", typeof(CNBInOutAnim)).AddComponent<CNBCoinView>();
-            Bind(coinView, "coinNum");
-            Bind(coinView, "coinUI", typeof(Button), typeof(Image));
-            Bind(coinView, "addImg");
-            Bind(coinView, "Icon");
-            var diamondView = TestEnv.Child(package.gameObject, "CNBDiamondView", typeof(CNBInOutAnim)).AddComponent<CNBDiamondView>();
-            Bind(diamondView, "diamondNum");
-            Bind(diamondView, "addDiamond", typeof(Image));
-            Bind(diamondView, "addImg");
-            Bind(diamondView, "Icon");
+            Bind(Binds(TestEnv.Child(package.gameObject, "CNBCoinView", typeof(CNBInOutAnim)).AddComponent<CNBCoinView>(), "coinNum", "addImg", "Icon"), "coinUI", typeof(Button), typeof(Image));
+            Bind(Binds(TestEnv.Child(package.gameObject, "CNBDiamondView", typeof(CNBInOutAnim)).AddComponent<CNBDiamondView>(), "diamondNum", "addImg", "Icon"), "addDiamond", typeof(Image));
 
             View<PNBHomeView>("HomeView/PNBHomeView", "_EnterGameBtn");
             Window<PNBLeaveGameView>("PNBLeaveGameView", "ExitBtn", "BackBtn");
@@ -148,17 +139,18 @@ namespace Game.Tests
             TestEnv.Child(pauseView.gameObject, "ResumeBtn", typeof(Button));
             Window<CNBContinueView>("CNBContinueView", "videoBtn", "diamondBtn", "backBtn", "vipContinueBtn", "process", "diamondNum", "videoIcon");
             // The store is another screen's: here it only answers the continue view's hook.
-            var store = EngineLoop.CreatePrefab("Prefabs/View/StoreView/CNBDiamondStoreView");
-            store.SetActive(false);
-            store.AddComponent<CNBDiamondStoreView>();
+            var store = EngineLoop.CreatePrefab("Prefabs/View/StoreView/CNBDiamondStoreView").AddComponent<CNBDiamondStoreView>();
+            store.gameObject.SetActive(false);
             var result = View<CNBResultView>("CNBGameResultView", "normalBtn", "doubleBtn", "curScore", "bestScore", "bonusContainer", "bossIcon", "curLevel", "process",
                 "_rewardBtns", "_tipTextObj", "baseCoins", "multiple", "multipleCoins", "videoBtnContainer");
-            Bottom(result, "_bottomObj");
+            Bottom(result);
             var levelUp = View<CNBLevelUpResultView>("CNBLevelUpResultView", "normalBtn", "doubleBtn", "curScore", "bestScore", "mask", "bonusContainer", "curLevel",
-                "baseCoins", "multiple", "multipleCoins", "videoBtnContainer", "_rewardBtns", "_tipTextObj", "coinContainer", "RateUsReward");
+                "baseCoins", "multiple", "multipleCoins", "videoBtnContainer", "_rewardBtns", "coinContainer", "RateUsReward");
             Bind(levelUp, "RateUs", typeof(Image)).AddComponent<CNBWindowBase>();
             Bind(levelUp, "RateUsActionBtn", typeof(Button));
-            Bottom(levelUp, "_bottomObj");
+            Bottom(levelUp);
+            Binds(Bind(levelUp, "_tipTextObj").AddComponent<PNBDisplayLevelWidget>(), "_curLevelText", "_lastLevelText", "_nestLevelText", "_curLevelBossObj", "_lastLevelBossObj",
+                "_nestLevelBossObj", "_lastLevelObj", "_lastTipIconObj");
             foreach (var view in new Component[] { result, levelUp })
             {
                 view.gameObject.AddComponent<CanvasGroup>();
@@ -180,20 +172,11 @@ namespace Game.Tests
             TestEnv.Run(2.2f);
         }
 
-        private static T Open<T>(string name) where T : Component
-        {
-            return WindowManager.GetView(name)?.GetComponent<T>();
-        }
+        private static T Open<T>(string name) where T : Component => WindowManager.GetView(name)?.GetComponent<T>();
 
-        private static Button Btn(Component view, string field)
-        {
-            return TestEnv.Get<Button>(view, field);
-        }
+        private static Button Btn(Component view, string field) => TestEnv.Get<Button>(view, field);
 
-        private CNBPlaneBrick[] Bricks()
-        {
-            return CNBBrickLauncher.Instance.GetComponentsInChildren<CNBPlaneBrick>();
-        }
+        private static CNBPlaneBrick[] Bricks() => CNBBrickLauncher.Instance.GetComponentsInChildren<CNBPlaneBrick>();
 
         /// <summary>Plays the engine's physics: the bullet hits every brick once per 0.1 s until the condition holds.</summary>
         private void ShootUntil(Func<bool> done, float seconds = 200f)
@@ -295,6 +278,26 @@ namespace Game.Tests
             Assert.Null(WindowManagerV2.GetView("CNBPauseView", 5));
         }
 
+        /// <summary>Lifting the finger while playing slows the round to a tenth under the slow view; the next touch closes it and restores the speed.</summary>
+        [Fact]
+        public void FingerUpSlowsTheRoundUntilTheNextTouch()
+        {
+            StartRound(1);
+            FingerGestures.FingerDown(new Vector2(540, 300));
+            TestEnv.Run(0.5f);
+            FingerGestures.FingerUp(new Vector2(540, 300));
+            TestEnv.Run(0.1f);
+            Assert.NotNull(Open<PNBFingerUpSlowView>("PNBFingerUpSlowView"));
+            Assert.Equal(0.1f, Time.timeScale);
+
+            FingerGestures.FingerDown(new Vector2(540, 300));
+            TestEnv.Run(0.1f);
+
+            Assert.Empty(EngineLoop.Errors);
+            Assert.Null(Open<PNBFingerUpSlowView>("PNBFingerUpSlowView"));
+            Assert.Equal(1f, Time.timeScale);
+        }
+
         /// <summary>J18: on home, back opens the leave dialog; its Back closes it and Exit quits the application.</summary>
         [Fact]
         public void LeaveDialogBackClosesAndExitQuits()
@@ -331,6 +334,9 @@ namespace Game.Tests
             var view = Crash();
             TestEnv.Run(0.1f);
             Assert.Equal(cost.ToString(), TestEnv.Get<Text>(view, "diamondNum").text);
+            var diamonds = UnityEngine.Object.FindObjectOfType<CNBDiamondView>().transform;
+            TestEnv.Run(0.3f);
+            Assert.Equal(Vector3.one, diamonds.localScale);
 
             Btn(view, byVideo ? "videoBtn" : "diamondBtn").onClick.Invoke();
             TestEnv.Run(0.5f);
@@ -342,6 +348,7 @@ namespace Game.Tests
             Assert.True(model.IsInvincible);
             Assert.Equal(CNBGameController.CNBGunCarriageInvincibleLayer, CNBGunCarriage.Instance.gameObject.layer);
             TestEnv.Run(4f);
+            Assert.Equal(Vector3.zero, diamonds.localScale);
             Assert.False(model.IsInvincible);
             Assert.Equal(CNBGameController.CNBGunCarriageLayer, CNBGunCarriage.Instance.gameObject.layer);
             Assert.Empty(EngineLoop.Errors);
@@ -432,6 +439,9 @@ namespace Game.Tests
             var view = Open<CNBLevelUpResultView>("CNBLevelUpResultView");
             Assert.Equal(2, CNBGameData.Instance.GameLevel);
             Assert.Null(Open<CNBScoreView>("CNBScoreView"));
+            var levels = view.GetComponentInChildren<PNBDisplayLevelWidget>();
+            Assert.Equal("1 2 3", string.Join(" ", new[] { "_lastLevelText", "_curLevelText", "_nestLevelText" }.Select(f => TestEnv.Get<Text>(levels, f).text)));
+            Assert.True(TestEnv.Get<GameObject>(levels, "_curLevelBossObj").activeSelf);
             var shown = ShownCoins(view);
             var coinBefore = CNBDataMananger.Instance.Coin;
             var vitality = CNBDataMananger.Instance.Vitality;
