@@ -118,7 +118,16 @@ namespace DG.Tweening
                 }
                 if (t.playing)
                 {
-                    t.Update(t.isIndependentUpdate ? unscaledDeltaTime : deltaTime);
+                    // As in DOTween, an exception in a tween's callback is logged and the others go on.
+                    try
+                    {
+                        t.Update(t.isIndependentUpdate ? unscaledDeltaTime : deltaTime);
+                    }
+                    catch (Exception e)
+                    {
+                        t.active = false;
+                        Debug.LogException(e);
+                    }
                 }
             }
             _tweens.RemoveAll(t => !t.active || t.parent != null);

@@ -1,5 +1,5 @@
 // Stand-in for the maker's SDK ads (GiftVideoAds.GiftVideoAdsHelper, GiftInterstitialAds.GiftInterstitialHelper):
-// the rewarded video is always ready and a shown video completes as watched; a shown interstitial
+// the rewarded video is ready (a test may set Ready off) and a shown video completes as watched; a shown interstitial
 // reports request, fill and impression to the assigned loggers and then closes.
 using System;
 
@@ -7,9 +7,14 @@ namespace GiftVideoAds
 {
     public class GiftVideoAdsHelper : Singleton<GiftVideoAdsHelper>
     {
+        /// <summary>
+        /// Whether a video is loaded; it is, unless a test sets it off to play a fill failure.
+        /// </summary>
+        public bool Ready = true;
+
         public bool IsVideoReady()
         {
-            return true;
+            return Ready;
         }
 
         /// <summary>
