@@ -213,6 +213,8 @@ namespace Game.Tests
             template.SetActive(false);
             var pinned = RankRow(root, "Pinned");
             pinned.gameObject.SetActive(false);
+            // The list does no layout: the user's row stays at y 0, below the pinned row's place on screen.
+            pinned.transform.localPosition = new Vector3(0, 100, 0);
             TestEnv.Set(view, "_curUserRankItem", pinned);
             Bound<Text>(view, "_countDownText", root, "CountDown");
             root.SetActive(true);
@@ -241,6 +243,9 @@ namespace Game.Tests
                 Assert.True(Of<Button>(self, "editButton").gameObject.activeSelf);
             }
             Assert.True(pinned.gameObject.activeSelf);
+            pinned.transform.localPosition = new Vector3(0, -100, 0);
+            TestEnv.Run(0.05f);
+            Assert.False(pinned.gameObject.activeSelf);
             Assert.Empty(EngineLoop.Errors);
         }
 
