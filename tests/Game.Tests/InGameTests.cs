@@ -410,6 +410,22 @@ namespace Game.Tests
         }
 
         /// <summary>J5: after a declined continue, the result view shows the round's coins and multiple and pays them once, plain or multiplied after a video, then goes home.</summary>
+        /// <summary>J4: with no video ready and too few diamonds a crash offers no revive: the round ends in GameOver.</summary>
+        [Fact]
+        public void CrashWithoutVideoOrDiamondsEndsTheRound()
+        {
+            StartRound(1);
+            GiftVideoAds.GiftVideoAdsHelper.Instance.Ready = false;
+            CNBDataMananger.Instance.Diamond = CNBDataMananger.Instance.continueDiamondCost - 1;
+            ShootUntil(() => Bricks().Length > 0);
+            Bricks()[0].OnCollisionEnter2D(new Collision2D(CNBGunCarriage.Instance.gameObject));
+            TestEnv.Run(1.9f);
+
+            Assert.Equal(CNBGameStatus.GameOver, _gc.CurGameStatus);
+            Assert.Null(Open<CNBContinueView>("CNBContinueView"));
+            Assert.Empty(EngineLoop.Errors);
+        }
+
         [Theory]
         [InlineData("normalBtn")]
         [InlineData("doubleBtn")]
