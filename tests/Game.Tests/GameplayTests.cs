@@ -18,40 +18,12 @@ namespace Game.Tests
         /// <summary>The start's set-up, the pools and prefabs a round spawns, and the game view as LoadGame adds it.</summary>
         private void Game()
         {
-            TestEnv.Atlases();
-            new GameObject("CNBGameSetUp").AddComponent<CNBGameSetUp>();
-            TestEnv.Run(0.5f);
-
-            new GameObject("TrashMan").AddComponent<TrashMan>();
-            foreach (var type in new[] {1, 2, 3})
-            {
-                var brick = Pool(CNBGameViewConst.PlaneBrick + type, typeof(RectTransform));
-                TestEnv.Child(brick, "BaseImage", typeof(Image));
-                TestEnv.Child(brick, "Number", typeof(Text));
-                brick.AddComponent<CNBPlaneBrick>();
-            }
-            var bullet = Pool(CNBGameViewConst.Bullet, typeof(RectTransform), typeof(Rigidbody2D));
-            TestEnv.Child(bullet, "Image", typeof(Image));
-            bullet.AddComponent<CNBBullet>();
-            Pool(CNBGameViewConst.BrickSplitWhiteEffect, typeof(CNBBrickSplitBlackWhiteEffect));
-            Pool(CNBGameViewConst.BulletHitBrickEffect, typeof(ParticleSystem), typeof(CNBBulletHitBrickEffect));
-            var coin = Pool(CNBGameViewConst.CoinCollection, typeof(RectTransform));
-            TestEnv.Child(coin, "CoinImage", typeof(Image));
-            TestEnv.Child(coin, "CoinValue", typeof(Text));
-            TestEnv.Child(coin, "Star", typeof(ParticleSystem));
-            coin.AddComponent<CNBGameCoinCollection>();
-            var tool = Pool(CNBGameViewConst.GameTool, typeof(Rigidbody2D)).AddComponent<CNBGameTool>();
-            tool.image = TestEnv.Child(tool.gameObject, "image", typeof(Image)).GetComponent<Image>();
-            tool.outside = TestEnv.Child(tool.gameObject, "outside", typeof(Image)).GetComponent<Image>();
-            Pool(PNBWingPlaneBulletLauncher.WingPlaneBullet + 3, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(PNBWingPlaneBulletBase));
+            TestEnv.SetUp();
+            TestEnv.RoundPrefabs();
+            TestEnv.Pool(PNBWingPlaneBulletLauncher.WingPlaneBullet + 3, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(PNBWingPlaneBulletBase));
 
             var tip = EngineLoop.CreatePrefab("Prefabs/View/CNBGameTipView");
             TestEnv.Set(tip.AddComponent<CNBGameTipView>(), "_tip", TestEnv.Child(tip, "Tip", typeof(Text)).GetComponent<Text>());
-            var model = EngineLoop.CreatePrefab("Prefabs/Game/GunCarriageModel/CNBGunCarriageModel" + CNBDataMananger.Instance.CurrentCannonSkinID);
-            TestEnv.Child(model, "Body", typeof(Image));
-            TestEnv.Child(model, "Shield");
-            TestEnv.Child(model, "Fire");
-            model.AddComponent<CNBGunCarriageModel>();
 
             var view = EngineLoop.CreatePrefab("Prefabs/View/CNBGameView");
             var gameView = view.AddComponent<CNBGameView>();
@@ -76,17 +48,6 @@ namespace Game.Tests
             _gc = new GameObject("CNBGameController").AddComponent<CNBGameController>();
             _gc.LoadGame();
             EngineLoop.Tick(0.02f);
-        }
-
-        private static GameObject Pool(string name, params Type[] components)
-        {
-            var prefab = EngineLoop.CreatePrefab("Pool/" + name, name);
-            foreach (var component in components)
-            {
-                prefab.AddComponent(component);
-            }
-            TrashMan.instance.recycleBinCollection.Add(new TrashManRecycleBin {prefab = prefab});
-            return prefab;
         }
 
         private static PNBGameWingPlane Wing(GameObject parent, string name)

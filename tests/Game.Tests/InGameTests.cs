@@ -20,7 +20,6 @@ namespace Game.Tests
     public class InGameTests : GameTest
     {
         private CNBGameController _gc;
-        private TrashMan _pools;
         private GameObject _bullet;
 
         /// <summary>A child named after the field and bound to it, as the prefab holds it.</summary>
@@ -58,17 +57,6 @@ namespace Game.Tests
             return view;
         }
 
-        private GameObject Pool(string name, params Type[] components)
-        {
-            var prefab = EngineLoop.CreatePrefab("Pools/" + name, name);
-            foreach (var c in components)
-            {
-                prefab.AddComponent(c);
-            }
-            _pools.recycleBinCollection.Add(new TrashManRecycleBin { prefab = prefab });
-            return prefab;
-        }
-
         private static void Bottom(Component view)
         {
             Binds(Bind(view, "_bottomObj").AddComponent<PNBResultBottom>(), "_goToMain", "_goToUpgrade", "_goToPlay", "_playDes");
@@ -77,35 +65,14 @@ namespace Game.Tests
         /// <summary>The start scene's set-up, then CNB_Main with the scene's objects, pools and the in-game prefabs.</summary>
         private void LoadMain()
         {
-            TestEnv.Atlases();
-            new GameObject("CNBGameSetUp").AddComponent<CNBGameSetUp>();
-            TestEnv.Run(0.5f);
-
-            _pools = new GameObject("TrashMan").AddComponent<TrashMan>();
-            for (var type = 1; type <= 3; type++)
-            {
-                var brick = Pool("CNBPlaneBrick" + type, typeof(RectTransform));
-                TestEnv.Child(brick, "BaseImage", typeof(Image));
-                TestEnv.Child(brick, "Number", typeof(Text));
-                brick.AddComponent<CNBPlaneBrick>();
-            }
-            Pool("CNBBrickSplitWhiteEffect", typeof(CNBBrickSplitBlackWhiteEffect));
-            Pool("CNBBulletHitBrickEffect", typeof(ParticleSystem), typeof(CNBBulletHitBrickEffect));
-            var coin = Pool("CNBGameCoinCollection", typeof(RectTransform));
-            TestEnv.Child(coin, "CoinImage", typeof(Image), typeof(RectTransform));
-            TestEnv.Child(coin, "CoinValue", typeof(Text));
-            TestEnv.Child(coin, "Star", typeof(ParticleSystem));
-            coin.AddComponent<CNBGameCoinCollection>();
-            var tool = Pool("CNBGameTool", typeof(Rigidbody2D)).AddComponent<CNBGameTool>();
-            tool.image = TestEnv.Child(tool.gameObject, "image", typeof(Image)).GetComponent<Image>();
-            tool.outside = TestEnv.Child(tool.gameObject, "outside", typeof(Image)).GetComponent<Image>();
+            TestEnv.SetUp();
+            TestEnv.RoundPrefabs();
             var coins = new GameObject("CNBGameCoinCollectionLauncher");
             TestEnv.Child(coins, "icon");
             coins.AddComponent<CNBGameCoinCollectionLauncher>();
             TestEnv.Set(new GameObject("CNBEffectLauncher").AddComponent<CNBEffectLauncher>(), "planeBoomSingle", new GameObject("PlaneBoom", typeof(ParticleSystem)));
             new GameObject("CNBGameBGAnimation").AddComponent<CNBGameBGAnimation>();
             _bullet = new GameObject("CNBBullet", typeof(RectTransform), typeof(CNBBullet));
-            TestEnv.Child(Pool("CNBBullet", typeof(RectTransform), typeof(Rigidbody2D)), "Image", typeof(Image)).transform.parent.gameObject.AddComponent<CNBBullet>();
             EngineLoop.CreatePrefab("Prefabs/View/PNBFingerUpSlowView").AddComponent<PNBFingerUpSlowView>().gameObject.AddComponent<Image>();
 
             var gameView = View<CNBGameView>("CNBGameView", "background", "frontBG");
@@ -113,16 +80,11 @@ namespace Game.Tests
             carriage.GetComponent<CNBGunCarriageMoveController>().GameObjectType = CNBGameObjectType.GunCarriage;
             TestEnv.Set(carriage.AddComponent<CNBGunCarriage>(), "_wingPlaneContainer", TestEnv.Child(carriage, "WingPlanes"));
             var status = Binds(TestEnv.Child(gameView.gameObject, "DoubleStatus").AddComponent<CNBDoubleStatuView>(), "statusContent", "statuPlane");
-            var pause = EngineLoop.CreatePrefab("Pools/CNBGamePauseWidget");
+            var pause = EngineLoop.CreatePrefab("Prefabs/CNBGamePauseWidget");
             TestEnv.Child(pause, "PauseBg", typeof(Button));
             pause.AddComponent<CNBInOutAnim>();
             pause.AddComponent<CNBGamePauseWidget>();
             TestEnv.Set(status, "pauseWidgetPre", pause);
-            var model = EngineLoop.CreatePrefab("Prefabs/Game/GunCarriageModel/CNBGunCarriageModel" + CNBDataMananger.Instance.CurrentCannonSkinID);
-            TestEnv.Child(model, "Body", typeof(Image));
-            TestEnv.Child(model, "Shield");
-            TestEnv.Child(model, "Fire");
-            model.AddComponent<CNBGunCarriageModel>();
 
             var package = EngineLoop.CreatePrefab("Prefabs/View/CNBUserPackageView").AddComponent<CNBUserPackage>();
             Bind(Binds(TestEnv.Child(package.gameObject, "CNBCoinView", typeof(CNBInOutAnim)).AddComponent<CNBCoinView>(), "coinNum", "addImg", "Icon"), "coinUI", typeof(Button), typeof(Image));

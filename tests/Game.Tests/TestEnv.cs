@@ -69,6 +69,57 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>The start's set-up steps (CNBGameSetUp with the atlases), run to their end.</summary>
+        public static void SetUp()
+        {
+            Atlases();
+            new GameObject("CNBGameSetUp").AddComponent<EvveRix.CNBGameSetUp>();
+            Run(0.5f);
+        }
+
+        /// <summary>A TrashMan pool whose prefab carries the given components, named as the code spawns it.</summary>
+        public static GameObject Pool(string name, params Type[] components)
+        {
+            var prefab = EngineLoop.CreatePrefab("Pools/" + name, name);
+            foreach (var component in components)
+            {
+                prefab.AddComponent(component);
+            }
+            TrashMan.instance.recycleBinCollection.Add(new TrashManRecycleBin { prefab = prefab });
+            return prefab;
+        }
+
+        /// <summary>What a round spawns or loads: the pools of bricks (types 1-3), bullets, effects, coins and tools, and the plane model.</summary>
+        public static void RoundPrefabs()
+        {
+            new GameObject("TrashMan").AddComponent<TrashMan>();
+            for (var type = 1; type <= 3; type++)
+            {
+                var brick = Pool("CNBPlaneBrick" + type);
+                Child(brick, "BaseImage", typeof(UnityEngine.UI.Image));
+                Child(brick, "Number", typeof(UnityEngine.UI.Text));
+                brick.AddComponent<CNBGame.CNBPlaneBrick>();
+            }
+            var bullet = Pool("CNBBullet", typeof(Rigidbody2D));
+            Child(bullet, "Image", typeof(UnityEngine.UI.Image));
+            bullet.AddComponent<CNBGame.CNBBullet>();
+            Pool("CNBBrickSplitWhiteEffect", typeof(CNBGame.CNBBrickSplitBlackWhiteEffect));
+            Pool("CNBBulletHitBrickEffect", typeof(ParticleSystem), typeof(CNBGame.CNBBulletHitBrickEffect));
+            var coin = Pool("CNBGameCoinCollection");
+            Child(coin, "CoinImage", typeof(UnityEngine.UI.Image));
+            Child(coin, "CoinValue", typeof(UnityEngine.UI.Text));
+            Child(coin, "Star", typeof(ParticleSystem));
+            coin.AddComponent<CNBGame.CNBGameCoinCollection>();
+            var tool = Pool("CNBGameTool", typeof(Rigidbody2D)).AddComponent<CNBGame.CNBGameTool>();
+            tool.image = Child(tool.gameObject, "image", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>();
+            tool.outside = Child(tool.gameObject, "outside", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>();
+            var model = EngineLoop.CreatePrefab("Prefabs/Game/GunCarriageModel/CNBGunCarriageModel" + CNBData.CNBDataMananger.Instance.CurrentCannonSkinID);
+            Child(model, "Body", typeof(UnityEngine.UI.Image));
+            Child(model, "Shield");
+            Child(model, "Fire");
+            model.AddComponent<CNBGameGunCarriage.CNBGunCarriageModel>();
+        }
+
         /// <summary>Sets a private or serialized field, as a prefab's saved values would (a static one when the target is a Type).</summary>
         public static void Set(object target, string field, object value)
         {
