@@ -124,12 +124,11 @@ namespace CNBData
         }
 
         /// <summary>
-        /// Stored and read as double; the default is the int 0, so the generic GetValue is called
-        /// with int.
+        /// Stored and read as double.
         /// </summary>
         public double BestScore
         {
-            get { return GetValue(UNITY_CNB_BEST_SCORE, 0); }
+            get { return GetValue(UNITY_CNB_BEST_SCORE, 0d); }
             set
             {
                 SaveValue(UNITY_CNB_BEST_SCORE, value);

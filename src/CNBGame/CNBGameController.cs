@@ -369,9 +369,7 @@ namespace CNBGame
             _curLevelUpTimes += 1;
 	        
             EventLogger.Instance.LogEvent("play_game", "action", "finish");
-            // CurrentGameLevel - 1 is logged as the finished level, so the level number is
-            // expected to have moved on before this point.
-            EventLogger.Instance.OnFinishGameLevel("cnb_level_" + (CurrentGameLevel - 1));
+            EventLogger.Instance.OnFinishGameLevel("cnb_level_" + CurrentGameLevel);
             EventLogger.Instance.SetUserLevel(CNBGameData.Instance.GameLevel);	
             EventLogger.Instance.calEvent("score", "level", CurrentGameLevel.ToString(), (int) CurScore, null);
             

@@ -16,9 +16,6 @@ namespace CNBGameGunCarriage
     /// </summary>
     public class CNBGunCarriageModel : MonoBehaviour
     {
-        [HideInInspector] public bool IsInvincible;
-        [HideInInspector] public bool IsFiring;
-
         private Dictionary<string, GameObject> _allObjects;
         private Image _bodyImg;
         private GameObject _shield;
@@ -48,13 +45,11 @@ namespace CNBGameGunCarriage
 
         private IEnumerator InvincibleInTime(Action onEnd)
         {
-            IsInvincible = true;
             ShowShield(true);
             var blink = _bodyImg.DOFade(0.3f, 0.2f).SetLoops(-1, LoopType.Yoyo);
             yield return new WaitForSeconds(CNBGameDataSetting.AfterGameRevivalGunCarriageInvincibleTime);
             blink.Kill();
             ShowShield(false);
-            IsInvincible = false;
             if (onEnd != null)
             {
                 onEnd();
@@ -83,7 +78,6 @@ namespace CNBGameGunCarriage
         /// </summary>
         public void StartFire(bool loop)
         {
-            IsFiring = true;
             _fire.SetActive(true);
             if (!loop)
             {
@@ -93,7 +87,6 @@ namespace CNBGameGunCarriage
 
         public void StopFire()
         {
-            IsFiring = false;
             _fire.SetActive(false);
         }
     }

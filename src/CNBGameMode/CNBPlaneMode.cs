@@ -140,9 +140,9 @@ namespace CNBGameMode
             // The spawn sits above the top edge at half the screen height. With height 1920 and
             // size 2, y = (1920 + 120) / 2 = 1020, which is 60 above an edge at 960.
             float yp = (screenSize.y + baseInfo.BrickSize * 60) / 2f;//初始化发射砖块的位置在屏幕可视范围上边缘的上方
-            // x ranges from 0 up to half of (width minus the converted size minus 25). Width 1080
-            // with a converted size of 200 gives at most 427.5.
-            float xp = (screenSize.x - brickSizeConvert - 25) / 2f * (Random.Range(0f, 1f));
+            // x ranges either side of the centre by up to half of (width minus the converted size
+            // minus 25). Width 1080 with a converted size of 200 gives at most 427.5.
+            float xp = (screenSize.x - brickSizeConvert - 25) / 2f * (Random.Range(-1f, 1f));
             Vector2 initialPostion = new Vector2(xp, yp);
 
             #endregion position

@@ -193,9 +193,13 @@ namespace FennoTro
 
                 }
             });
-            // This path does not set HasOpenView.
             vipContinueBtn.onClick.AddListener(() =>
             {
+                if (HasOpenView)
+                {
+                    return;
+                }
+                HasOpenView = true;
                 this.Close();
                 MonoSingleton<CNBGameController>.Instance.GameContinue();
             });

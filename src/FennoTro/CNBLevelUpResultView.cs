@@ -243,7 +243,7 @@ namespace FennoTro
         private void AdjustMultipleShow()
         {
             var _multiple =
-                CNBGame.CNBGameDataSetting.GetGameResultRewardMultipleByPercent(false);
+                CNBGame.CNBGameDataSetting.GetGameResultRewardMultipleByPercent(true);
             // The displayed base amount comes from the run's coins adjusted against the reward
             // multiple. Both buttons pay out from these displayed values.
             _showOriginCoinNum = Singleton<CNBData.CNBMultipleShowManager>.Instance

@@ -45,6 +45,14 @@ namespace FennoTro
 
             windowNormal = GameObject.Find("Window(Normal)").transform;
             window5 = GameObject.Find("Window(5)").transform;
+            foreach (var dailyTasksWidget in GetComponentsInChildren<CNBDailyTasksWidget>(true))
+            {
+                dailyTasksWidget.Init();
+            }
+            foreach (var dailyRewardWidget in GetComponentsInChildren<DALTALINDailyRewardWidget>(true))
+            {
+                dailyRewardWidget.Init();
+            }
 
             // The home pop-ups open one after another, each once the one before closes: the
             // upgrade guide while it is unseen and an upgrade is affordable, the offline bonus

@@ -107,7 +107,7 @@ namespace PNBRank
                         // After the event ends, the next event is fetched and the countdown
                         // restarts with its full length. A null result leaves the countdown
                         // stopped.
-                        CountDownUtil.StartCountDown(success.deadline_timestamp - success.start_timestamp);
+                        CountDownUtil.StartCountDown((success.deadline_timestamp - success.start_timestamp) / 1000);
                         NotificationCenter.DefaultCenter.PostNotification(this, "OnRankCountDownFinish");
                     });
                 };

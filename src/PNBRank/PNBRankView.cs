@@ -106,7 +106,7 @@ namespace PNBRank
         {
             var timeSpan = TimeSpan.FromSeconds(remainTime);
             // The two largest non-zero units are shown, e.g. 90061 s gives "1d 1h". Under a
-            // minute, the text is left unchanged.
+            // minute, only the seconds are shown, e.g. "45s".
             if (timeSpan.Days > 0)
             {
                 _countDownText.text = string.Format("{0}d {1}h", timeSpan.Days, timeSpan.Hours);
@@ -116,6 +116,9 @@ namespace PNBRank
             } else if (timeSpan.Minutes > 0)
             {
                 _countDownText.text = string.Format("{0}m {1}s", timeSpan.Minutes, timeSpan.Seconds);
+            } else
+            {
+                _countDownText.text = string.Format("{0}s", timeSpan.Seconds);
             }
         }
 

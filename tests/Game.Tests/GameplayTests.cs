@@ -121,6 +121,7 @@ namespace Game.Tests
             }
             Assert.Equal(CNBGameStatus.UpGrade, _gc.CurGameStatus);
             Assert.Equal(2, CNBGameData.Instance.GameLevel);
+            Assert.Contains("[EventLogger] finish_level level=cnb_level_1", EventLogger.Instance.LoggedEvents);
             Assert.Equal(1f, _gc.CurUpGradeProcess, 3);
             Assert.True(_gc.CurCoin > 0);
 

@@ -17,11 +17,17 @@ namespace Game.Tests
     {
         private const string HomeName = "HomeView/PNBHomeView";
 
-        /// <summary>J19: with enough vitality the start button starts a round behind the transition, charging 5 vitality, and swaps the home view for the score view.</summary>
+        /// <summary>J19: the daily tasks and daily reward entry buttons open their screens; with enough vitality the start button starts a round behind the transition, charging 5 vitality, and swaps the home view for the score view.</summary>
         [Fact]
         public void EnterGameStartsARound()
         {
             var home = Boot();
+            home.GetComponentInChildren<CNBDailyTasksWidget>().transform.Find("EnterBtn").GetComponent<Button>().onClick.Invoke();
+            home.GetComponentInChildren<DALTALINDailyRewardWidget>().transform.Find("EnterBtn").GetComponent<Button>().onClick.Invoke();
+            TestEnv.Run(0.5f);
+            Assert.NotNull(WindowManager.GetView("DailyTasks/CNBDailyTasksView"));
+            Assert.NotNull(WindowManager.GetView("DailyReward/DALTALINDailyRewardView"));
+
             Press(home, "_EnterGameBtn");
             TestEnv.Run(0.5f);
 
@@ -322,6 +328,8 @@ namespace Game.Tests
             Node(holder, "Tip", typeof(Text));
             holder.AddComponent<CNBHomeEnterGameHolder>();
             Node(root, "GunCarriageHolder").AddComponent<CNBGunCarriageHolder>();
+            Node(Node(root, "DailyTasks"), "EnterBtn", typeof(Button)).transform.parent.gameObject.AddComponent<CNBDailyTasksWidget>();
+            Node(Node(root, "DailyReward"), "EnterBtn", typeof(Button)).transform.parent.gameObject.AddComponent<DALTALINDailyRewardWidget>();
 
             var row = EngineLoop.CreatePrefab("Prefabs/View/HomeView/CNBMainBottomUpgradeItem");
             var container = Node(row, "ItemContainer");

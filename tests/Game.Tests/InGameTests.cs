@@ -6,6 +6,7 @@ using CNBAnimation;
 using CNBData;
 using CNBGame;
 using CNBGameGunCarriage;
+using CNBGameModel;
 using CNBWindow;
 using EvveRix;
 using FennoTro;
@@ -284,11 +285,12 @@ namespace Game.Tests
             Assert.True(Application.QuitRequested);
         }
 
-        /// <summary>J4: after a crash the continue view revives by diamonds (costing continueDiamondCost) or by video; the plane is invincible until its shield ends, and the round is Gaming again.</summary>
+        /// <summary>J4: after a crash the continue view revives by diamonds (costing continueDiamondCost), by video or by the VIP continue (whose countdown then runs out while the view closes); the plane is invincible until its shield ends, and the round is Gaming again.</summary>
         [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void ContinueRevivesByDiamondsOrVideo(bool byVideo)
+        [InlineData("diamondBtn")]
+        [InlineData("videoBtn")]
+        [InlineData("vipContinueBtn")]
+        public void ContinueRevivesByDiamondsOrVideo(string button)
         {
             StartRound(1);
             var cost = CNBDataMananger.Instance.continueDiamondCost;
@@ -300,18 +302,19 @@ namespace Game.Tests
             TestEnv.Run(0.3f);
             Assert.Equal(Vector3.one, diamonds.localScale);
 
-            Btn(view, byVideo ? "videoBtn" : "diamondBtn").onClick.Invoke();
+            if (button == "vipContinueBtn")
+            {
+                TestEnv.Run(4.2f);
+            }
+            Btn(view, button).onClick.Invoke();
             TestEnv.Run(0.5f);
 
-            Assert.Equal(byVideo ? cost + 2 : 2, CNBDataMananger.Instance.Diamond);
+            Assert.Equal(button == "diamondBtn" ? 2 : cost + 2, CNBDataMananger.Instance.Diamond);
             Assert.Equal(CNBGameStatus.Gaming, _gc.CurGameStatus);
             Assert.Null(Open<CNBContinueView>("CNBContinueView"));
-            var model = CNBGunCarriage.Instance.GetComponentInChildren<CNBGunCarriageModel>();
-            Assert.True(model.IsInvincible);
             Assert.Equal(CNBGameController.CNBGunCarriageInvincibleLayer, CNBGunCarriage.Instance.gameObject.layer);
             TestEnv.Run(4f);
             Assert.Equal(Vector3.zero, diamonds.localScale);
-            Assert.False(model.IsInvincible);
             Assert.Equal(CNBGameController.CNBGunCarriageLayer, CNBGunCarriage.Instance.gameObject.layer);
             Assert.Empty(EngineLoop.Errors);
         }
@@ -342,13 +345,13 @@ namespace Game.Tests
             Assert.NotNull(Open<CNBResultView>("CNBGameResultView"));
         }
 
-        /// <summary>The shown base coins (the round's coins adjusted to the shown multiple, x2 by the remote config) and the multiplied amount.</summary>
-        private int[] ShownCoins(Component view)
+        /// <summary>The shown base coins (the round's coins adjusted to the shown multiple, x2 by the remote config), one of the expected, and the multiplied amount.</summary>
+        private int[] ShownCoins(Component view, params int[] expected)
         {
             TestEnv.Run(1.1f);
             Assert.True(Btn(view, "normalBtn").interactable && Btn(view, "doubleBtn").interactable);
             var shown = int.Parse(TestEnv.Get<Text>(view, "baseCoins").text, NumberStyles.AllowThousands);
-            Assert.Contains(shown, new[] { _gc.CurCoin, (_gc.CurCoin * 3 + 1) / 2 });
+            Assert.Contains(shown, expected);
             Assert.Equal("x2", TestEnv.Get<Text>(view, "multiple").text);
             Assert.Equal(CNBDataMananger.NumberFormat(shown * 2), TestEnv.Get<Text>(view, "multipleCoins").text);
             return new[] { shown, shown * 2 };
@@ -371,7 +374,6 @@ namespace Game.Tests
             Assert.Null(Open<CNBScoreView>("CNBScoreView"));
         }
 
-        /// <summary>J5: after a declined continue, the result view shows the round's coins and multiple and pays them once, plain or multiplied after a video, then goes home.</summary>
         /// <summary>J4: with no video ready and too few diamonds a crash offers no revive: the round ends in GameOver.</summary>
         [Fact]
         public void CrashWithoutVideoOrDiamondsEndsTheRound()
@@ -388,6 +390,7 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Errors);
         }
 
+        /// <summary>J5: after a declined continue, the result view shows the round's coins and multiple and pays them once, plain or multiplied after a video, then goes home.</summary>
         [Theory]
         [InlineData("normalBtn")]
         [InlineData("doubleBtn")]
@@ -399,7 +402,8 @@ namespace Game.Tests
             TestEnv.Run(1.2f);
             var view = Open<CNBResultView>("CNBGameResultView");
             Assert.Equal(CNBDataMananger.DoubleNumberFormat(_gc.CurScore), TestEnv.Get<Text>(view, "curScore").text);
-            var shown = ShownCoins(view);
+            // The game-over video multiple is drawn from 2 or 3.
+            var shown = ShownCoins(view, _gc.CurCoin, (_gc.CurCoin * 3 + 1) / 2);
 
             PayOnceAndGoHome(view, button, shown[button == "normalBtn" ? 0 : 1]);
             Assert.Null(Open<CNBResultView>("CNBGameResultView"));
@@ -413,6 +417,8 @@ namespace Game.Tests
         public void LevelUpViewPaysOnceOrContinuesToNextLevel(string button)
         {
             StartRound(1);
+            // The level-up video multiple, set apart from the game-over draw (2 or 3).
+            TestEnv.Get<CNBGameResultRewardMultipleTypeModel>(typeof(CNBGameDataSetting), "MeetRequirementsGameResultRewardMultipleType").LevelUpVideoMultiple = 4;
             ShootUntil(() => Open<CNBLevelUpResultView>("CNBLevelUpResultView") != null);
             var view = Open<CNBLevelUpResultView>("CNBLevelUpResultView");
             Assert.Equal(2, CNBGameData.Instance.GameLevel);
@@ -420,7 +426,7 @@ namespace Game.Tests
             var levels = view.GetComponentInChildren<PNBDisplayLevelWidget>();
             Assert.Equal("1 2 3", string.Join(" ", new[] { "_lastLevelText", "_curLevelText", "_nestLevelText" }.Select(f => TestEnv.Get<Text>(levels, f).text)));
             Assert.True(TestEnv.Get<GameObject>(levels, "_curLevelBossObj").activeSelf);
-            var shown = ShownCoins(view);
+            var shown = ShownCoins(view, _gc.CurCoin * 2);
             var coinBefore = CNBDataMananger.Instance.Coin;
             var vitality = CNBDataMananger.Instance.Vitality;
 

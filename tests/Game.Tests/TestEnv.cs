@@ -121,7 +121,12 @@ namespace Game.Tests
         }
 
         /// <summary>Sets a private or serialized field, as a prefab's saved values would (a static one when the target is a Type).</summary>
-        public static void Set(object target, string field, object value)
+        public static void Set(object target, string field, object value) => Field(target, field).SetValue(target is Type ? null : target, value);
+
+        /// <summary>Reads a private field (a static one when the target is a Type).</summary>
+        public static T Get<T>(object target, string field) => (T)Field(target, field).GetValue(target is Type ? null : target);
+
+        private static FieldInfo Field(object target, string field)
         {
             var flags = BindingFlags.Public | BindingFlags.NonPublic | (target is Type ? BindingFlags.Static : BindingFlags.Instance);
             for (var t = target as Type ?? target.GetType(); t != null; t = t.BaseType)
@@ -129,23 +134,7 @@ namespace Game.Tests
                 var f = t.GetField(field, flags);
                 if (f != null)
                 {
-                    f.SetValue(target is Type ? null : target, value);
-                    return;
-                }
-            }
-
-            throw new ArgumentException(field);
-        }
-
-        /// <summary>Reads a private field.</summary>
-        public static T Get<T>(object target, string field)
-        {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f != null)
-                {
-                    return (T)f.GetValue(target);
+                    return f;
                 }
             }
 
