@@ -26,16 +26,16 @@ public class CSVLoader
                 continue;
             }
 
-            var fields = SplitLine(line);
+            var fields = line.Split(',');
             if (headers == null)
             {
-                headers = fields;
+                headers = new List<string>(fields);
                 table.headers.AddRange(headers);
                 continue;
             }
 
             var record = new CSVRecord();
-            for (int i = 0; i < headers.Count && i < fields.Count; i++)
+            for (int i = 0; i < headers.Count && i < fields.Length; i++)
             {
                 record.fields[headers[i]] = fields[i];
             }
@@ -44,52 +44,6 @@ public class CSVLoader
         }
 
         return table;
-    }
-
-    /// <summary>
-    /// Splits on commas; a field in double quotes may hold commas, and "" stands for one quote.
-    /// </summary>
-    private static List<string> SplitLine(string line)
-    {
-        var fields = new List<string>();
-        var current = new System.Text.StringBuilder();
-        bool quoted = false;
-        for (int i = 0; i < line.Length; i++)
-        {
-            char c = line[i];
-            if (quoted)
-            {
-                if (c == '"' && i + 1 < line.Length && line[i + 1] == '"')
-                {
-                    current.Append('"');
-                    i++;
-                }
-                else if (c == '"')
-                {
-                    quoted = false;
-                }
-                else
-                {
-                    current.Append(c);
-                }
-            }
-            else if (c == '"')
-            {
-                quoted = true;
-            }
-            else if (c == ',')
-            {
-                fields.Add(current.ToString());
-                current.Clear();
-            }
-            else
-            {
-                current.Append(c);
-            }
-        }
-
-        fields.Add(current.ToString());
-        return fields;
     }
 }
 

@@ -1,6 +1,6 @@
 // Stands in for the FingerGestures input library: each detector sends its message to its target.
 // Input comes from the test or host (a device): call Raise on one detector, or the static
-// FingerGestures.FingerDown/FingerUp/Drag to reach every enabled detector, as a real touch does.
+// FingerGestures.FingerDown/FingerUp to reach every enabled detector, as a real touch does.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -37,11 +37,6 @@ public static class FingerGestures
     public static void FingerUp(Vector2 position)
     {
         RaiseAll<FingerUpDetector>(d => d.Raise(position));
-    }
-
-    public static void Drag(Vector2 position)
-    {
-        RaiseAll<DragRecognizer>(d => d.Raise(position));
     }
 
     private static void RaiseAll<T>(Action<T> raise) where T : GestureDetector

@@ -1,6 +1,5 @@
 // Stands in for the Spine runtime's UI skeleton component and its data asset: it holds the asset
-// and the animation set on each track as data; nothing is drawn.
-using System.Collections.Generic;
+// and hands back each animation set as data; nothing is drawn.
 using UnityEngine;
 
 namespace Spine.Unity
@@ -21,7 +20,7 @@ namespace Spine.Unity
         }
 
         /// <summary>
-        /// Builds the skeleton from skeletonDataAsset; overwrite rebuilds it, clearing the tracks.
+        /// Builds the skeleton from skeletonDataAsset; overwrite rebuilds it.
         /// Without an asset there is no skeleton and no AnimationState.
         /// </summary>
         public void Initialize(bool overwrite)
@@ -46,19 +45,9 @@ namespace Spine
 
     public class AnimationState
     {
-        private readonly Dictionary<int, TrackEntry> _tracks = new Dictionary<int, TrackEntry>();
-
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            var entry = new TrackEntry { TrackIndex = trackIndex, AnimationName = animationName, Loop = loop };
-            _tracks[trackIndex] = entry;
-            return entry;
-        }
-
-        public TrackEntry GetCurrent(int trackIndex)
-        {
-            TrackEntry entry;
-            return _tracks.TryGetValue(trackIndex, out entry) ? entry : null;
+            return new TrackEntry { TrackIndex = trackIndex, AnimationName = animationName, Loop = loop };
         }
     }
 }

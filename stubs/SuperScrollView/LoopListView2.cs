@@ -18,7 +18,6 @@ namespace SuperScrollView
 
         public int ItemTotalCount { get; private set; }
         public int MovedToItemIndex { get; private set; } = -1;
-        public float MovedToOffset { get; private set; }
 
         public void InitListView(int itemTotalCount, Func<LoopListView2, int, LoopListViewItem2> onGetItemByIndex)
         {
@@ -104,11 +103,10 @@ namespace SuperScrollView
             return itemIndex >= 0 && itemIndex < _shownItems.Count ? _shownItems[itemIndex] : null;
         }
 
-        /// <summary>No viewport to scroll: the index and offset are recorded.</summary>
+        /// <summary>No viewport to scroll: the index is recorded.</summary>
         public void MovePanelToItemIndex(int itemIndex, float offset)
         {
             MovedToItemIndex = itemIndex;
-            MovedToOffset = offset;
         }
     }
 

@@ -1,4 +1,4 @@
-// Stands in for the haptic feedback plugin (a device): it counts the impacts asked for.
+// Stands in for the haptic feedback plugin (a device): an impact does nothing here.
 namespace TapticPlugin
 {
     public enum ImpactFeedback
@@ -10,13 +10,8 @@ namespace TapticPlugin
 
     public static class TapticManager
     {
-        public static int ImpactCount;
-        public static ImpactFeedback LastImpact;
-
         public static void Impact(ImpactFeedback feedback)
         {
-            ImpactCount++;
-            LastImpact = feedback;
         }
     }
 }

@@ -5,7 +5,5 @@ namespace UnityEngine
     {
         public Vector3 position;
         public Color32 color;
-
-        public static UIVertex simpleVert = new UIVertex { position = Vector3.zero, color = new Color32(255, 255, 255, 255) };
     }
 }

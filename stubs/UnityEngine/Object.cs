@@ -52,7 +52,6 @@ namespace UnityEngine
         /// <summary>Takes effect at the end of the frame, as in the engine.</summary>
         public static void Destroy(Object obj) => EngineLoop.QueueDestroy(obj, 0);
         public static void Destroy(Object obj, float t) => EngineLoop.QueueDestroy(obj, t);
-        public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target) { }
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
@@ -95,7 +94,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool CompareTag(string t) => tag == t;
         public bool activeSelf => activeSelfValue;
 
         public bool activeInHierarchy
@@ -170,16 +168,6 @@ namespace UnityEngine
             foreach (Transform child in go.transform) Collect(child.gameObject, includeInactive, result);
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (var t = _transform; t != null; t = t.parent)
-            {
-                var c = t.gameObject.GetComponent<T>();
-                if (c != null && !(c is Object o && o.destroyed)) return c;
-            }
-            return default;
-        }
-
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
@@ -221,7 +209,6 @@ namespace UnityEngine
         }
 
         public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
-        public bool CompareTag(string t) => _gameObject.CompareTag(t);
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => _gameObject.GetComponent(type);
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
@@ -229,7 +216,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) => _gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => _gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
         public void SendMessage(string methodName) => _gameObject.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => _gameObject.SendMessage(methodName, value);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => _gameObject.SendMessage(methodName, value, options);
@@ -269,11 +255,8 @@ namespace UnityEngine
         public void StopAllCoroutines() => EngineLoop.StopAllCoroutines(this);
 
         public void Invoke(string methodName, float time) => EngineLoop.AddInvoke(this, methodName, time, -1);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineLoop.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => EngineLoop.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => EngineLoop.CancelInvoke(this, methodName);
         public bool IsInvoking(string methodName) => EngineLoop.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

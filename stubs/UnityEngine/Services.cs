@@ -15,8 +15,6 @@ namespace UnityEngine
         /// <summary>Whether this is a development build; the host or a test may set it.</summary>
         public static bool isDebugBuild { get; set; }
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogFormat(string format, params object[] args) => Console.WriteLine(format, args);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogException(Exception e) => EngineLoop.LogException(e);
     }
@@ -48,14 +46,9 @@ namespace UnityEngine
         private static string Get(string key, char type) =>
             Values.TryGetValue(key, out var v) && v[0] == type ? v.Substring(2) : null;
 
-        public static void SetInt(string key, int value) => Set(key, "i:" + value);
-        public static void SetFloat(string key, float value) => Set(key, "f:" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, "s:" + value);
-        public static int GetInt(string key, int defaultValue = 0) { var v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v); }
-        public static float GetFloat(string key, float defaultValue = 0f) { var v = Get(key, 'f'); return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture); }
         public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
 
         public static void DeleteAll()
         {
@@ -161,7 +154,6 @@ namespace UnityEngine
         public static string productName = "PlaneBrick";
         public static string version = "1.0.0";
         public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
         public static int targetFrameRate { get; set; } = 60;
         /// <summary>The last URL asked to open (nothing is opened here).</summary>
         public static string LastOpenedURL;
@@ -227,7 +219,6 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
     }
 
     public class ParticleSystem : Component
@@ -290,15 +281,9 @@ namespace UnityEngine
         public Vector2 velocity;
         public float drag;
         public float gravityScale = 1f;
-        public float angularVelocity;
-        public bool isKinematic;
-        public bool simulated = true;
     }
 
-    public class Collider2D : Behaviour
-    {
-        public bool isTrigger;
-    }
+    public class Collider2D : Behaviour { }
 
     public class BoxCollider2D : Collider2D
     {

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Transform and RectTransform: the values they hold, parenting,
-// Find, GetChild and sibling order. Every GameObject here carries a RectTransform (no layout runs:
+// Find and GetChild. Every GameObject here carries a RectTransform (no layout runs:
 // anchoredPosition is the local position's x and y).
 using System.Collections;
 using System.Collections.Generic;
@@ -55,9 +55,9 @@ namespace UnityEngine
         public Vector3 up => rotation * Vector3.up;
         public Vector3 forward => rotation * Vector3.forward;
 
-        public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
+        private Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
 
-        public Vector3 InverseTransformPoint(Vector3 p)
+        private Vector3 InverseTransformPoint(Vector3 p)
         {
             var s = lossyScale;
             var v = Quaternion.Inverse(rotation) * (p - position);
@@ -109,23 +109,6 @@ namespace UnityEngine
             return false;
         }
 
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent.children.IndexOf(this);
-
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent == null) return;
-            _parent.children.Remove(this);
-            _parent.children.Insert(Mathf.Clamp(index, 0, _parent.children.Count), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
-        public void DetachChildren()
-        {
-            foreach (var c in children.ToArray()) c.SetParent(null);
-        }
-
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp) =>
@@ -172,10 +155,5 @@ namespace UnityEngine
         }
 
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size) =>
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-
-        public enum Axis { Horizontal, Vertical }
     }
 }

@@ -6,6 +6,7 @@ using CNBUtil;
 using EvveRix;
 using FennoTro;
 using GiftClient;
+using GiftUnityNetwork;
 using PNBRank;
 using PNBViewMap;
 using SuperScrollView;
@@ -191,7 +192,7 @@ namespace Game.Tests
             MonoSingleton<PNBRankManager>.Instance.UpdateUserScore(score, null, null);
         }
 
-        /// <summary>J15: the leaderboard lists the fetched board (medals for the top three), draws the user's row in the self style and pins it when the user ranks 8th or worse.</summary>
+        /// <summary>J15: the leaderboard lists the fetched board (medals for the top three), draws the user's row in the self style and pins it when the user ranks 8th or worse; a rename from the self row masks a listed word.</summary>
         [Fact]
         public void RankViewListsBoardAndMarksUserRow()
         {
@@ -246,6 +247,16 @@ namespace Game.Tests
             pinned.transform.localPosition = new Vector3(0, -100, 0);
             TestEnv.Run(0.05f);
             Assert.False(pinned.gameObject.activeSelf);
+
+            Of<Button>(rows[9], "editButton").onClick.Invoke();
+            var input = Of<InputField>(rows[9], "newNameInput");
+            input.text = " Mr BadWord ";
+            input.onEndEdit.Invoke(input.text);
+            TestEnv.Run(0.05f);
+            Assert.Equal("Mr *******", Of<Text>(rows[9], "userName").text);
+            LeaderBoardAPIOutput board = null;
+            MonoSingleton<PNBRankManager>.Instance.FetchLeaderBoardInfo(b => board = b, null);
+            Assert.Equal("Mr *******", board.top_list[9].user_name);
             Assert.Empty(EngineLoop.Errors);
         }
 
