@@ -18,7 +18,6 @@ public class CSVLoader
         }
 
         var lines = asset.text.Replace("\r", "").Split('\n');
-        List<string> headers = null;
         foreach (var line in lines)
         {
             if (line.Trim().Length == 0)
@@ -27,17 +26,16 @@ public class CSVLoader
             }
 
             var fields = line.Split(',');
-            if (headers == null)
+            if (table.headers.Count == 0)
             {
-                headers = new List<string>(fields);
-                table.headers.AddRange(headers);
+                table.headers.AddRange(fields);
                 continue;
             }
 
             var record = new CSVRecord();
-            for (int i = 0; i < headers.Count && i < fields.Length; i++)
+            for (int i = 0; i < table.headers.Count && i < fields.Length; i++)
             {
-                record.fields[headers[i]] = fields[i];
+                record.fields[table.headers[i]] = fields[i];
             }
 
             table.records.Add(record);

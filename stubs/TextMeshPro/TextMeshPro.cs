@@ -6,19 +6,8 @@ namespace TMPro
 {
     public class TextMeshProUGUI : MaskableGraphic
     {
-        private string _text = "";
-        private Material _fontMaterial;
+        public string text { get; set; } = "";
 
-        public string text
-        {
-            get { return _text; }
-            set { _text = value; }
-        }
-
-        public Material fontMaterial
-        {
-            get { return _fontMaterial; }
-            set { _fontMaterial = value; }
-        }
+        public Material fontMaterial { get; set; }
     }
 }

@@ -8,20 +8,9 @@ namespace UnityEngine.UI
 {
     public abstract class Graphic : UIBehaviour
     {
-        private Color _color = Color.white;
-        private Material _material;
+        public virtual Color color { get; set; } = Color.white;
 
-        public virtual Color color
-        {
-            get { return _color; }
-            set { _color = value; }
-        }
-
-        public virtual Material material
-        {
-            get { return _material; }
-            set { _material = value; }
-        }
+        public virtual Material material { get; set; }
 
         public RectTransform rectTransform
         {
@@ -35,39 +24,18 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic
     {
-        private string _text = "";
-        private int _fontSize = 14;
-        private int _resizeTextMaxSize = 40;
+        public virtual string text { get; set; } = "";
 
-        public virtual string text
-        {
-            get { return _text; }
-            set { _text = value; }
-        }
+        public int fontSize { get; set; } = 14;
 
-        public int fontSize
-        {
-            get { return _fontSize; }
-            set { _fontSize = value; }
-        }
-
-        public int resizeTextMaxSize
-        {
-            get { return _resizeTextMaxSize; }
-            set { _resizeTextMaxSize = value; }
-        }
+        public int resizeTextMaxSize { get; set; } = 40;
     }
 
     public class Image : MaskableGraphic
     {
-        private Sprite _sprite;
         private float _fillAmount = 1f;
 
-        public Sprite sprite
-        {
-            get { return _sprite; }
-            set { _sprite = value; }
-        }
+        public Sprite sprite { get; set; }
 
         public float fillAmount
         {
@@ -78,25 +46,19 @@ namespace UnityEngine.UI
         // Sizes the rect to the sprite's pixel size, anchors collapsed as the engine does.
         public void SetNativeSize()
         {
-            if (_sprite == null)
+            if (sprite == null)
             {
                 return;
             }
             RectTransform rt = rectTransform;
             rt.anchorMax = rt.anchorMin;
-            rt.sizeDelta = new Vector2(_sprite.rect.width, _sprite.rect.height);
+            rt.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
         }
     }
 
     public class Selectable : UIBehaviour
     {
-        private bool _interactable = true;
-
-        public bool interactable
-        {
-            get { return _interactable; }
-            set { _interactable = value; }
-        }
+        public bool interactable { get; set; } = true;
 
         // The target graphic set in a prefab is the Image on the same object.
         public Image image
@@ -111,13 +73,7 @@ namespace UnityEngine.UI
         {
         }
 
-        private ButtonClickedEvent _onClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return _onClick; }
-            set { _onClick = value; }
-        }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 
     public class InputField : Selectable
@@ -126,20 +82,9 @@ namespace UnityEngine.UI
         {
         }
 
-        private string _text = "";
-        private SubmitEvent _onEndEdit = new SubmitEvent();
+        public string text { get; set; } = "";
 
-        public string text
-        {
-            get { return _text; }
-            set { _text = value; }
-        }
-
-        public SubmitEvent onEndEdit
-        {
-            get { return _onEndEdit; }
-            set { _onEndEdit = value; }
-        }
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 
         public bool isFocused { get; private set; }
 
@@ -151,20 +96,9 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
-        private float _verticalNormalizedPosition = 1f;
-        private float _horizontalNormalizedPosition;
+        public float verticalNormalizedPosition { get; set; } = 1f;
 
-        public float verticalNormalizedPosition
-        {
-            get { return _verticalNormalizedPosition; }
-            set { _verticalNormalizedPosition = value; }
-        }
-
-        public float horizontalNormalizedPosition
-        {
-            get { return _horizontalNormalizedPosition; }
-            set { _horizontalNormalizedPosition = value; }
-        }
+        public float horizontalNormalizedPosition { get; set; }
     }
 
     public class ContentSizeFitter : UIBehaviour

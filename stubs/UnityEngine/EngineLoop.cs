@@ -31,7 +31,6 @@ namespace UnityEngine
             public MonoBehaviour Target;
             public string Method;
             public float Due;
-            public float Repeat;
         }
 
         /// <summary>Runs one frame of the given length in real seconds.</summary>
@@ -257,8 +256,8 @@ namespace UnityEngine
 
         // ---- Invoke ----
 
-        internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat) =>
-            invokes.Add(new InvokeEntry { Target = mb, Method = method, Due = Time.time + time, Repeat = repeat });
+        internal static void AddInvoke(MonoBehaviour mb, string method, float time) =>
+            invokes.Add(new InvokeEntry { Target = mb, Method = method, Due = Time.time + time });
 
         internal static void CancelInvoke(MonoBehaviour mb, string method) =>
             invokes.RemoveAll(i => i.Target == (object)mb && (method == null || i.Method == method));
@@ -272,8 +271,7 @@ namespace UnityEngine
             {
                 if (entry.Target.destroyed) { invokes.Remove(entry); continue; }
                 if (Time.time < entry.Due) continue;
-                if (entry.Repeat > 0) entry.Due += entry.Repeat;
-                else invokes.Remove(entry);
+                invokes.Remove(entry);
                 Call(entry.Target, entry.Method, null, false);
             }
         }

@@ -217,8 +217,7 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        private readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        public void SetBool(string name, bool value) => bools[name] = value;
+        public void SetBool(string name, bool value) { }
     }
 
     public class ParticleSystem : Component
