@@ -122,9 +122,9 @@ namespace PNBViewMap
         {
             var gameLevel = MonoSingleton<CNBGameData>.Instance.GameLevel;
             // The inverse of OnGetItemByIndex; e.g. level 40 gives group 1, value 10, item 5, slot
-            // 1.
-            var group = gameLevel / 30;
-            var value = gameLevel % 30;
+            // 1, and level 30 gives group 0, value 30, item 3, slot 6.
+            var group = (gameLevel - 1) / 30;
+            var value = (gameLevel - 1) % 30 + 1;
             var mod = 0;
             var index = 0;
             if (value < 9)

@@ -88,7 +88,7 @@ namespace Game.Tests
             return TestEnv.Get<PNBMapSingleLevel[]>(item.GetComponent<PNBMapItemBase>(), "_levelObjs");
         }
 
-        /// <summary>J16: the map builds segments up to the table's 10 levels, marks passed, current, locked and boss levels, follows the current level off screen and goes back home.</summary>
+        /// <summary>J16: the map builds segments up to the table's 10 levels, marks passed, current, locked and boss levels, follows the current level off screen, moves back to it and goes back home.</summary>
         [Fact]
         public void MapMarksLevelsUpToTheCountAndGoesBackHome()
         {
@@ -132,6 +132,13 @@ namespace Game.Tests
             EngineLoop.Tick(0.02f);
             Assert.True(backToCur.gameObject.activeSelf);
             Assert.Equal("down", backToCur.image.sprite.name);
+            // The last level of a 30-level group sits in that group's fourth item, 40 in the next group's second.
+            foreach (var (level, item) in new[] { (30, 3), (60, 7), (40, 5) })
+            {
+                CNBGameData.Instance.GameLevel = level;
+                backToCur.onClick.Invoke();
+                Assert.Equal(item, list.MovedToItemIndex);
+            }
 
             var backs = 0;
             view.OnClickBackBtn = () => backs++;
