@@ -33,6 +33,9 @@ namespace PNBViewMap
             {
                 needShowAnimation = false;
             }
+            // Slots remembered by an earlier refresh may now show other levels.
+            _curAniLevelObj = null;
+            _curAniProgressObj = null;
             for (int i = 0; i < unitLength; i++)
             {
                 if (showMaxLevelsNum > i)
