@@ -152,8 +152,9 @@ namespace PNBRank
                 onSuccess?.Invoke(success);
             }, fail =>
             {
-                // A failed fetch retries at once and without limit.
-                FetchOngoingGameEvent(onSuccess);
+                // A failed fetch retries after 5 seconds, so an offline device does not flood the
+                // server.
+                StartCoroutine(CNBUtil.CNBCoroutineUtil.DelayAction(5f, () => FetchOngoingGameEvent(onSuccess)));
             });
         }
         

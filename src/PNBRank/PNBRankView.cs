@@ -89,7 +89,7 @@ namespace PNBRank
                 }
             }, onFail =>
             {
-                
+                Destroy(loading);
             });
         }
 
@@ -99,6 +99,8 @@ namespace PNBRank
             // the next event was fetched.
             _topList.Clear();
             _topList.AddRange(MonoSingleton<PNBRankManager>.Instance.CurLoopEventTopList);
+            // The count follows the new list, with the extra slot when the user ranks below it.
+            _loopListView.SetListItemCount(MonoSingleton<PNBRankManager>.Instance.CurUserRank > _topList.Count ? _topList.Count + 1 : _topList.Count, false);
             _loopListView.RefreshAllShownItem();
         }
 

@@ -141,6 +141,7 @@ namespace PNBRank{
                     newNameInput.ActivateInputField();
                     newNameInput.text = userName.text;
 
+                    newNameInput.onEndEdit.RemoveAllListeners();
                     newNameInput.onEndEdit.AddListener(delegate(string a)
                     {
                         // Empty input sends nothing, but the row still switches back to label

@@ -26,6 +26,13 @@ namespace SuperScrollView
             RefreshAllShownItem();
         }
 
+        /// <summary>Changes the item count and asks for the items again; with no viewport there is no position to reset.</summary>
+        public void SetListItemCount(int itemCount, bool resetPos = true)
+        {
+            ItemTotalCount = itemCount;
+            RefreshAllShownItem();
+        }
+
         /// <summary>
         /// Recycles every shown item and asks the callback again for each index; a null answer
         /// leaves that index empty until the next frame asks again.
