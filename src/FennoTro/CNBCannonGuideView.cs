@@ -14,6 +14,7 @@ namespace FennoTro
         private Transform _guideHand;
         private RoundRectGuidanceController mask;
         private Image cannonIcon;
+        private Sequence _handSeq;
         
         private void Awake()
         {
@@ -49,7 +50,13 @@ namespace FennoTro
             
             // Both moves read the start y now, so the hand goes down 80 and returns to its first
             // spot on every loop.
-            DOTween.Sequence().Append(_guideHand.DOLocalMoveY(_guideHand.localPosition.y - 80,1)).Append(_guideHand.DOLocalMoveY(_guideHand.localPosition.y,0.5f)).SetLoops(-1);
+            _handSeq = DOTween.Sequence().Append(_guideHand.DOLocalMoveY(_guideHand.localPosition.y - 80,1)).Append(_guideHand.DOLocalMoveY(_guideHand.localPosition.y,0.5f)).SetLoops(-1);
+        }
+
+        private void OnDestroy()
+        {
+            // The hand loops forever, so it is killed with the view.
+            _handSeq.Kill();
         }
     }
 }

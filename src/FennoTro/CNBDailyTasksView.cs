@@ -115,8 +115,9 @@ namespace FennoTro
                     boxProgress.gameObject.SetActive(false);
                     chestClickObj.GetComponent<Image>().sprite = CNBSpriteLoadHelper.LoadSprite("DailyTasks", "cnb_dailyTask_progressBg");
                     chestClickText.text = "Next in " + TimeUtils.GetRemainTimeString(CNBDailyFunctionDataManager.Instance.countDown.GetRemainTime());
-                    // This subscribes again each time it runs in the Received state. OnEnable and
-                    // repeated refreshes can add duplicate handlers that each rewrite the text.
+                    // Drops any earlier subscription first, so OnEnable and repeated refreshes keep
+                    // a single handler that OnDestroy can remove.
+                    CNBDailyFunctionDataManager.Instance.countDown.OnCountDown -= OnCountDown;
                     CNBDailyFunctionDataManager.Instance.countDown.OnCountDown += OnCountDown;
                     boxParticle.Stop();
                     star.Stop();

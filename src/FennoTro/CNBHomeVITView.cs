@@ -96,9 +96,9 @@ namespace FennoTro
             }
             else
             {
-                // Without animation the image still shrinks to 0 over 0.11 s, whatever the value
-                // of show.
-                addImg.transform.DOScale(0, 0.11f);
+                // Without animation the image goes straight to its end scale over 0.11 s: 1 when
+                // shown, 0 when hidden.
+                addImg.transform.DOScale(show ? 1f : 0, 0.11f);
             }
         }
 

@@ -320,6 +320,7 @@ namespace FennoTro
                 {
                     MonoSingleton<CNBWindow.CNBUserPackage>.Instance.CoinScaleAnimation();
                     Singleton<CNBData.CNBDataMananger>.Instance.Coin += coin;
+                    _afterGameCollections.x = coin;
                     Singleton<EventLogger>.Instance.OnGameBonus(coin,
                         3, 0);
                     CNBUtil.CNBMaskUtil.CloseMask();

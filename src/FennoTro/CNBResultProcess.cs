@@ -88,11 +88,11 @@ namespace FennoTro
 
         public void OnLevelUp()
         {
-            // Without a new level, the static game-over state is drawn first and then overwritten
-            // below.
+            // Without a new level, only the static game-over state is drawn.
             if (!MonoSingleton<CNBGameController>.Instance.IsNewLevel())
             {
                 GameOverResult();
+                return;
             }
             // GameLevel - 1 keeps level 15 in block 0 instead of starting block 1.
             Init((MonoSingleton<CNBGameData>.Instance.GameLevel - 1) / 15);

@@ -212,6 +212,7 @@ namespace FennoTro
                 {
                     // Coins are added only after the particle effect and a further 1 second delay.
                     Singleton<CNBDataMananger>.Instance.Coin += coin;
+                    _afterGameCollections.x = coin;
                     Singleton<EventLogger>.Instance.OnGameBonus(coin, 3, 0);
                     CNBMaskUtil.CloseMask();
                     Singleton<CNBADShowManager>.Instance.CheckResultAd(() =>

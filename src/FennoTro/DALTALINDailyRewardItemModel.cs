@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 namespace FennoTro
@@ -43,7 +44,7 @@ namespace FennoTro
                     }
                     else if (string.Equals(header, "RewardCount"))
                     {
-                        cycleInfo.RewardCount = float.Parse(record.GetField(header));
+                        cycleInfo.RewardCount = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(header, "BoxReward"))
                     {
@@ -53,7 +54,7 @@ namespace FennoTro
                         var arr = record.GetField(header).Split('_');
                         for (int i=0;i< arr.Length / 2; i++)
                         {
-                            cycleInfo.BoxReward.Add(arr[i*2], float.Parse(arr[i*2+1]));
+                            cycleInfo.BoxReward.Add(arr[i*2], float.Parse(arr[i*2+1], CultureInfo.InvariantCulture));
                         }
                     }
                 }

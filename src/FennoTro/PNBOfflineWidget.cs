@@ -73,10 +73,13 @@ namespace FennoTro
                 // e.g. 35 s gives 3 loops and a 5-second tail.
                 var cycle = (int) remainTime / RefreshInterval;
                 var time = (int) remainTime % RefreshInterval;
-                _countDownImg.DOFillAmount(1, RefreshInterval).SetEase(Ease.Linear).OnStepComplete(TenSecondsRefresh)
-                    .SetUpdate(true)
-                    .SetLoops(cycle)
-                    .SetAutoKill();
+                if (cycle > 0)
+                {
+                    _countDownImg.DOFillAmount(1, RefreshInterval).SetEase(Ease.Linear).OnStepComplete(TenSecondsRefresh)
+                        .SetUpdate(true)
+                        .SetLoops(cycle)
+                        .SetAutoKill();
+                }
                 // The tail tween waits for every full loop to finish, plus 0.1 s, so that it
                 // starts only after the last loop has completed.
                 _countDownImg.DOFillAmount(1, time).SetEase(Ease.Linear).SetDelay(cycle * RefreshInterval + 0.1f)

@@ -143,7 +143,7 @@ namespace FennoTro
                 _rightPlaneAni.skeletonDataAsset = rightSkeletonData;
                 _rightPlaneAni.Initialize(true);
                 _rightPlaneAni.AnimationState.SetAnimation(0, "Idle", true);
-                _rightPlaneAni.transform.localScale = Vector3.one * (Singleton<PNBWingPlaneManager>.Instance.LeftWingPlaneId == 2 ? 0.8f : 0.9f);
+                _rightPlaneAni.transform.localScale = Vector3.one * (Singleton<PNBWingPlaneManager>.Instance.RightWingPlaneId == 2 ? 0.8f : 0.9f);
                 _rightPlaneAni.gameObject.SetActive(true);
                 _rightPlaneTabBtn.GetComponent<Image>().sprite = _planeContainerBg; 
             }

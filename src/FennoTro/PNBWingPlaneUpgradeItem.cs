@@ -29,6 +29,12 @@ namespace FennoTro
         private int curPropertyLevel;
         private int curPropertyMaxLevel;
         private bool isPowerProperty;
+        private float priceTextX;
+
+        private void Awake()
+        {
+            priceTextX = _priceText.transform.localPosition.x;
+        }
 
         private void Start()
         {
@@ -108,6 +114,12 @@ namespace FennoTro
                 // hidden.
                 _priceText.transform.DOLocalMoveX(0F, 0F);
                 _coinIcon.gameObject.SetActive(false);
+            }
+            else
+            {
+                // Below max the coin icon shows again and the price text goes back to its place.
+                _priceText.transform.DOLocalMoveX(priceTextX, 0F);
+                _coinIcon.gameObject.SetActive(true);
             }
         }
 
