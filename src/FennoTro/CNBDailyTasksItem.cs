@@ -107,8 +107,8 @@ namespace FennoTro
                     progressImg.gameObject.SetActive(false);
                     progressBgImg.sprite = claimImgAsset;
                     getRewardBtn.interactable = true;
-                    // A listener is added on every refresh and the old ones are never removed.
-                    // Each RefreshStatu that sees Complete stacks one more handler on this button.
+                    // The earlier refresh's handler is dropped first, so one tap claims once.
+                    getRewardBtn.onClick.RemoveAllListeners();
                     getRewardBtn.onClick.AddListener(() =>
                     {
                         var day = Singleton<CNBDataMananger>.Instance.GameDay;

@@ -1,6 +1,7 @@
 using CNBData;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace FennoTro
 {
@@ -37,9 +38,9 @@ namespace FennoTro
                     else if (string.Equals(name, "Description"))
                         config.Description = rows.GetField(name);
                     else if (string.Equals(name, "Condition"))
-                        config.Condition = float.Parse(rows.GetField(name));
+                        config.Condition = float.Parse(rows.GetField(name), CultureInfo.InvariantCulture);
                     else if (string.Equals(name, "Reward"))
-                        config.Reward = float.Parse(rows.GetField(name));
+                        config.Reward = float.Parse(rows.GetField(name), CultureInfo.InvariantCulture);
                 }
                 configList.Add(config);
             }

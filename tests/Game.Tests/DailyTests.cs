@@ -1,3 +1,4 @@
+using System.Globalization;
 using CNBData;
 using CNBGame;
 using CNBWindow;
@@ -57,6 +58,7 @@ namespace Game.Tests
 
             var item = TaskItem();
             item.RefreshUI(Daily.DailyTasksList.Find(t => t.Type == DailyTasksType.PlayTimes));
+            item.RefreshUI(Daily.DailyTasksList.Find(t => t.Type == DailyTasksType.PlayTimes));
             Assert.Equal("Claim", Text(item.gameObject, "ItemProgressDes"));
             Assert.Equal("100", Text(item.gameObject, "ItemReward"));
             var coins = Data.Coin;
@@ -71,6 +73,28 @@ namespace Game.Tests
             Assert.Equal(0, Daily.DailyPlayTimes);
             Assert.Equal(DailyTasksStatus.Ongoing, Daily.GetDailyTasksStatus(DailyTasksType.PlayTimes));
             Assert.Empty(EngineLoop.Errors);
+        }
+
+        /// <summary>J12: the task table's dot decimals read the same under a comma-decimal culture.</summary>
+        [Fact]
+        public void TaskConfigReadsDotDecimalsInAnyCulture()
+        {
+            EngineLoop.SetAsset("CSVTable/group_1/Tasks", new TextAsset("Order,Type,Description,Condition,Reward\n1,PlayTimes,Play,2.5,12.5\n"));
+            var culture = CultureInfo.CurrentCulture;
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            try
+            {
+                CultureInfo.CurrentCulture = comma;
+                var task = CNBDailyTasksItemModel.GetDailyTasksItemConfig("group_1/Tasks")[0];
+                Assert.Equal(2.5f, task.Condition);
+                Assert.Equal(12.5f, task.Reward);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         /// <summary>The chest completes once every task is done; the countdown running out starts the next day in play, and the later launch on that day keeps its progress.</summary>
