@@ -153,6 +153,7 @@ namespace FennoTro {
             OnScoreChange();
             OnFireSpeedChange();
             OnGameLevelChange();
+            OnCannonNumChange();
         }
 
         //初始化当前皮肤的ID

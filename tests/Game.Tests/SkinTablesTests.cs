@@ -26,6 +26,16 @@ namespace Game.Tests
             Assert.Contains(bullets, b => b.ID == 318 && b.Name == "cnb_bullet");
         }
 
+        /// <summary>A cannon-count background already earned by the owned cannons is queued at start.</summary>
+        [Fact]
+        public void EarnedCannonCountBackgroundIsQueuedAtStart()
+        {
+            EngineLoop.SetAsset("CSVTable/group_1/CNBStoreBackgroundItemConfigPlaneMode", new TextAsset("ID,Order,Name,Type,UnlockNumber,Description,Color\n101,1,a,1,0,d,1\n104,2,b,9,1,d,1\n"));
+            Singleton<FennoTro.CNBSkinManager>.Instance.Init();
+
+            Assert.True(Singleton<FennoTro.CNBSkinManager>.Instance.ReadyUnlockSkinDic.ContainsKey(104));
+        }
+
         [Fact]
         public void NonNumericIdStopsTheLoad()
         {
