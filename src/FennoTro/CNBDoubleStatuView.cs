@@ -48,10 +48,12 @@ namespace FennoTro
             if (newStatu == CNBGameStatus.Gaming || newStatu == CNBGameStatus.Wait)
             {
                 // The pause widget is created on the first Gaming or Wait status, half a second
-                // later, and then reused. A status change within that delay can still run this
-                // callback after GameStatuIsOther.
+                // later, and then reused. The callback does nothing if the status has moved on to
+                // another within that delay.
                 StartCoroutine(CNBCoroutineUtil.DelayAction(0.5f, delegate
                 {
+                    var cur = MonoSingleton<CNBGameController>.Instance.CurGameStatus;
+                    if (cur != CNBGameStatus.Gaming && cur != CNBGameStatus.Wait) return;
                     if (_pauseWidget == null)
                     {
                         _pauseWidget = Instantiate(pauseWidgetPre, this.transform).GetComponent<CNBGamePauseWidget>();
