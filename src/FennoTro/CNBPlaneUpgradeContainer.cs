@@ -403,8 +403,8 @@ namespace FennoTro
             if (IsFreeUpgrade(statu))
             {
                 // The consume type tells which offer is used. Its daily count and last time are
-                // stored, the type goes back to coins and that offer is closed, so one offer gives
-                // one free upgrade.
+                // stored, the type goes back to coins (or to the start-up offer still open on it)
+                // and that offer is closed, so one offer gives one free upgrade.
                 switch (_curUpgradeConsumeType[statu])
                 {
                     case CNBUpgradeManager.UpgradeConsumeType.nature:
@@ -420,7 +420,7 @@ namespace FennoTro
                         CNBDataMananger.Instance.SetCurDayFreeUpgradeTimes(CNBUpgradeManager.UpgradeConsumeType.after_upgrade_use_coins_several_times.ToString(), CNBDataMananger.Instance.GetCurDayFreeUpgradeTimes(CNBUpgradeManager.UpgradeConsumeType.after_upgrade_use_coins_several_times.ToString()) + 1);
                         CNBDataMananger.Instance.SetFreeUpgradeAppearLastTime(CNBUpgradeManager.UpgradeConsumeType.after_upgrade_use_coins_several_times.ToString(), TimeUtils.GetCurrentUTSeconds());
                         CNBDataMananger.Instance.SetFreeUpgradeAppearLastType(CNBUpgradeManager.UpgradeConsumeType.after_upgrade_use_coins_several_times.ToString(), string.Empty);
-                        _curUpgradeConsumeType[statu] = CNBUpgradeManager.UpgradeConsumeType.Coin;
+                        _curUpgradeConsumeType[statu] = statu == _freeUpgradeByTypeNature ? CNBUpgradeManager.UpgradeConsumeType.nature : CNBUpgradeManager.UpgradeConsumeType.Coin;
                         _freeTypeByTypeByUseServralCoins = CNBUpgradeManager.GameUpgradeType.none;
                         break;
                 }
