@@ -11,7 +11,7 @@ namespace EvveRix
     {
         void Start()
         {
-            transform.DORotate(new Vector3(0,0,-720),1,RotateMode.Fast).SetEase(Ease.Linear).SetLoops(-1).SetUpdate(true);
+            transform.DORotate(new Vector3(0,0,-720),1,RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(-1).SetUpdate(true);
         }
     }
 }

@@ -78,9 +78,8 @@ namespace FennoTro
                 }
                 else
                 {
-                    // Hides the icon with a quick tween even when show is true, so any call with
-                    // withAnim false leaves it hidden.
-                    addImg.transform.DOScale(0, 0.11f);
+                    // Without the pop animation the icon just tweens quickly to shown or hidden.
+                    addImg.transform.DOScale(show ? 1 : 0, 0.11f);
                 }
                 return;
             }

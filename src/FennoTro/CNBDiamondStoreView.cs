@@ -159,10 +159,11 @@ namespace FennoTro
 
 		/// <summary>
 		/// Posts the same package-state change as the back button, so closing by any route restores
-		/// the package display.
+		/// the package display when ShowUserPackageAdd is set.
 		/// </summary>
 		void OnDisable()
 		{
+			if (!ShowUserPackageAdd) return;
 			var args = new Hashtable()
 			{
 				{"HideCoinsAdd", true},

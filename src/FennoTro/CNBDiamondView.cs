@@ -98,9 +98,8 @@ namespace FennoTro
             }
             else
             {
-                // Without animation the image still tweens to 0 over 0.11 s, whichever way show is
-                // set.
-                addImg.transform.DOScale(0, 0.11f);
+                // Without animation the image just tweens to shown or hidden over 0.11 s.
+                addImg.transform.DOScale(show ? 1 : 0, 0.11f);
             }
         }
 

@@ -263,7 +263,7 @@ namespace FennoTro
             Singleton<EventLogger>.Instance.LogEvent("dialog_level_up", "action", "back");
             // If the player tapped rate but leaves this screen before the reward flow sets its
             // flag, the rate-us cancel event is logged once.
-            if (_startRating && !_hasLogRateUsCancel)
+            if (_startRating && !_hasRateUs && !_hasLogRateUsCancel)
             {
                 _hasLogRateUsCancel = true;
                 Singleton<EventLogger>.Instance.LogEvent("dialog_rate_us", "action",

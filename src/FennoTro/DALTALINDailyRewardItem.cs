@@ -155,6 +155,7 @@ namespace FennoTro
             rewardCount.GetComponent<RectTransform>().sizeDelta = textSize;
             frame.sprite = frameSprite;
             rewardIcon.GetComponent<RectTransform>().sizeDelta = iconSize;
+            rewardIcon.GetComponent<RectTransform>().anchoredPosition = iconPos;
             container.sizeDelta = containerSize;
         }
     }
