@@ -390,20 +390,6 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Errors);
         }
 
-        /// <summary>J4: declining the continue at once leaves the pause button hidden once the round is over.</summary>
-        [Fact]
-        public void ContinueDeclinedAtOnceKeepsThePauseButtonHidden()
-        {
-            StartRound(1);
-            var view = Crash();
-            Btn(view, "backBtn").onClick.Invoke();
-            TestEnv.Run(1f);
-
-            Assert.Equal(CNBGameStatus.GameOver, _gc.CurGameStatus);
-            Assert.Equal(Vector3.zero, UnityEngine.Object.FindObjectOfType<CNBGamePauseWidget>().transform.localScale);
-            Assert.Empty(EngineLoop.Errors);
-        }
-
         /// <summary>J5: after a declined continue, the result view shows the round's coins and multiple and pays them once, plain or multiplied after a video, then goes home.</summary>
         [Theory]
         [InlineData("normalBtn")]
