@@ -45,7 +45,9 @@ namespace CNBGame
         
         private void OnCollisionEnter2D(Collision2D other)
         {
-            // Any collision returns it to the pool, whatever it hit.
+            // Any collision returns it to the pool, whatever it hit. The sideways tween stops
+            // with it, so it cannot move the bullet after the pool hands it out again.
+            transform.DOKill();
             TrashMan.despawn(gameObject);
         }
         

@@ -37,6 +37,8 @@ namespace CNBGame
 
         public void Launch(GamePropType type, int gravityScale)
         {
+            // A pooled pickup still spins from its last launch; that spin ends before the new one.
+            outside.transform.DOKill();
             outside
                 .gameObject
                 .transform

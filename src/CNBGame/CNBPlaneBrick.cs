@@ -39,6 +39,7 @@ namespace CNBGame
         private float _addSpeed = 1f;
         private float _reduceSpeed = 1f;
         private float _addBrickSize = 1f;
+        private Sequence _hitSequence;
 
         protected void Awake()
         {
@@ -145,7 +146,7 @@ namespace CNBGame
                     StopCoroutine(attackCoroutine);
                     attackCoroutine = null;
                 }
-                _baseImg.DOKill(false);
+                _baseImg.transform.DOKill(false);
                 CurBrickInfo.AttackIndex = attackIndex;
                 TrashMan.despawn(gameObject);
                 if (CNBDataMananger.Instance.VibrateStatu)
@@ -177,6 +178,8 @@ namespace CNBGame
             _curSpeed = initialSpeed * _reduceSpeed * _addSpeed;
             // BrickSizeNum is a percentage, e.g. 80 with a size boost of 1.5 gives a scale of 1.2.
             _curScale = Vector2.one * (CurBrickInfo.BrickSizeNum / 100f) * _addBrickSize;
+            // A hit pulse still running from before the despawn would scale it back to its old size.
+            _hitSequence.Kill();
             transform.localScale = _curScale;
             // Picks a random direction and a period of 5 to 10 seconds per spin, so targets do not
             // rotate in step.
@@ -318,7 +321,8 @@ namespace CNBGame
         private void HitBrickAni()
         {
             var scale = _curScale.x;
-            DOTween.Sequence().Append(
+            _hitSequence.Kill();
+            _hitSequence = DOTween.Sequence().Append(
                     transform.DOScale(Vector3.one * (scale + CNBGameDataSetting.HitBrickChangeSize),
                         CNBGameDataSetting.HitBrickChangeSizeTime))
                 .Append(transform.DOScale(Vector3.one *
@@ -447,7 +451,8 @@ namespace CNBGame
                 ChangeNumber(collisionObject);
                 OnReduceBriceScore(0);
                 MonoSingleton<CNBGameCoinCollectionLauncher>.Instance.CheckCoinTool(GetComponent<RectTransform>().anchoredPosition);
-                // Stamped after the damage, for the slowdown timing.
+                NormalSlowDown();
+                // Stamped after the damage and the slowdown, for the slowdown timing.
                 lastAttackTime = TimeUtils.GetCurrentUTCMilliSeconds();
             }
             else if (collisionObject.GameObjectType == CNBGameObjectType.GunCarriage)

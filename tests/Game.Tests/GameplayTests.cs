@@ -3,6 +3,7 @@ using System.Linq;
 using CNBData;
 using CNBGame;
 using CNBGameGunCarriage;
+using DG.Tweening;
 using EvveRix;
 using FennoTro;
 using UnityEngine;
@@ -142,6 +143,39 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Errors);
         }
 
+        /// <summary>J3: a bullet that hits mid-swerve and a brick shot down come back from the pool with their new launch's tweens only: the bullet starts on its new lane, the brick spins once.</summary>
+        [Fact]
+        public void PooledBulletAndBrickRestartTheirTweens()
+        {
+            Game();
+            _gc.GameStart();
+            GameObject Fire(float x, float distance)
+            {
+                var shot = TrashMan.spawn(CNBGameViewConst.Bullet, new Vector2(x, -500));
+                shot.transform.SetParent(CNBBulletLauncher.Instance.transform, false);
+                shot.GetComponent<CNBBullet>().Launch(distance);
+                return shot;
+            }
+            var bullet = Fire(0, 100);
+            TestEnv.Run(0.1f);
+            bullet.SendMessage("OnCollisionEnter2D", new Collision2D(new GameObject("Brick")));
+            Assert.Same(bullet, Fire(300, 0));
+            EngineLoop.Tick(0.02f);
+            Assert.Equal(300f, bullet.transform.localPosition.x, 1);
+
+            TestEnv.Run(2.1f);
+            var brick = Bricks.GetChild(0).GetComponent<CNBPlaneBrick>();
+            FingerGestures.FingerDown(new Vector2(540, 300));
+            Kill(brick);
+            Assert.Same(brick.gameObject, TrashMan.spawn(brick.name));
+            var size = brick.CurBrickInfo.BrickSize == 0 ? 1 : 0;
+            brick.Launch(new CNBBrickBase.CNBBrickBaseInfo { BrickSize = size, BrickType = brick.CurBrickInfo.BrickType, InitialNumber = 5, BrickSizeNum = PNBLevelValueManager.BrickSizeList[size] }, Vector2.zero);
+            Assert.Equal(1, brick.transform.Find("BaseImage").DOKill());
+            TestEnv.Run(0.2f);
+            Assert.Equal(PNBLevelValueManager.BrickSizeList[size] / 100f, brick.transform.localScale.x, 3);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
         /// <summary>J7: wing plane 3 fires from both wings once Gaming, and its bullet takes its own power off a brick.</summary>
         [Fact]
         public void WingPlanesFire()
@@ -188,6 +222,11 @@ namespace Game.Tests
             TestEnv.Run(3.05f);
             Assert.Equal(0, boosters.AdditionFunctionRemainSeconds(type));
             Assert.Equal(1f, boosters.AdditionFunctionValue(type));
+            for (int i = 0; i < 1000 && tools.childCount == 0; i++)
+            {
+                CNBGameToolsLauncher.Instance.LaunchFromNormalBrick(Vector2.zero);
+            }
+            Assert.Equal(1, tools.GetChild(0).GetComponent<CNBGameTool>().outside.transform.DOKill());
             Assert.Empty(EngineLoop.Errors);
         }
 
