@@ -28,43 +28,42 @@ namespace CNBUtil
             if (!spriteDatas.ContainsKey(atlName))
             {
                 var go = Resources.Load("Prefabs/Atlas/CNBAtlas" + atlName) as GameObject;
-                // Atlases loaded here are not passed to Init, so their lookups return null until
-                // the component's Init is called.
+                // The atlas's name index is built here, so lookups work before or without Init.
                 spriteDatas.Add(atlName,go.GetComponent<CNBSpriteData>());
+                spriteDatas[atlName].Init();
             }
 
             return spriteDatas[atlName].GetSprite(spriteName);
         }
 
         /// <summary>
-        /// Must run only once and before LoadSprite touches any of these names, because Add throws
-        /// on a key already in the cache.
+        /// Caches every atlas; setting by key lets it run after LoadSprite has cached one of them.
         /// </summary>
         public static void Init()
         {
             var go = Resources.Load("Prefabs/Atlas/CNBAtlasBullet") as GameObject;
-            spriteDatas.Add(Atl_Bullet,go.GetComponent<CNBSpriteData>());
+            spriteDatas[Atl_Bullet] = go.GetComponent<CNBSpriteData>();
             
             var go1 = Resources.Load("Prefabs/Atlas/CNBAtlasGame") as GameObject;
-            spriteDatas.Add(Atl_Game,go1.GetComponent<CNBSpriteData>());
+            spriteDatas[Atl_Game] = go1.GetComponent<CNBSpriteData>();
                     
             var go2= Resources.Load("Prefabs/Atlas/CNBAtlasMainView") as GameObject;
-            spriteDatas.Add(Atl_MainView,go2.GetComponent<CNBSpriteData>());
+            spriteDatas[Atl_MainView] = go2.GetComponent<CNBSpriteData>();
                     
             var go3 = Resources.Load("Prefabs/Atlas/CNBAtlasDailyReward") as GameObject;
-            spriteDatas.Add(Atl_DailyReward,go3.GetComponent<CNBSpriteData>());
+            spriteDatas[Atl_DailyReward] = go3.GetComponent<CNBSpriteData>();
                     
             var go4= Resources.Load("Prefabs/Atlas/CNBAtlasDailyTasks") as GameObject;
-            spriteDatas.Add(Atl_DailyTasks,go4.GetComponent<CNBSpriteData>());
+            spriteDatas[Atl_DailyTasks] = go4.GetComponent<CNBSpriteData>();
                     
             var go5 = Resources.Load("Prefabs/Atlas/CNBAtlasDiamondStore") as GameObject;
-            spriteDatas.Add(Atl_DiamondStore,go5.GetComponent<CNBSpriteData>());
+            spriteDatas[Atl_DiamondStore] = go5.GetComponent<CNBSpriteData>();
                     
             var go6 = Resources.Load("Prefabs/Atlas/CNBAtlasMap") as GameObject;
-            spriteDatas.Add(Atl_Map,go6.GetComponent<CNBSpriteData>());
+            spriteDatas[Atl_Map] = go6.GetComponent<CNBSpriteData>();
                     
             var go7 = Resources.Load("Prefabs/Atlas/CNBAtlasRank") as GameObject;
-            spriteDatas.Add(Atl_Rank,go7.GetComponent<CNBSpriteData>());
+            spriteDatas[Atl_Rank] = go7.GetComponent<CNBSpriteData>();
 
             // Builds the name index for every cached atlas, including any loaded earlier by
             // LoadSprite.

@@ -77,6 +77,20 @@ namespace Game.Tests
             Assert.True(finished);
         }
 
+        /// <summary>J1: an atlas sprite looked up before the set-up is found, and the set-up's atlas step still runs.</summary>
+        [Fact]
+        public void SpriteLookedUpBeforeSetUp()
+        {
+            var sprite = new Sprite { name = "cnb_wing_plane_1" };
+            TestEnv.Atlases();
+            Resources.Load<GameObject>("Prefabs/Atlas/CNBAtlasMainView").GetComponent<CNBUtil.CNBSpriteData>().sprites = new[] { sprite };
+            Assert.Same(sprite, CNBUtil.CNBSpriteLoadHelper.LoadSprite("MainView", "cnb_wing_plane_1"));
+            new GameObject("CNBGameSetUp").AddComponent<CNBGameSetUp>();
+            TestEnv.Run(0.5f);
+            Assert.Empty(EngineLoop.Errors);
+            Assert.Same(sprite, CNBUtil.CNBSpriteLoadHelper.LoadSprite("MainView", "cnb_wing_plane_1"));
+        }
+
         /// <summary>Without a remote config the no-network view shows and nothing loads; closing it runs the set-up again after 1 s.</summary>
         [Fact]
         public void NetworkErrorShowsNoNetworkViewAndDismissRetries()
