@@ -44,6 +44,7 @@ namespace CNBGame
         private CNBGameCoinCollectionLauncher.DropType _dropType;
         private int _jumpTimes;
         private bool hasMagnet;
+        private Tween _flyTween;
         
         private void Awake()
         {
@@ -145,7 +146,7 @@ namespace CNBGame
             GameObject coinImageObj = _allObjects["CoinImage"];
             // Tweens world position, not local, because the icon may sit under a different parent
             // than the drop; the target is read once when the tween starts.
-            DOTween.To(() => coinImageObj.transform.position, (v) => coinImageObj.transform.position = v
+            _flyTween = DOTween.To(() => coinImageObj.transform.position, (v) => coinImageObj.transform.position = v
                 , CNBGameCoinCollectionLauncher.Instance.GetCoinIcon().gameObject.transform
                     .position, 0.5f).SetEase(Ease.InQuint).OnComplete(() =>
             {
@@ -162,6 +163,16 @@ namespace CNBGame
                 NotificationCenter.DefaultCenter.PostNotification(this,
                     CNBGameNotificationConst.OnScoreCoinNumChange, dicAddScoreCoin);
             });
+        }
+
+        /// <summary>
+        /// A drop despawned mid-flight, e.g. by the launcher's Init, stops its tweens, so it neither
+        /// pays out later nor despawns the drop that reuses this object.
+        /// </summary>
+        private void OnDisable()
+        {
+            transform.DOKill();
+            _flyTween.Kill();
         }
     }
 }

@@ -9,10 +9,16 @@ namespace CNBGame
     public class CNBPlaneSubBrickWingMove : MonoBehaviour
     {
         [SerializeField] private int angel;
+        private Sequence _sequence;
 
         void Start()
         {
-            DOTween.Sequence().Append(transform.DOLocalRotate(new Vector3(0, 0, angel), 1f).SetEase(Ease.Linear)).Append(transform.DOLocalRotate(new Vector3(0, 0, 0), 1f).SetEase(Ease.Linear)).SetLoops(-1);
+            _sequence = DOTween.Sequence().Append(transform.DOLocalRotate(new Vector3(0, 0, angel), 1f).SetEase(Ease.Linear)).Append(transform.DOLocalRotate(new Vector3(0, 0, 0), 1f).SetEase(Ease.Linear)).SetLoops(-1);
+        }
+
+        private void OnDestroy()
+        {
+            _sequence.Kill();
         }
     }
 }

@@ -7,6 +7,9 @@ namespace CNBUtil
 {
     public class CNBHitTarggetByWeightUtil
     {
+        // One generator for every roll: generators made in the same moment share a time seed.
+        private static readonly System.Random rand = new System.Random();
+
         /// <summary>
         /// Picks a key with chance proportional to its weight; returns defaultValue for a null or
         /// empty dictionary.
@@ -46,7 +49,6 @@ namespace CNBUtil
         /// <returns></returns>
         public static bool Grab(float probability)
         {
-            System.Random rand = new System.Random();
             // Gives 0.00 to 0.99 in steps of 0.01, so a probability of 1 or more always hits and 0
             // never does.
             var randomValue = rand.Next(0, 100) * 0.01f;
