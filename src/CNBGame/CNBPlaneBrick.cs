@@ -181,6 +181,10 @@ namespace CNBGame
             // A hit pulse still running from before the despawn would scale it back to its old size.
             _hitSequence.Kill();
             transform.localScale = _curScale;
+            // A brick cleared with the scene comes back with neither its old spin nor a pending
+            // speed restore.
+            _baseImg.transform.DOKill(false);
+            attackCoroutine = null;
             // Picks a random direction and a period of 5 to 10 seconds per spin, so targets do not
             // rotate in step.
             int angel = UnityEngine.Random.Range(0, 2) == 0 ? 360 : -360;
@@ -441,6 +445,11 @@ namespace CNBGame
                 }
 
                 _curSpeed = changeCurSpeed * _addSpeed * _reduceSpeed;
+                // While a hit slowdown is pending the push stays halved, as the restore doubles it.
+                if (attackCoroutine != null)
+                {
+                    _curSpeed /= 2;
+                }
             }
             else if (collisionObject.GameObjectType == CNBGameObjectType.Bullet)
             {
