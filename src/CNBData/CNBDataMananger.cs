@@ -373,15 +373,15 @@ namespace CNBData
         static string[] suffixes = {"K", "M", "B", "T",  "AA", "BB","CC","DD", "EE","FF","GG","HH","II","JJ","KK","LL","MM","NN","OO","PP","QQ","RR","SS","TT","UU","VV","WW","XX","YY","ZZ"};
 
         /// <summary>
-        /// Call after GiftConfigCache has its remote config; if it is null the default costs stay.
-        /// misc_config itself is not null-checked.
+        /// Call after GiftConfigCache has its remote config; if it or its misc_config is null the
+        /// default costs stay.
         /// </summary>
         public void Init()
         {
             var remoteConfig = Singleton<GiftConfigCache>.Instance.RemoteConfig;
             if (remoteConfig != null)
             {
-                var diamondCostConfig = remoteConfig.misc_config.diamond_cost_config;
+                var diamondCostConfig = remoteConfig.misc_config?.diamond_cost_config;
                 if (diamondCostConfig != null)
                 {
                     var offlineCost = diamondCostConfig.offline_cost;

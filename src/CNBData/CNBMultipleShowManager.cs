@@ -6,10 +6,10 @@ namespace CNBData
     public class CNBMultipleShowManager : Singleton<CNBMultipleShowManager>
     {
         /// <summary>
-        /// A remote value of 0 means no forced multiple; any other value replaces the real multiple
-        /// in what the player sees.
+        /// A remote value of 0, or no remote config or misc section, means no forced multiple; any
+        /// other value replaces the real multiple in what the player sees.
         /// </summary>
-        int ForceShowMultiple => GiftClient.GiftConfigCache.Instance.RemoteConfig.misc_config.force_show_reward_multiple;
+        int ForceShowMultiple => GiftClient.GiftConfigCache.Instance.RemoteConfig?.misc_config?.force_show_reward_multiple ?? 0;
         
         public int GetMultipleShow(float originMultiple)
         {

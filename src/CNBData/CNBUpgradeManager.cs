@@ -168,7 +168,7 @@ namespace CNBData
 
             var config = GiftClient.GiftConfigCache.Instance.RemoteConfig;
             if (config != null) {
-                var function_item_config = config.misc_config.free_upgrade_function_item_config;
+                var function_item_config = config.misc_config?.free_upgrade_function_item_config;
                 if (function_item_config != null) {
                     var nature_effect_requirement = function_item_config.nature.effect_requirement;
                     var nature_appear_config = function_item_config.nature.appear_config;
@@ -275,7 +275,7 @@ namespace CNBData
             var config = GiftClient.GiftConfigCache.Instance.RemoteConfig;
             if (config != null) {
                 
-                var function_item_config = config.misc_config.free_upgrade_function_item_config;
+                var function_item_config = config.misc_config?.free_upgrade_function_item_config;
                 if (function_item_config != null) {
                
                     var by_coins_effect_requirement = function_item_config.after_upgrade_use_coins_several_times.effect_requirement;

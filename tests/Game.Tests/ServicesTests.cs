@@ -13,7 +13,7 @@ namespace Game.Tests
     /// <summary>Issue 4: remote switches and analytics over the SDK stand-ins.</summary>
     public class ServicesTests : GameTest
     {
-        /// <summary>J23: the switch manager keeps its defaults without a config and takes the served switches with it; the forced multiple and the group path follow the config and the user.</summary>
+        /// <summary>J23: the switch manager keeps its defaults without a config and takes the served switches with it; the forced multiple (none without a config or its misc section) and the group path follow the config and the user.</summary>
         [Fact]
         public void RemoteSwitchesMultipleAndGroupPath()
         {
@@ -21,6 +21,11 @@ namespace Game.Tests
             switches.Init();
             Assert.False(switches.ShowVideoIconSwitcher);
             Assert.True(switches.SubscribeVipTextDesSwicher);
+            Assert.Equal(3, CNBMultipleShowManager.Instance.GetMultipleShow(3.5f));
+            GiftConfigCache.Instance.RemoteConfig = new GiftRemoteConfig();
+            Assert.Equal(45, CNBMultipleShowManager.Instance.AdjustMultipleRewardShow(45, 1.5f));
+            CNBDataMananger.Instance.Init();
+            Assert.Equal(CNBUpgradeManager.GameUpgradeType.none, CNBUpgradeManager.Instance.GetVideoGameUpgradeType());
 
             GiftConfigCache.Instance.LoadRemoteConfig();
             switches.Init();
