@@ -231,14 +231,15 @@ namespace CNBData
                                 // Drops the type shown last, giving priority to the coin-triggered
                                 // type, so the same upgrade is not offered twice in a row.
                                 weightDic.Remove (upgradeType.ToString ());
-                                // The fallback key is a random remaining entry. This assumes at
-                                // least one entry is left after the removal.
-                                resultType = (GameUpgradeType)Enum.Parse (typeof(GameUpgradeType), CNBHitTarggetByWeightUtil.Grab (weightDic, weightDic.ToList () [UnityEngine.Random.Range (0, weightDic.Count)].Key));
+                                // The fallback key is a random remaining entry; with none left
+                                // there is no offer.
+                                resultType = (GameUpgradeType)Enum.Parse (typeof(GameUpgradeType), CNBHitTarggetByWeightUtil.Grab (weightDic, weightDic.Count == 0 ? GameUpgradeType.none.ToString () : weightDic.ToList () [UnityEngine.Random.Range (0, weightDic.Count)].Key));
                             } else {
-                                // Both earlier types differ, so both are dropped before choosing.
+                                // Both earlier types differ, so both are dropped before choosing;
+                                // with none left there is no offer.
                                 weightDic.Remove (lastType.ToString ());
                                 weightDic.Remove (lastTypeByCoins.ToString ());
-                                resultType = (GameUpgradeType)Enum.Parse (typeof(GameUpgradeType), CNBHitTarggetByWeightUtil.Grab (weightDic, weightDic.ToList () [UnityEngine.Random.Range (0, weightDic.Count)].Key));
+                                resultType = (GameUpgradeType)Enum.Parse (typeof(GameUpgradeType), CNBHitTarggetByWeightUtil.Grab (weightDic, weightDic.Count == 0 ? GameUpgradeType.none.ToString () : weightDic.ToList () [UnityEngine.Random.Range (0, weightDic.Count)].Key));
                             }
 
                         }

@@ -229,6 +229,22 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Errors);
         }
 
+        /// <summary>J6: with only the last offered types open (speed level 1, or power level 1 after both triggers), the speed row has no free offer.</summary>
+        [Theory]
+        [InlineData(1, "")]
+        [InlineData(2, "fire_power")]
+        public void FreeUpgradeOfferIsSkippedWhenOnlyTheLastTypesAreOpen(int speedLevel, string lastByCoins)
+        {
+            MonoSingleton<CNBGameData>.Instance.GameLevel = 2;
+            MonoSingleton<CNBGameData>.Instance.CurSpeedLevel = speedLevel;
+            CNBDataMananger.Instance.CurDayPlayGames = 1;
+            CNBDataMananger.Instance.SetFreeUpgradeAppearLastType("nature", "fire_speed");
+            CNBDataMananger.Instance.SetFreeUpgradeAppearLastType("after_upgrade_use_coins_several_times", lastByCoins);
+            var speed = Boot().GetComponentsInChildren<CNBMainBottomUpgradeItem>(true)[0];
+            Assert.False(TestEnv.Get<GameObject>(speed, "videoView").activeSelf);
+            Assert.Empty(EngineLoop.Errors);
+        }
+
         /// <summary>J7: a locked plane only shows its unlock level; an unlocked one fills the slot, and its power and special rows upgrade with coins.</summary>
         [Fact]
         public void WingPlaneIsChosenAndUpgradedWithCoins()
