@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using EvveRix;
 using CNBWindow;
@@ -71,7 +72,7 @@ namespace CNBData
             }
             else
             {
-                if (price >= float.Parse(GetStoreItemOrder(StoreType.Diamond)[3].sku.Split('_')[3]))
+                if (price >= float.Parse(GetStoreItemOrder(StoreType.Diamond)[3].sku.Split('_')[3], CultureInfo.InvariantCulture))
                 {
                     StoreUIParamIndex += 1;
                 }
@@ -106,7 +107,7 @@ namespace CNBData
         {
             var remoteConfig = Singleton<GiftConfigCache>.Instance.RemoteConfig;
 
-            if (remoteConfig != null && remoteConfig.iap_config != null && remoteConfig.iap_config.iap_list != null)
+            if (remoteConfig != null && remoteConfig.iap_config != null && remoteConfig.iap_config.iap_list != null && remoteConfig.ui_params_config != null)
             {
                 return remoteConfig.ui_params_config;
             }

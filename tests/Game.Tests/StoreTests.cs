@@ -239,7 +239,7 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Errors);
         }
 
-        /// <summary>J11 rules: a row follows the UI params (unknown skus skipped, tags shown); the tier goes to 2/3/4 by the first price, then up one per buy of at least the fourth pack; after day 3 it starts at 1.</summary>
+        /// <summary>J11 rules: a row follows the UI params (unknown skus skipped, tags shown); the tier goes to 2/3/4 by the first price, then up one per buy of at least the fourth pack (local UI params when the served IAP list has none); after day 3 it starts at 1.</summary>
         [Fact]
         public void StoreRowsFollowTheUiParamsAndTheTierFollowsThePrice()
         {
@@ -267,6 +267,7 @@ namespace Game.Tests
             Assert.False(Shown(items[1], "Tag"));
 
             GiftConfigCache.Instance.LoadRemoteConfig();
+            GiftConfigCache.Instance.RemoteConfig.iap_config = config.iap_config;
             var store = CNBIapStoreManager.Instance;
             foreach (var step in new[] { (9.99, 2), (19.99, 3), (39.99, 4) })
             {
