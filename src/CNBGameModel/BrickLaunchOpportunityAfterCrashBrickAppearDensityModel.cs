@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 
 namespace CNBGameModel
@@ -36,21 +37,20 @@ namespace CNBGameModel
                     }
                     else if (string.Equals(field, "S1_Density"))
                     {
-                        // float.Parse follows the current culture, so the sheet's decimal
-                        // separator must match it.
-                        model.S1_Density = float.Parse(record.GetField(field));
+                        // Parsed with the invariant culture, as the sheet writes a decimal point.
+                        model.S1_Density = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "S2_Density"))
                     {
-                        model.S2_Density = float.Parse(record.GetField(field));
+                        model.S2_Density = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "S3_Density"))
                     {
-                        model.S3_Density = float.Parse(record.GetField(field));
+                        model.S3_Density = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "S4_Density"))
                     {
-                        model.S4_Density = float.Parse(record.GetField(field));
+                        model.S4_Density = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                 }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 
 namespace CNBGameModel
@@ -33,9 +34,9 @@ namespace CNBGameModel
                     }
                     else if (string.Equals(field, "Density"))
                     {
-                        // float.Parse uses the current culture, so a decimal point in the sheet
-                        // only parses where the culture uses one.
-                        model.Density = float.Parse(record.GetField(field));
+                        // Parsed with the invariant culture, so the sheet's decimal point parses
+                        // whatever the device locale.
+                        model.Density = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                 }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 
 namespace CNBGameModel
@@ -34,12 +35,12 @@ namespace CNBGameModel
                     }
                     else if (string.Equals(field, "StartPercent"))
                     {
-                        // Parsed with the current culture's decimal separator.
-                        model.StartPercent = float.Parse(record.GetField(field));
+                        // Parsed with the invariant culture's decimal point.
+                        model.StartPercent = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "EndPercent"))
                     {
-                        model.EndPercent = float.Parse(record.GetField(field));
+                        model.EndPercent = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                 }
 

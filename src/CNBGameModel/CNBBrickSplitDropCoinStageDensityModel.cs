@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 
 namespace CNBGameModel
@@ -43,13 +44,13 @@ namespace CNBGameModel
                     }
                     else if (string.Equals(field, "StartPercent"))
                     {
-                        // float.Parse uses the current culture, so the separator in the sheet must
-                        // suit the device's locale.
-                        model.StartPercent = float.Parse(record.GetField(field));
+                        // Parsed with the invariant culture, so the sheet's decimal point does not
+                        // depend on the device's locale.
+                        model.StartPercent = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "EndPercent"))
                     {
-                        model.EndPercent = float.Parse(record.GetField(field));
+                        model.EndPercent = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "DropCoinType1"))
                     {

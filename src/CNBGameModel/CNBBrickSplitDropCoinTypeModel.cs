@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using CNBGame;
 
 
@@ -44,20 +45,20 @@ namespace CNBGameModel
                     }
                     else if (string.Equals(field, "DropCountMinBase"))
                     {
-                        // Parsed with the current culture, so the decimal separator must match it.
-                        model.DropCountMinBase = float.Parse(record.GetField(field));
+                        // Parsed with the invariant culture, as the sheet writes a decimal point.
+                        model.DropCountMinBase = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "DropCountMinMagnification"))
                     {
-                        model.DropCountMinMagnification = float.Parse(record.GetField(field));
+                        model.DropCountMinMagnification = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "DropCountMaxBase"))
                     {
-                        model.DropCountMaxBase = float.Parse(record.GetField(field));
+                        model.DropCountMaxBase = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "DropCountMaxMagnification"))
                     {
-                        model.DropCountMaxMagnification = float.Parse(record.GetField(field));
+                        model.DropCountMaxMagnification = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "EffectiveCondition"))
                     {

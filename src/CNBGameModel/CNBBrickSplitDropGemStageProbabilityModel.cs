@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 
 namespace CNBGameModel
@@ -39,29 +40,29 @@ namespace CNBGameModel
                     }
                     else if (string.Equals(field, "StartPercent"))
                     {
-                        model.StartPercent = float.Parse(record.GetField(field));
+                        model.StartPercent = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "EndPercent"))
                     {
-                        model.EndPercent = float.Parse(record.GetField(field));
+                        model.EndPercent = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "DropGemType1"))
                     {
-                        // Unlike the coin table, gem values are floats, parsed with the current
+                        // Unlike the coin table, gem values are floats, parsed with the invariant
                         // culture.
-                        model.DropGemType1 = float.Parse(record.GetField(field));
+                        model.DropGemType1 = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "DropGemType2"))
                     {
-                        model.DropGemType2 = float.Parse(record.GetField(field));
+                        model.DropGemType2 = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "DropGemType3"))
                     {
-                        model.DropGemType3 = float.Parse(record.GetField(field));
+                        model.DropGemType3 = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "DropGemType4"))
                     {
-                        model.DropGemType4 = float.Parse(record.GetField(field));
+                        model.DropGemType4 = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                 }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 
 namespace CNBGameModel
@@ -47,16 +48,16 @@ namespace CNBGameModel
                     }
                     else if (string.Equals(field, "BrickLaunchWaitForSecondsForLastBrickCrash"))
                     {
-                        // Seconds are parsed with the current culture's decimal separator.
-                        model.BrickLaunchWaitForSecondsForLastBrickCrash = float.Parse(record.GetField(field));
+                        // Seconds are parsed with the invariant culture's decimal point.
+                        model.BrickLaunchWaitForSecondsForLastBrickCrash = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "BrickLaunchWaitForSecondsForLast"))
                     {
-                        model.BrickLaunchWaitForSecondsForLast = float.Parse(record.GetField(field));
+                        model.BrickLaunchWaitForSecondsForLast = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "DegreeOfDifficulty"))
                     {
-                        model.DegreeOfDifficulty = float.Parse(record.GetField(field));
+                        model.DegreeOfDifficulty = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                 }
 

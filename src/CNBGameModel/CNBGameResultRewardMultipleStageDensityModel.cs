@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 
 namespace CNBGameModel
@@ -38,12 +39,12 @@ namespace CNBGameModel
                     }
                     else if (string.Equals(field, "StartPercent"))
                     {
-                        // Percents are parsed with the current culture.
-                        model.StartPercent = float.Parse(record.GetField(field));
+                        // Percents are parsed with the invariant culture.
+                        model.StartPercent = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "EndPercent"))
                     {
-                        model.EndPercent = float.Parse(record.GetField(field));
+                        model.EndPercent = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "MultipleType1"))
                     {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 
 namespace CNBGameModel
@@ -48,11 +49,11 @@ namespace CNBGameModel
                     }
                     else if (string.Equals(field, "LevelUpVideoMultiple"))
                     {
-                        model.LevelUpVideoMultiple = float.Parse(record.GetField(field));
+                        model.LevelUpVideoMultiple = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "LevelUpDiamondMultiple"))
                     {
-                        model.LevelUpDiamondMultiple = float.Parse(record.GetField(field));
+                        model.LevelUpDiamondMultiple = float.Parse(record.GetField(field), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(field, "FailLevelUpVideoMultiple"))
                     {
@@ -99,9 +100,9 @@ namespace CNBGameModel
 
             for (int i = 0; i < textArray.Length; i++)
             {
-                // Each piece goes through float.Parse with the current culture; a trailing '#'
+                // Each piece goes through float.Parse with the invariant culture; a trailing '#'
                 // leaves an empty piece that throws.
-                values.Add(float.Parse(textArray[i]));
+                values.Add(float.Parse(textArray[i], CultureInfo.InvariantCulture));
             }
         }
     }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 
 namespace CNBGameModel
@@ -86,8 +87,8 @@ namespace CNBGameModel
 
             for (int i = 0; i < textArray.Length; i++)
             {
-                // Each piece is parsed with the current culture's decimal separator.
-                values.Add(float.Parse(textArray[i]));
+                // Each piece is parsed with the invariant culture's decimal point.
+                values.Add(float.Parse(textArray[i], CultureInfo.InvariantCulture));
             }
         }
     }

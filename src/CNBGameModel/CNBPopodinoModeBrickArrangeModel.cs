@@ -5,6 +5,7 @@ namespace CNBGameModel
 {
     using UnityEngine;
     using System.Collections.Generic;
+    using System.Globalization;
     using System;
 
     /// <summary>
@@ -54,9 +55,9 @@ namespace CNBGameModel
 
                     else if (string.Equals(header, "Speed"))
                     {
-                        // Speed is parsed with the current culture, so decimal separators in the
-                        // file must match the device locale or parsing throws.
-                        model.Speed = float.Parse(record.GetField(header));
+                        // Speed is parsed with the invariant culture, so the file's decimal point
+                        // parses whatever the device locale.
+                        model.Speed = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
 
                 }

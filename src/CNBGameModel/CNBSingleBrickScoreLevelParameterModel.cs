@@ -5,6 +5,7 @@ namespace CNBGameModel
 {
     using UnityEngine;
     using System.Collections.Generic;
+    using System.Globalization;
     using System;
 
     /// <summary>
@@ -56,49 +57,49 @@ namespace CNBGameModel
 
                     else if (string.Equals(header, "S1_P1"))
                     {
-                        // float.Parse uses the current culture, so on a device whose locale uses a
-                        // comma decimal separator "1.5" fails or misparses; an empty cell throws.
-                        model.S1_P1 = float.Parse(record.GetField(header));
+                        // Parsed with the invariant culture, so "1.5" reads the same on a device
+                        // whose locale uses a comma; an empty cell throws.
+                        model.S1_P1 = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
 
                     else if (string.Equals(header, "S1_P2"))
                     {
-                        model.S1_P2 = float.Parse(record.GetField(header));
+                        model.S1_P2 = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
 
                     else if (string.Equals(header, "S2_P1"))
                     {
-                        model.S2_P1 = float.Parse(record.GetField(header));
+                        model.S2_P1 = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
 
                     else if (string.Equals(header, "S2_P2"))
                     {
-                        model.S2_P2 = float.Parse(record.GetField(header));
+                        model.S2_P2 = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
 
                     else if (string.Equals(header, "S3_P1"))
                     {
-                        model.S3_P1 = float.Parse(record.GetField(header));
+                        model.S3_P1 = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
 
                     else if (string.Equals(header, "S3_P2"))
                     {
-                        model.S3_P2 = float.Parse(record.GetField(header));
+                        model.S3_P2 = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
 
                     else if (string.Equals(header, "S4_P1"))
                     {
-                        model.S4_P1 = float.Parse(record.GetField(header));
+                        model.S4_P1 = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
 
                     else if (string.Equals(header, "S4_P2"))
                     {
-                        model.S4_P2 = float.Parse(record.GetField(header));
+                        model.S4_P2 = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
 
                     else if (string.Equals(header, "LevelParameter"))
                     {
-                        model.LevelParameter = float.Parse(record.GetField(header));
+                        model.LevelParameter = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
 
                 }

@@ -5,6 +5,7 @@ namespace CNBGameModel
 {
     using UnityEngine;
     using System.Collections.Generic;
+    using System.Globalization;
     using System;
 
     /// <summary>
@@ -41,12 +42,12 @@ namespace CNBGameModel
                     {
                         // StartPercent and EndPercent are read as written; nothing here checks
                         // that start is below end or that stages cover the range without gaps.
-                        model.StartPercent = float.Parse(record.GetField(header));
+                        model.StartPercent = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
 
                     else if (string.Equals(header, "EndPercent"))
                     {
-                        model.EndPercent = float.Parse(record.GetField(header));
+                        model.EndPercent = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
 
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using CNBGame;
 
 namespace CNBGameModel
@@ -51,7 +52,7 @@ namespace CNBGameModel
                     }
                     else if (string.Equals(header, "PropertyNum"))
                     {
-                        model.PropertyNum = float.Parse(record.GetField(header));
+                        model.PropertyNum = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(header, "Cost"))
                     {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace CNBGameModel
 {
@@ -39,15 +40,15 @@ namespace CNBGameModel
                     }
                     else if (string.Equals(header, "Stage1Percent"))
                     {
-                        model.Stage1Percent = float.Parse(record.GetField(header));
+                        model.Stage1Percent = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(header, "Stage2Percent"))
                     {
-                        model.Stage2Percent = float.Parse(record.GetField(header));
+                        model.Stage2Percent = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(header, "Stage3Percent"))
                     {
-                        model.Stage3Percent = float.Parse(record.GetField(header));
+                        model.Stage3Percent = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                 }
                 dictionary.Add(level, model);

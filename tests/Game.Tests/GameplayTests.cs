@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using CNBData;
 using CNBGame;
@@ -174,6 +175,30 @@ namespace Game.Tests
             TestEnv.Run(0.2f);
             Assert.Equal(PNBLevelValueManager.BrickSizeList[size] / 100f, brick.transform.localScale.x, 3);
             Assert.Empty(EngineLoop.Errors);
+        }
+
+        /// <summary>J3 data: the stage and level tables read their decimal points the same under a comma-decimal device culture.</summary>
+        [Fact]
+        public void TablesReadDecimalPointsUnderACommaCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo.CurrentCulture = comma;
+            try
+            {
+                EngineLoop.SetAsset("CSVTable/Stages", new TextAsset("ID,StartPercent,EndPercent\n1,0.25,0.5\n"));
+                var stage = CNBGameModel.CNBSingleBrickScoreStageCountModel.GetSingleBrickScoreStageCountConfig("Stages").Single();
+                Assert.Equal((0.25f, 0.5f), (stage.StartPercent, stage.EndPercent));
+                CNBGameDataSetting.Init();
+                Assert.Equal(1.2f, CNBGameDataSetting.SingleBrickScoreStageLevelParameterCountConfig[2].LevelParameter);
+                Assert.Equal(1.5f, CNBGameDataSetting.CurFailTimesLevelDifficultyDynamicChangeConfig[0].BrickLaunchWaitForSecondsForLastBrickCrash);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         /// <summary>J7: wing plane 3 fires from both wings once Gaming, and its bullet takes its own power off a brick.</summary>
