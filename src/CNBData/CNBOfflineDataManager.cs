@@ -189,6 +189,9 @@ namespace CNBData
                 HasVIT = HasVIT > 100 ? 100 : HasVIT;
                 CNBDataMananger.Instance.Vitality = HasVIT;
             }
+
+            // The absence is now counted, so a later resume without a pause grants nothing for it.
+            Offline();
         }
 
         void Offline()

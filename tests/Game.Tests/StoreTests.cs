@@ -392,7 +392,7 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Errors);
         }
 
-        /// <summary>J9: energy comes back by one per 180 s, away or in play, up to 100.</summary>
+        /// <summary>J9: energy comes back by one per 180 s, away (counted once) or in play, up to 100.</summary>
         [Fact]
         public void EnergyComesBackOnePer180SecondsUpTo100()
         {
@@ -400,6 +400,8 @@ namespace Game.Tests
             Data.Vitality = 50;
             Away(VitTime, 1800);
             CNBOfflineDataManager.Instance.Init();
+            Assert.Equal(60, Data.Vitality);
+            Pause(false);
             Assert.Equal(60, Data.Vitality);
             EngineLoop.Run(179, 1f);
             Assert.Equal(60, Data.Vitality);
