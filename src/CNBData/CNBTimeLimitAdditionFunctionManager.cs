@@ -94,13 +94,13 @@ namespace CNBData
                 }
                 else
                 {
-                    // A named template object is cloned under this manager so each countdown lives
-                    // as its child.
+                    // A named object is put under this manager so each countdown lives as its
+                    // child.
                     GameObject gameObject = new GameObject()
                     {
                         name = $"CNBTimeLimitAdditionFunctionManager_{type}"
                     };
-                    gameObject = Instantiate(gameObject, this.gameObject.transform, false);
+                    gameObject.transform.SetParent(this.gameObject.transform, false);
 
                     CountDownUtil util = gameObject.AddComponent<CountDownUtil>();
                     // The lambdas capture type, so each countdown reports for its own booster.
@@ -174,11 +174,12 @@ namespace CNBData
 
         void ClearAdditionFunctionCountDown(DoubleFunctionType type)
         {
+            // The stored time is cleared even for a type that has no countdown yet.
+            SetAdditionFunctionRemainTimeDisc(type, 0);
             if (_countDownContainer.ContainsKey(type))
             {
                 if (_countDownContainer[type].GetRemainTime() > 0)
                 {
-                    SetAdditionFunctionRemainTimeDisc(type, 0);
                     _countDownContainer[type].StopCountDown(true);
                     _countDownContainer[type].SetRemainTime(0);
                 }

@@ -221,7 +221,7 @@ namespace Game.Tests
             Assert.Empty(EngineLoop.Errors);
         }
 
-        /// <summary>J8: a pickup dropped by the tools launcher and caught by the plane starts its booster, which counts down only while Gaming.</summary>
+        /// <summary>J8: a pickup dropped by the tools launcher and caught by the plane starts its booster, which counts down only while Gaming; clearing also ends a booster added without a countdown.</summary>
         [Fact]
         public void ToolBooster()
         {
@@ -252,6 +252,12 @@ namespace Game.Tests
                 CNBGameToolsLauncher.Instance.LaunchFromNormalBrick(Vector2.zero);
             }
             Assert.Equal(1, tools.GetChild(0).GetComponent<CNBGameTool>().outside.transform.DOKill());
+
+            var other = type == CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.Coins ? CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.Power : CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.Coins;
+            boosters.AddAdditionFunctionTime(other, 1f, false);
+            Assert.Equal(60, boosters.AdditionFunctionRemainSeconds(other));
+            boosters.ClearAllAdditionFunctionCountDown();
+            Assert.Equal(0, boosters.AdditionFunctionRemainSeconds(other));
             Assert.Empty(EngineLoop.Errors);
         }
 
