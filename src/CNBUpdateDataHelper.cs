@@ -51,9 +51,9 @@ public static class CNBUpdateDataHelper
             DateTime lastEnterDateTime = TimeUtils.ConvertUTCSecondToDateTime (System.Convert.ToInt64(lastEnterGameTimestamp));
 
             int local_day1 = Singleton<CNBData.CNBDataMananger>.Instance.ReallyInstallDay;
-            // Counts calendar days by treating each year as 365 days. For example, installing on
-            // day 360 and entering on day 2 of the next year gives 365 + (2 - 360) + 1 = 8.
-            int day1 = (lastEnterDateTime.Year - installDateTime.Year) * 365 + (lastEnterDateTime.DayOfYear - installDateTime.DayOfYear)+1;
+            // Counts calendar days between the two dates, counted from 1. For example, installing
+            // on 31 December and entering on 2 January gives 2 + 1 = 3, leap years included.
+            int day1 = (lastEnterDateTime.Date - installDateTime.Date).Days+1;
             if (day1 > local_day1)
             {
                 Singleton<CNBData.CNBDataMananger>.Instance.ReallyInstallDay = day1;

@@ -521,12 +521,12 @@ namespace CNBData
         
         public string BrickScoreFormat(int num)
         {
-            // num / 1000000 is integer division, so the "0.0" format always prints ".0", e.g.
-            // 1,500,000,000 gives "1500.0M".
+            // Divided as a double so the "0.0" format keeps one decimal, e.g. 123,456 gives
+            // "123.5K".
             if (num> 999999999)
-                return  String.Format("{0:0.0}", num / 1000000) + 'M';
+                return  String.Format("{0:0.0}", num / 1000000.0) + 'M';
             if (num> 99999)
-                return String.Format("{0:0.0}", num / 1000) + 'K';
+                return String.Format("{0:0.0}", num / 1000.0) + 'K';
             if (num>9)
                 return String.Format("{0:0}", num);
             return num.ToString();
