@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace CNBGame
 {
@@ -27,7 +28,7 @@ namespace CNBGame
                     }
                     else if (string.Equals(header, "Property"))
                     {
-                        model.Property = double.Parse(record.GetField(header));
+                        model.Property = double.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(header, "Cost"))
                     {

@@ -119,7 +119,7 @@ namespace FennoTro
 
         private void SendEmail()
         {
-            string _mail_url = Singleton<GiftConfigCache>.Instance.RemoteConfig.misc_config.feedback_email;
+            string _mail_url = Singleton<GiftConfigCache>.Instance.RemoteConfig?.misc_config?.feedback_email;
             // Falls back to a fixed address when remote config has no feedback address.
             _mail_url = (_mail_url != null? _mail_url : "feedback@app.example");
             // Product name and version are joined with no separator.

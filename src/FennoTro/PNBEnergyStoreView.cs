@@ -31,7 +31,7 @@ namespace FennoTro
         {
             OnAwake();
             // The whole remote config object replaces the defaults, so both prices come from it.
-            if (Singleton<GiftConfigCache>.Instance.RemoteConfig.misc_config.energy_store_config != null)
+            if (Singleton<GiftConfigCache>.Instance.RemoteConfig?.misc_config?.energy_store_config != null)
             {
                 config = Singleton<GiftConfigCache>.Instance.RemoteConfig.misc_config.energy_store_config;
             }

@@ -58,7 +58,7 @@ namespace PNBRank
         
         public void InitRemoteConfig()
         {
-            if (Singleton<GiftConfigCache>.Instance.RemoteConfig.misc_config.tournament_config != null)
+            if (Singleton<GiftConfigCache>.Instance.RemoteConfig?.misc_config?.tournament_config != null)
             {
                 _tournamentConfig = Singleton<GiftConfigCache>.Instance.RemoteConfig.misc_config.tournament_config;
             }

@@ -191,6 +191,8 @@ namespace Game.Tests
                 EngineLoop.SetAsset("CSVTable/Stages", new TextAsset("ID,StartPercent,EndPercent\n1,0.25,0.5\n"));
                 var stage = CNBGameModel.CNBSingleBrickScoreStageCountModel.GetSingleBrickScoreStageCountConfig("Stages").Single();
                 Assert.Equal((0.25f, 0.5f), (stage.StartPercent, stage.EndPercent));
+                EngineLoop.SetAsset("CSVTable/Upgrade", new TextAsset("Level,Property,Cost\n1,1.5,10\n"));
+                Assert.Equal(1.5, CNBPropertyModelManager.Instance.GetUpgradePropertyModels("Upgrade")[1].Property);
                 CNBGameDataSetting.Init();
                 Assert.Equal(1.2f, CNBGameDataSetting.SingleBrickScoreStageLevelParameterCountConfig[2].LevelParameter);
                 Assert.Equal(1.5f, CNBGameDataSetting.CurFailTimesLevelDifficultyDynamicChangeConfig[0].BrickLaunchWaitForSecondsForLastBrickCrash);

@@ -25,6 +25,7 @@ namespace Game.Tests
             GiftConfigCache.Instance.RemoteConfig = new GiftRemoteConfig();
             Assert.Equal(45, CNBMultipleShowManager.Instance.AdjustMultipleRewardShow(45, 1.5f));
             CNBDataMananger.Instance.Init();
+            PNBRank.PNBRankManager.Instance.InitRemoteConfig();
             Assert.Equal(CNBUpgradeManager.GameUpgradeType.none, CNBUpgradeManager.Instance.GetVideoGameUpgradeType());
 
             GiftConfigCache.Instance.LoadRemoteConfig();
