@@ -1,4 +1,3 @@
-using System.Globalization;
 using CNBData;
 using CNBGame;
 using CNBWindow;
@@ -80,21 +79,12 @@ namespace Game.Tests
         public void TaskConfigReadsDotDecimalsInAnyCulture()
         {
             EngineLoop.SetAsset("CSVTable/group_1/Tasks", new TextAsset("Order,Type,Description,Condition,Reward\n1,PlayTimes,Play,2.5,12.5\n"));
-            var culture = CultureInfo.CurrentCulture;
-            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
-            comma.NumberFormat.NumberDecimalSeparator = ",";
-            comma.NumberFormat.NumberGroupSeparator = ".";
-            try
+            TestEnv.UnderCommaCulture(() =>
             {
-                CultureInfo.CurrentCulture = comma;
                 var task = CNBDailyTasksItemModel.GetDailyTasksItemConfig("group_1/Tasks")[0];
                 Assert.Equal(2.5f, task.Condition);
                 Assert.Equal(12.5f, task.Reward);
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = culture;
-            }
+            });
         }
 
         /// <summary>The chest completes once every task is done; the countdown running out starts the next day in play, and the later launch on that day keeps its progress.</summary>

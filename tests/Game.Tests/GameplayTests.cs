@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using CNBData;
 using CNBGame;
@@ -181,12 +180,7 @@ namespace Game.Tests
         [Fact]
         public void TablesReadDecimalPointsUnderACommaCulture()
         {
-            var culture = CultureInfo.CurrentCulture;
-            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
-            comma.NumberFormat.NumberDecimalSeparator = ",";
-            comma.NumberFormat.NumberGroupSeparator = ".";
-            CultureInfo.CurrentCulture = comma;
-            try
+            TestEnv.UnderCommaCulture(() =>
             {
                 EngineLoop.SetAsset("CSVTable/Stages", new TextAsset("ID,StartPercent,EndPercent\n1,0.25,0.5\n"));
                 var stage = CNBGameModel.CNBSingleBrickScoreStageCountModel.GetSingleBrickScoreStageCountConfig("Stages").Single();
@@ -196,11 +190,7 @@ namespace Game.Tests
                 CNBGameDataSetting.Init();
                 Assert.Equal(1.2f, CNBGameDataSetting.SingleBrickScoreStageLevelParameterCountConfig[2].LevelParameter);
                 Assert.Equal(1.5f, CNBGameDataSetting.CurFailTimesLevelDifficultyDynamicChangeConfig[0].BrickLaunchWaitForSecondsForLastBrickCrash);
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = culture;
-            }
+            });
         }
 
         /// <summary>J7: wing plane 3 fires from both wings once Gaming, and its bullet takes its own power off a brick.</summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -143,6 +144,24 @@ namespace Game.Tests
 
         /// <summary>Runs frames for the given seconds.</summary>
         public static void Run(float seconds) => EngineLoop.Run(seconds);
+
+        /// <summary>Runs the body under a culture that writes decimals with a comma, as some devices do, then restores the culture.</summary>
+        public static void UnderCommaCulture(Action body)
+        {
+            var culture = CultureInfo.CurrentCulture;
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo.CurrentCulture = comma;
+            try
+            {
+                body();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
 
         /// <summary>Adds a child with the given name (and components) under the parent.</summary>
         public static GameObject Child(GameObject parent, string name, params Type[] components)
