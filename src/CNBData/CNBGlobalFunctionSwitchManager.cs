@@ -10,11 +10,11 @@ namespace CNBData
     /// </summary>
     public class CNBGlobalFunctionSwitchManager : Singleton<CNBGlobalFunctionSwitchManager>
     {
-        public bool OfflieMultipleRewardSwotch { get; private set; }
+        public bool OfflineMultipleRewardSwitch { get; private set; }
         
-        public bool GameOverMultipleRewardSwotch { get; private set; }
+        public bool GameOverMultipleRewardSwitch { get; private set; }
         
-        public bool LevelUpMultipleRewardSwotch { get; private set; }
+        public bool LevelUpMultipleRewardSwitch { get; private set; }
 
         public bool DailyGiftUnlimitedSwitcher { get; private set; }
         
@@ -30,9 +30,9 @@ namespace CNBData
         
         public bool ReliveNoAdsSwitcher { get; private set; }
         
-        public bool SubscribeVipTextDesSwicher { get; private set; }
+        public bool SubscribeVipTextDesSwitcher { get; private set; }
         
-        public bool ReviewModeOnSwicher { get; private set; }
+        public bool ReviewModeOnSwitcher { get; private set; }
         
         /// <summary>
         /// Safe to call again after a config refresh, since every switch is reset before
@@ -40,13 +40,13 @@ namespace CNBData
         /// </summary>
         public void Init()
         {
-            OfflieMultipleRewardSwotch = false;
+            OfflineMultipleRewardSwitch = false;
 
             // GameOver and LevelUp multiple rewards and the VIP text default to on; every other
             // switch defaults to off.
-            GameOverMultipleRewardSwotch = true;
+            GameOverMultipleRewardSwitch = true;
 
-            LevelUpMultipleRewardSwotch=true;
+            LevelUpMultipleRewardSwitch=true;
 
             DailyGiftUnlimitedSwitcher=false;
 
@@ -62,9 +62,9 @@ namespace CNBData
 
             ReliveNoAdsSwitcher=false;
 
-            SubscribeVipTextDesSwicher=true;
+            SubscribeVipTextDesSwitcher=true;
 
-            ReviewModeOnSwicher = false;
+            ReviewModeOnSwitcher = false;
 
             var config = Singleton<GiftConfigCache>.Instance.RemoteConfig;
             if (config!=null&&config.switchers_config!=null)
@@ -74,17 +74,17 @@ namespace CNBData
                 // the default instead of turning it off.
                 if (configSwitchers_config.offline_multiple_reward_switcher!=null)
                 {
-                    OfflieMultipleRewardSwotch = configSwitchers_config.offline_multiple_reward_switcher.enable;
+                    OfflineMultipleRewardSwitch = configSwitchers_config.offline_multiple_reward_switcher.enable;
                 }
                 
                 if (configSwitchers_config.levelup_multiple_reward_switcher!=null)
                 {
-                    LevelUpMultipleRewardSwotch = configSwitchers_config.levelup_multiple_reward_switcher.enable;
+                    LevelUpMultipleRewardSwitch = configSwitchers_config.levelup_multiple_reward_switcher.enable;
                 }
                 
                 if (configSwitchers_config.gameover_multiple_reward_switcher!=null)
                 {
-                    GameOverMultipleRewardSwotch = configSwitchers_config.gameover_multiple_reward_switcher.enable;
+                    GameOverMultipleRewardSwitch = configSwitchers_config.gameover_multiple_reward_switcher.enable;
                 }
 
                 if (config.switchers_config.show_video_icon_switcher!=null)
@@ -124,12 +124,12 @@ namespace CNBData
                 
                 if (configSwitchers_config.subscribe_vip_text_description_switcher != null)
                 {
-                    SubscribeVipTextDesSwicher = configSwitchers_config.subscribe_vip_text_description_switcher.enable;
+                    SubscribeVipTextDesSwitcher = configSwitchers_config.subscribe_vip_text_description_switcher.enable;
                 }
 
                 if (configSwitchers_config.review_mode_on_switcher!=null)
                 {
-                    ReviewModeOnSwicher = configSwitchers_config.review_mode_on_switcher.enable;
+                    ReviewModeOnSwitcher = configSwitchers_config.review_mode_on_switcher.enable;
                 }
             }
         }

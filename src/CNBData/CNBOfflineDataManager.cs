@@ -86,7 +86,7 @@ namespace CNBData
         public Vector2 GetOfflineRewardMultiple()
         {
             int value = 2;
-            if (CNBGlobalFunctionSwitchManager.Instance.OfflieMultipleRewardSwotch)
+            if (CNBGlobalFunctionSwitchManager.Instance.OfflineMultipleRewardSwitch)
             {
                 // Starts at 2 and rises by 1 every 5 levels: level 1 to 5 gives 2, level 11 gives
                 // 4, capped at 10. Y is always 2.

@@ -261,12 +261,12 @@ namespace CNBGame
             float videoMultiple = 2;
             float userLastingTimeMultiple = 4;
 
-            if (!Singleton<CNBGlobalFunctionSwitchManager>.Instance.GameOverMultipleRewardSwotch && !hasLevelUp)
+            if (!Singleton<CNBGlobalFunctionSwitchManager>.Instance.GameOverMultipleRewardSwitch && !hasLevelUp)
             {
                 return new Vector2(2, 4);
             }
 
-            if (!Singleton<CNBGlobalFunctionSwitchManager>.Instance.LevelUpMultipleRewardSwotch && hasLevelUp)
+            if (!Singleton<CNBGlobalFunctionSwitchManager>.Instance.LevelUpMultipleRewardSwitch && hasLevelUp)
             {
                 return new Vector2(2, 4);
             }

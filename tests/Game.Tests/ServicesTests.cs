@@ -20,7 +20,7 @@ namespace Game.Tests
             var switches = CNBGlobalFunctionSwitchManager.Instance;
             switches.Init();
             Assert.False(switches.ShowVideoIconSwitcher);
-            Assert.True(switches.SubscribeVipTextDesSwicher);
+            Assert.True(switches.SubscribeVipTextDesSwitcher);
             Assert.Equal(3, CNBMultipleShowManager.Instance.GetMultipleShow(3.5f));
             GiftConfigCache.Instance.RemoteConfig = new GiftRemoteConfig();
             Assert.Equal(45, CNBMultipleShowManager.Instance.AdjustMultipleRewardShow(45, 1.5f));
@@ -31,8 +31,8 @@ namespace Game.Tests
             GiftConfigCache.Instance.LoadRemoteConfig();
             switches.Init();
             Assert.True(switches.ShowVideoIconSwitcher);
-            Assert.False(switches.SubscribeVipTextDesSwicher);
-            Assert.True(switches.GameOverMultipleRewardSwotch);
+            Assert.False(switches.SubscribeVipTextDesSwitcher);
+            Assert.True(switches.GameOverMultipleRewardSwitch);
 
             Assert.Equal(2, CNBMultipleShowManager.Instance.GetMultipleShow(3.5f));
             Assert.Equal(34, CNBMultipleShowManager.Instance.AdjustMultipleRewardShow(45, 1.5f));
