@@ -42,7 +42,7 @@ namespace CNBGameModel
 
                 // Dictionary.Add throws if two rows share a small-brick count, so the column must
                 // be unique.
-                dict.Add((int)model.SmallBricksCount, model);
+                dict.Add(model.SmallBricksCount, model);
             }
 
             return dict;

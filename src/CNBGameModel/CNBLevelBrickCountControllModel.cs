@@ -54,7 +54,7 @@ namespace CNBGameModel
                 }
 
                 // Add throws on a repeated Level, so each level may appear once only.
-                dict.Add((int)model.Level, model);
+                dict.Add(model.Level, model);
             }
 
             return dict;

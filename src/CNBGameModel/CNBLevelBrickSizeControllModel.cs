@@ -59,7 +59,7 @@ namespace CNBGameModel
                 }
 
                 // Add throws on a repeated Level, so levels must be unique.
-                dict.Add((int)model.Level, model);
+                dict.Add(model.Level, model);
             }
 
             return dict;
