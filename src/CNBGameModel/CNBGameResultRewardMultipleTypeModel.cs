@@ -57,20 +57,17 @@ namespace CNBGameModel
                     }
                     else if (string.Equals(field, "FailLevelUpVideoMultiple"))
                     {
-                        string strValue = record.GetField(field);
                         // The field is passed by ref so ParseWeightString can create the list when
                         // it is null.
-                        ParseWeightString(strValue, ref model.FailLevelUpVideoMultiple);
+                        ParseWeightString(record.GetField(field), ref model.FailLevelUpVideoMultiple);
                     }
                     else if (string.Equals(field, "FailLevelUpDiamondMultiple"))
                     {
-                        string strValue = record.GetField(field);
-                        ParseWeightString(strValue, ref model.FailLevelUpDiamondMultiple);
+                        ParseWeightString(record.GetField(field), ref model.FailLevelUpDiamondMultiple);
                     }
                     else if (string.Equals(field, "Weight"))
                     {
-                        string strValue = record.GetField(field);
-                        ParseWeightString(strValue, ref model.Weight);
+                        ParseWeightString(record.GetField(field), ref model.Weight);
                     }
                 }
 

@@ -46,19 +46,16 @@ namespace CNBGameModel
                     }
                     else if (string.Equals(field, "VideoMultiple"))
                     {
-                        string strValue = record.GetField(field);
                         // Passed by ref so ParseWeightString can create the list when it is null.
-                        ParseWeightString(strValue, ref model.VideoMultiple);
+                        ParseWeightString(record.GetField(field), ref model.VideoMultiple);
                     }
                     else if (string.Equals(field, "DiamondMultiple"))
                     {
-                        string strValue = record.GetField(field);
-                        ParseWeightString(strValue, ref model.DiamondMultiple);
+                        ParseWeightString(record.GetField(field), ref model.DiamondMultiple);
                     }
                     else if (string.Equals(field, "Weight"))
                     {
-                        string strValue = record.GetField(field);
-                        ParseWeightString(strValue, ref model.Weight);
+                        ParseWeightString(record.GetField(field), ref model.Weight);
                     }
                 }
 
