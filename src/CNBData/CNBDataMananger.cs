@@ -311,8 +311,7 @@ namespace CNBData
         {
             get
             {
-                bool isOpenVibrator = true;
-                return GetValue(UNITY_CNB_VIBRATE_STATU, isOpenVibrator);
+                return GetValue(UNITY_CNB_VIBRATE_STATU, true);
             }
             set { SaveValue(UNITY_CNB_VIBRATE_STATU, value); }
         }
@@ -432,8 +431,7 @@ namespace CNBData
         /// </summary>
         public static string DoubleNumberFormat(double num,bool decimalPoint=false)
         {
-             var temp=Round(num, 3);
-             return Minify(temp, decimalPoint);
+             return Minify(Round(num, 3), decimalPoint);
         }
         
         /// <summary>
@@ -514,9 +512,7 @@ namespace CNBData
         public static string TimeFormat(int time)
         {
             var ts=TimeSpan.FromSeconds(time);
-            var format = string.Empty;
-            format = string.Format("{0:D2}:{1:D2}",ts.Hours,ts.Minutes);
-            return format;
+            return string.Format("{0:D2}:{1:D2}",ts.Hours,ts.Minutes);
         }
         
         public string BrickScoreFormat(int num)
