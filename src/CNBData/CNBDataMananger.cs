@@ -447,18 +447,18 @@ namespace CNBData
             {
                 // Substring(1) drops the single decimal digit, leaving the suffix; a part after
                 // the dot that is empty throws.
-                var nums    = split[1].Substring(1);
-                var flag    = 0;
+                var suffix  = split[1].Substring(1);
+                var power   = 0;
                 for (var i  = 0; i < suffixes.Length; i++)
                 {
-                    if (suffixes[i].Equals(nums))
+                    if (suffixes[i].Equals(suffix))
                     {
-                        flag = i + 1;
+                        power = i + 1;
                     }
                 }
 
-                var d1 = Convert.ToInt32(split[0]) + Convert.ToInt32(split[1].Substring(0, 1)) * 0.1;
-                d = d1 * Math.Pow(10, flag * 3);
+                var mantissa = Convert.ToInt32(split[0]) + Convert.ToInt32(split[1].Substring(0, 1)) * 0.1;
+                d = mantissa * Math.Pow(10, power * 3);
             }
             else
             {
