@@ -83,8 +83,7 @@ namespace CNBData
 
         List<GiftIAPInfo> InitIapConfig(StoreType storeType)
         {
-            var iapConfig = GiftIapConfig();
-            return CreateStoreItem(iapConfig, storeType);
+            return CreateStoreItem(GiftIapConfig(), storeType);
         }
 
         GiftIAPConfig GiftIapConfig()
@@ -191,8 +190,7 @@ namespace CNBData
             TextAsset file = Resources.Load("Data/" + platform + "/local_iap_ui_param") as TextAsset;
             if (file != null)
             {
-                GiftUIParamsConfig config = JsonMapper.ToObject<GiftUIParamsConfig>(file.text);
-                return config;
+                return JsonMapper.ToObject<GiftUIParamsConfig>(file.text);
             }
 
             return null;
