@@ -199,7 +199,7 @@ namespace CNBData
         #endregion
 
 
-        public GiftIAPInfo GetIapInfoBuySku(string skuParam)
+        public GiftIAPInfo GetIapInfoBySku(string skuParam)
         {
             var iapConfig = GiftIapConfig();
             if (iapConfig != null && iapConfig.iap_list != null)
