@@ -254,14 +254,12 @@ namespace CNBData
             {
                 // count is in minutes and is added to the time left: 90 seconds left plus 2 gives
                 // 210.
-                long tmp = (long) (remain + count * 60f);
-                SaveTimeToDiscAndRefreshCountDown(type, tmp, needCountDown);
+                SaveTimeToDiscAndRefreshCountDown(type, (long) (remain + count * 60f), needCountDown);
                 Debug.Log($"[CNBTimeLimitAdditionFunctionManager] : add time {AdditionFunctionRemainSeconds(type)}");
             }
             else
             {
-                long tmp = (long) (count * 60f);
-                SaveTimeToDiscAndRefreshCountDown(type, tmp, needCountDown);
+                SaveTimeToDiscAndRefreshCountDown(type, (long) (count * 60f), needCountDown);
                 Debug.Log($"[CNBTimeLimitAdditionFunctionManager] : set time {AdditionFunctionRemainSeconds(type)}");
                 // The start event fires only when the booster was inactive; extending a running
                 // one skips it.
