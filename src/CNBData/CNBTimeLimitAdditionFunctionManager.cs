@@ -49,23 +49,22 @@ namespace CNBData
         {
             //先减掉离线时间
             long disOfflineTime = GetAdditionFunctionOfflineTimeDisc(type);
-            // currentTime here is how many seconds have passed since the saved pause, not a clock
-            // time.
-            long currentTime = TimeUtils.GetCurrentUTSeconds() - disOfflineTime;
+            // Seconds that have passed since the saved pause.
+            long elapsedTime = TimeUtils.GetCurrentUTSeconds() - disOfflineTime;
             long tmpRemainTime = AdditionFunctionRemainSeconds(type);
             // With no saved pause time the default is now, so elapsed time is 0 and nothing is
             // subtracted.
-            if (currentTime > 0)
+            if (elapsedTime > 0)
             {
                 // If more time has passed than remained, the booster has expired and its remaining
                 // time becomes 0.
-                if (currentTime > tmpRemainTime)
+                if (elapsedTime > tmpRemainTime)
                 {
                     SetAdditionFunctionRemainTimeDisc(type, 0);
                 }
                 else
                 {
-                    SetAdditionFunctionRemainTimeDisc(type, tmpRemainTime - currentTime);
+                    SetAdditionFunctionRemainTimeDisc(type, tmpRemainTime - elapsedTime);
                 }
             }
 
@@ -291,9 +290,9 @@ namespace CNBData
             long discDuration = GetAdditionFunctionRemainTimeDisc(type);
             if (_countDownContainer.ContainsKey(type))
             {
-                long codec = _countDownContainer[type].GetRemainTime();
-                SetAdditionFunctionRemainTimeDisc(type, codec);
-                discDuration = codec;
+                long countDownRemain = _countDownContainer[type].GetRemainTime();
+                SetAdditionFunctionRemainTimeDisc(type, countDownRemain);
+                discDuration = countDownRemain;
             }
 
             return discDuration;
