@@ -157,17 +157,17 @@ namespace CNBData
 
         void CalculateOfflineCoins()
         {
-            long utcation = TimeUtils.GetCurrentUTSeconds();
+            long now = TimeUtils.GetCurrentUTSeconds();
             // With no saved time the default equals now, so the difference is 0 and the current
             // time gets saved.
-            long utcsubtraction = long.Parse(PlayerPrefs.GetString(UNITY_CNB_OFFLINE_COIN_TIME, utcation.ToString()));
-            if (utcsubtraction == utcation)
+            long savedTime = long.Parse(PlayerPrefs.GetString(UNITY_CNB_OFFLINE_COIN_TIME, now.ToString()));
+            if (savedTime == now)
             {
                 //这个表示刚进游戏，需要保存一下下次离开游戏的时间节点
-                CNBPrefsHelper.Instance.SaveValue<string>(UNITY_CNB_OFFLINE_COIN_TIME, utcation.ToString());
+                CNBPrefsHelper.Instance.SaveValue<string>(UNITY_CNB_OFFLINE_COIN_TIME, now.ToString());
             }
 
-            long offlineTime = utcation - utcsubtraction;
+            long offlineTime = now - savedTime;
             if (offlineTime > secondForOffline)
             {
                 // Capped at OfflineEarningMaxTime, which also keeps the cast to int in range.
@@ -177,10 +177,10 @@ namespace CNBData
 
         void CalculateOfflineVIT()
         {
-            long utcation = TimeUtils.GetCurrentUTSeconds();
-            long utcsubtraction = long.Parse(PlayerPrefs.GetString(UNITY_CNB_OFFLINE_TIME, utcation.ToString()));
+            long now = TimeUtils.GetCurrentUTSeconds();
+            long savedTime = long.Parse(PlayerPrefs.GetString(UNITY_CNB_OFFLINE_TIME, now.ToString()));
             // One stamina point per 180 seconds away: 10 minutes gives 3 points.
-            int recoverVIT = Mathf.FloorToInt((utcation - utcsubtraction) / 180f);
+            int recoverVIT = Mathf.FloorToInt((now - savedTime) / 180f);
             int HasVIT = CNBDataMananger.Instance.Vitality;
             // Stamina already at or above 100 is left as is; otherwise regeneration stops at 100.
             if (HasVIT < 100)
