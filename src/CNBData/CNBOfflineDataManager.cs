@@ -181,13 +181,13 @@ namespace CNBData
             long savedTime = long.Parse(PlayerPrefs.GetString(UNITY_CNB_OFFLINE_TIME, now.ToString()));
             // One stamina point per 180 seconds away: 10 minutes gives 3 points.
             int recoverVIT = Mathf.FloorToInt((now - savedTime) / 180f);
-            int HasVIT = CNBDataMananger.Instance.Vitality;
+            int vitality = CNBDataMananger.Instance.Vitality;
             // Stamina already at or above 100 is left as is; otherwise regeneration stops at 100.
-            if (HasVIT < 100)
+            if (vitality < 100)
             {
-                HasVIT += recoverVIT;
-                HasVIT = HasVIT > 100 ? 100 : HasVIT;
-                CNBDataMananger.Instance.Vitality = HasVIT;
+                vitality += recoverVIT;
+                vitality = vitality > 100 ? 100 : vitality;
+                CNBDataMananger.Instance.Vitality = vitality;
             }
 
             // The absence is now counted, so a later resume without a pause grants nothing for it.
@@ -205,12 +205,12 @@ namespace CNBData
             {
                 // Real-time wait, so the 180-second tick is unaffected by Time.timeScale.
                 yield return new WaitForSecondsRealtime(180f);
-                int HasVIT = CNBDataMananger.Instance.Vitality;
-                if (HasVIT < 100)
+                int vitality = CNBDataMananger.Instance.Vitality;
+                if (vitality < 100)
                 {
-                    HasVIT += 1;
-                    HasVIT = HasVIT > 100 ? 100 : HasVIT;
-                    CNBDataMananger.Instance.Vitality = HasVIT;
+                    vitality += 1;
+                    vitality = vitality > 100 ? 100 : vitality;
+                    CNBDataMananger.Instance.Vitality = vitality;
                 }
             }
         }
