@@ -27,7 +27,7 @@ namespace CNBData
         private const int secondForOffline = 70;
         private int _curOfflineTime = 0;
 
-        private Coroutine vitADD;
+        private Coroutine _addVitCoroutine;
         public int CurOfflineTime => _curOfflineTime;
         private Coroutine _rewardCoroutine;
 
@@ -46,7 +46,7 @@ namespace CNBData
 
         private void Awake()
         {
-            vitADD = StartCoroutine(AddVIT());
+            _addVitCoroutine = StartCoroutine(AddVIT());
         }
 
         private void OnDestroy()
@@ -108,10 +108,10 @@ namespace CNBData
         {
             if (pauseStatus)
             {
-                if (vitADD != null)
+                if (_addVitCoroutine != null)
                 {
-                    StopCoroutine(vitADD);
-                    vitADD = null;
+                    StopCoroutine(_addVitCoroutine);
+                    _addVitCoroutine = null;
                 }
 
                 // Pausing stops regeneration and records the leave time, which CalculateOfflineVIT
@@ -120,14 +120,14 @@ namespace CNBData
             }
             else//返回
             {
-                if (vitADD != null)
+                if (_addVitCoroutine != null)
                 {
-                    StopCoroutine(vitADD);
-                    vitADD = null;
+                    StopCoroutine(_addVitCoroutine);
+                    _addVitCoroutine = null;
                 }
 
                 // The old coroutine is stopped first so only one regeneration loop ever runs.
-                vitADD = StartCoroutine(AddVIT());
+                _addVitCoroutine = StartCoroutine(AddVIT());
                 CalculateOfflineVIT();
                 // Returning from an ad also raises a resume; offline coins are skipped once and
                 // the flag is cleared.
