@@ -143,9 +143,9 @@ namespace CNBData
         /// Only fire_speed raises an event; other upgrade types change storage silently, and
         /// unlisted types do nothing.
         /// </summary>
-        public void UpgradeFunction(CNBUpgradeManager.GameUpgradeType statu)
+        public void UpgradeFunction(CNBUpgradeManager.GameUpgradeType upgradeType)
         {
-            switch (statu)
+            switch (upgradeType)
             {
                 case CNBUpgradeManager.GameUpgradeType.fire_speed:
                     CurSpeedLevel++;
@@ -184,21 +184,21 @@ namespace CNBData
         /// </summary>
         public int GetLaunchBulletTimes()
         {
-            var cnbAttack = GetGamingCurFireSpeed();
-            if (cnbAttack>=500)
+            var fireSpeed = GetGamingCurFireSpeed();
+            if (fireSpeed>=500)
             {
                 return 60;
             }
-            if (cnbAttack>=200)
+            if (fireSpeed>=200)
             {
                 return 30;
             }
-            if (cnbAttack>=100)
+            if (fireSpeed>=100)
             {
                 return 20;
             }
 
-            if (cnbAttack >= 50)
+            if (fireSpeed >= 50)
             {
                 return 15;
             }
