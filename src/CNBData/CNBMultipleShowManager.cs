@@ -27,9 +27,9 @@ namespace CNBData
             // Rounds up so the shown amount times the forced multiple covers the real reward: 45
             // coins at 1.5x is 67, and with forced 10 that gives 7.
             originCoin = (int)(originCoin * originMultiple);
-            int fenzi = originCoin / ForceShowMultiple;
-            int yushu = originCoin % ForceShowMultiple;
-            return yushu == 0 ? fenzi : fenzi + 1;
+            int quotient = originCoin / ForceShowMultiple;
+            int remainder = originCoin % ForceShowMultiple;
+            return remainder == 0 ? quotient : quotient + 1;
         }
     }
 }
