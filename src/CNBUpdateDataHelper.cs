@@ -20,8 +20,8 @@ public static class CNBUpdateDataHelper
             string timeStamp = PlayerPrefs.GetString (KEY_FIRST_ENTER_TIME,string.Empty);
             // Throws if the stored value is not a valid integer, because long.Parse has no
             // fallback.
-            long firstTimeCol = long.Parse (timeStamp);
-            long time = lastEnterGameTimestamp-firstTimeCol;
+            long firstEnterTime = long.Parse (timeStamp);
+            long time = lastEnterGameTimestamp-firstEnterTime;
             if(time > 0)
             {
                 int local_day = Singleton<CNBData.CNBDataMananger>.Instance.GameDay;
@@ -50,13 +50,13 @@ public static class CNBUpdateDataHelper
             DateTime installDateTime = TimeUtils.ConvertUTCSecondToDateTime (System.Convert.ToInt64(timeStamp));
             DateTime lastEnterDateTime = TimeUtils.ConvertUTCSecondToDateTime (System.Convert.ToInt64(lastEnterGameTimestamp));
 
-            int local_day1 = Singleton<CNBData.CNBDataMananger>.Instance.ReallyInstallDay;
+            int localInstallDay = Singleton<CNBData.CNBDataMananger>.Instance.ReallyInstallDay;
             // Counts calendar days between the two dates, counted from 1. For example, installing
             // on 31 December and entering on 2 January gives 2 + 1 = 3, leap years included.
-            int day1 = (lastEnterDateTime.Date - installDateTime.Date).Days+1;
-            if (day1 > local_day1)
+            int installDay = (lastEnterDateTime.Date - installDateTime.Date).Days+1;
+            if (installDay > localInstallDay)
             {
-                Singleton<CNBData.CNBDataMananger>.Instance.ReallyInstallDay = day1;
+                Singleton<CNBData.CNBDataMananger>.Instance.ReallyInstallDay = installDay;
                 Singleton<CNBData.CNBDataMananger>.Instance.CurReallyDayEnterGameTimes = 1;
             }
             else
