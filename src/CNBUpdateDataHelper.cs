@@ -48,7 +48,7 @@ public static class CNBUpdateDataHelper
                 
 
             DateTime installDateTime = TimeUtils.ConvertUTCSecondToDateTime (System.Convert.ToInt64(timeStamp));
-            DateTime lastEnterDateTime = TimeUtils.ConvertUTCSecondToDateTime (System.Convert.ToInt64(lastEnterGameTimestamp));
+            DateTime lastEnterDateTime = TimeUtils.ConvertUTCSecondToDateTime (lastEnterGameTimestamp);
 
             int localInstallDay = Singleton<CNBData.CNBDataMananger>.Instance.ReallyInstallDay;
             // Counts calendar days between the two dates, counted from 1. For example, installing
