@@ -57,20 +57,20 @@ namespace CNBData
         /// </summary>
         public int GetSpeedCost(int id)
         {
-            int key = Singleton<CNBPrefsHelper>.Instance.GetValue("UNITY_CNB_SPEED_LEVEL"+id,1);
-            return _speedConfigDic [key].Cost;
+            int level = Singleton<CNBPrefsHelper>.Instance.GetValue("UNITY_CNB_SPEED_LEVEL"+id,1);
+            return _speedConfigDic [level].Cost;
         }
 
         public int GetPowerCost(int id)
         {
-            int key = Singleton<CNBPrefsHelper>.Instance.GetValue("UNITY_CNB_POWER_LEVEL"+id,1);
-            return _powerConfigDic [key].Cost;
+            int level = Singleton<CNBPrefsHelper>.Instance.GetValue("UNITY_CNB_POWER_LEVEL"+id,1);
+            return _powerConfigDic [level].Cost;
         }
 
         public int GetCoinCost(int id)
         {
-            int key = Singleton<CNBPrefsHelper>.Instance.GetValue("UNITY_CNB_COIN_LEVEL"+id,1);
-            return _coinConfigDic [key].Cost;
+            int level = Singleton<CNBPrefsHelper>.Instance.GetValue("UNITY_CNB_COIN_LEVEL"+id,1);
+            return _coinConfigDic [level].Cost;
         }
 
         public double CurSpeedProperty()
