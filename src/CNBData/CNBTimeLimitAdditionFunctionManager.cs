@@ -48,34 +48,34 @@ namespace CNBData
         void StartCheckCountDown(DoubleFunctionType type)
         {
             //先减掉离线时间
-            long disOfflineTime = GetAdditionFunctionOfflineTimeDisc(type);
+            long pauseTime = GetAdditionFunctionOfflineTimeDisc(type);
             // Seconds that have passed since the saved pause.
-            long elapsedTime = TimeUtils.GetCurrentUTSeconds() - disOfflineTime;
-            long tmpRemainTime = AdditionFunctionRemainSeconds(type);
+            long elapsedTime = TimeUtils.GetCurrentUTSeconds() - pauseTime;
+            long remainTime = AdditionFunctionRemainSeconds(type);
             // With no saved pause time the default is now, so elapsed time is 0 and nothing is
             // subtracted.
             if (elapsedTime > 0)
             {
                 // If more time has passed than remained, the booster has expired and its remaining
                 // time becomes 0.
-                if (elapsedTime > tmpRemainTime)
+                if (elapsedTime > remainTime)
                 {
                     SetAdditionFunctionRemainTimeDisc(type, 0);
                 }
                 else
                 {
-                    SetAdditionFunctionRemainTimeDisc(type, tmpRemainTime - elapsedTime);
+                    SetAdditionFunctionRemainTimeDisc(type, remainTime - elapsedTime);
                 }
             }
 
             //检查时间开始倒计时
-            tmpRemainTime = AdditionFunctionRemainSeconds(type);
-            if (tmpRemainTime > 0)
+            remainTime = AdditionFunctionRemainSeconds(type);
+            if (remainTime > 0)
             {
                 if (OnAdditionFunctionStart != null)
                 {
                     Debug.Log($"[CNBTimeLimitAdditionFunctionManager] : OnAdditionFunctionStart type : {type}");
-                    OnAdditionFunctionStart.Invoke(type, tmpRemainTime);
+                    OnAdditionFunctionStart.Invoke(type, remainTime);
                 }
 
                 CheckCountDown(type);
@@ -84,12 +84,12 @@ namespace CNBData
 
         void CheckCountDown(DoubleFunctionType type)
         {
-            long tmpRemainTime = AdditionFunctionRemainSeconds(type);
-            if (tmpRemainTime > 0)
+            long remainTime = AdditionFunctionRemainSeconds(type);
+            if (remainTime > 0)
             {
                 if (_countDownContainer.ContainsKey(type))
                 {
-                    _countDownContainer[type].StartCountDown(tmpRemainTime);
+                    _countDownContainer[type].StartCountDown(remainTime);
                 }
                 else
                 {
@@ -119,7 +119,7 @@ namespace CNBData
                         }
                     };
                     _countDownContainer.Add(type, util);
-                    util.StartCountDown(tmpRemainTime);
+                    util.StartCountDown(remainTime);
                 }
             }
         }
