@@ -120,8 +120,8 @@ namespace CNBGame
         }
 
         /// <summary>
-        /// Starting a round charges 5 vitality, the same amount as PNBEachGameNeedEnergy; the
-        /// charge comes last, after the round is set up and OnGameStart is posted. The status guard
+        /// Starting a round charges PNBEachGameNeedEnergy vitality; the charge comes last, after the
+        /// round is set up and OnGameStart is posted. The status guard
         /// means a second call while already Gaming charges nothing.
         /// </summary>
         internal void GameStart()
@@ -174,7 +174,7 @@ namespace CNBGame
 		        
                 NotificationCenter.DefaultCenter.PostNotification(this, CNBGameNotificationConst.OnGameStart);
                 
-                CNBDataMananger.Instance.Vitality -= 5;
+                CNBDataMananger.Instance.Vitality -= PNBEachGameNeedEnergy;
             }
         }
 
@@ -205,7 +205,7 @@ namespace CNBGame
         }
 
         /// <summary>
-        /// Continuing to the next level charges another 5 vitality and resets level coins and
+        /// Continuing to the next level charges PNBEachGameNeedEnergy again and resets level coins and
         /// progress, but keeps the score and revive count.
         /// </summary>
         internal void GameContinueAfterLevelUpGrade()
@@ -236,7 +236,7 @@ namespace CNBGame
 
                 _curLevelCoin = 0;
                 CurUpGradeProcess = 0;
-                CNBDataMananger.Instance.Vitality -= 5;
+                CNBDataMananger.Instance.Vitality -= PNBEachGameNeedEnergy;
             }
         }
 
@@ -358,12 +358,12 @@ namespace CNBGame
                     WindowManager.ShowView("CNBLevelUpResultView");
                 });
             }));
-            // Progress and the 5-vitality refund are granted only when the level just cleared is
+            // Progress and the PNBEachGameNeedEnergy refund are granted only when the level just cleared is
             // the highest one reached, so replaying an earlier level gives neither.
             if (IsNewLevel())
             {
                 CNBGameData.Instance.GameLevel += 1;
-                CNBDataMananger.Instance.Vitality += 5;
+                CNBDataMananger.Instance.Vitality += PNBEachGameNeedEnergy;
             }
             CNBDailyFunctionDataManager.Instance.DailyCompleteLevels += 1;
             _curLevelUpTimes += 1;
