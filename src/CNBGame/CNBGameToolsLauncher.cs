@@ -136,9 +136,9 @@ public class CNBGameToolsLauncher : MonoSingleton<CNBGameToolsLauncher> {
 		// key is used.
 		var toolPercentList = new List<PNBGameToolModel> {_fireSpeedPercentDic[curGameCount],_coinPercentDic[curGameCount],_powerPercentDic[curGameCount],_reduceBrickSpeedPercentDic[curGameCount],_reducePlaneSpeedPercentDic[curGameCount],_addBrickSpeedPercentDic[curGameCount],_addBrickSizePercentDic[curGameCount]};
 		float[][] percentArr = new float[3][];
-		percentArr[0] = new float[7];
-		percentArr[1] = new float[7];
-		percentArr[2] = new float[7];
+		percentArr[0] = new float[GameToolCount];
+		percentArr[1] = new float[GameToolCount];
+		percentArr[2] = new float[GameToolCount];
 		float tmpValue = 0;
 		for(int i = 0;i < GameToolCount;i ++) {
 			tmpValue += toolPercentList[i].Stage1Percent;
