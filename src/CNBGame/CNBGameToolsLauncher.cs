@@ -122,19 +122,19 @@ public class CNBGameToolsLauncher : MonoSingleton<CNBGameToolsLauncher> {
 	/// 30, 35.
 	/// </summary>
 	float[][] GetCurGameToolsPercent() {
-		int curGameCount = MonoSingleton<CNBGameController>.Instance.CurrentGameLevel;
+		int curGameLevel = MonoSingleton<CNBGameController>.Instance.CurrentGameLevel;
 		// Rounds the level up to the first config key at or above it. This assumes keys are
 		// enumerated in ascending order. A level beyond every key is used as is, and the lookup
 		// below then throws.
 		foreach(var data in _fireSpeedPercentDic) {
-			if(curGameCount <= data.Key) {
-				curGameCount = data.Key;
+			if(curGameLevel <= data.Key) {
+				curGameLevel = data.Key;
 				break;
 			}
 		}
 		// All seven configs must contain the chosen key. Only the fire-speed config decides which
 		// key is used.
-		var toolPercentList = new List<PNBGameToolModel> {_fireSpeedPercentDic[curGameCount],_coinPercentDic[curGameCount],_powerPercentDic[curGameCount],_reduceBrickSpeedPercentDic[curGameCount],_reducePlaneSpeedPercentDic[curGameCount],_addBrickSpeedPercentDic[curGameCount],_addBrickSizePercentDic[curGameCount]};
+		var toolPercentList = new List<PNBGameToolModel> {_fireSpeedPercentDic[curGameLevel],_coinPercentDic[curGameLevel],_powerPercentDic[curGameLevel],_reduceBrickSpeedPercentDic[curGameLevel],_reducePlaneSpeedPercentDic[curGameLevel],_addBrickSpeedPercentDic[curGameLevel],_addBrickSizePercentDic[curGameLevel]};
 		float[][] percentArr = new float[3][];
 		percentArr[0] = new float[GameToolCount];
 		percentArr[1] = new float[GameToolCount];
