@@ -201,11 +201,11 @@ public class CNBGameToolsLauncher : MonoSingleton<CNBGameToolsLauncher> {
 
 	void Level4SpecialDrop(GamePropType type,Vector3 position) {
 		if(!_isDropSpecialTool) {
-			var powerObjPos = new Vector3(position.x + 80,position.y + 80,position.z);
-			var shieldObjPos = new Vector3(position.x - 80,position.y - 80,position.z);
-			LaunchGameTool(GamePropType.FireSpeed,powerObjPos);
+			var fireSpeedObjPos = new Vector3(position.x + 80,position.y + 80,position.z);
+			var coinObjPos = new Vector3(position.x - 80,position.y - 80,position.z);
+			LaunchGameTool(GamePropType.FireSpeed,fireSpeedObjPos);
 			LaunchGameTool(GamePropType.Power,position);
-			LaunchGameTool(GamePropType.Coins,shieldObjPos);
+			LaunchGameTool(GamePropType.Coins,coinObjPos);
 			_isDropSpecialTool = true;
 		} else {
 			LaunchGameTool(type,position);
@@ -217,8 +217,8 @@ public class CNBGameToolsLauncher : MonoSingleton<CNBGameToolsLauncher> {
 	/// </summary>
 	void Level5SpecialDrop(GamePropType type,Vector3 position) {
 		if(!_isDropSpecialTool) {
-			var objPos1 = new Vector3(position.x + 80,position.y + 80,position.z);
-			LaunchGameTool(GamePropType.FireSpeed,objPos1);
+			var fireSpeedObjPos = new Vector3(position.x + 80,position.y + 80,position.z);
+			LaunchGameTool(GamePropType.FireSpeed,fireSpeedObjPos);
 			LaunchGameTool(GamePropType.Power,position);
 			_isDropSpecialTool = true;
 		} else {
