@@ -131,7 +131,7 @@ namespace CNBGameMode
         /// call it before launch a brick
         /// </summary>
         /// <param name="baseInfo"></param>
-        private void LaunchBrickCalculationPositon(CNBBrickBase.CNBBrickBaseInfo baseInfo)
+        private void LaunchBrickCalculationPosition(CNBBrickBase.CNBBrickBaseInfo baseInfo)
         {
             var brickSizeConvert = PNBLevelValueManager.BrickSizeList[baseInfo.BrickSize];
 
@@ -143,7 +143,7 @@ namespace CNBGameMode
             // x ranges either side of the centre by up to half of (width minus the converted size
             // minus 25). Width 1080 with a converted size of 200 gives at most 427.5.
             float xp = (screenSize.x - brickSizeConvert - 25) / 2f * (Random.Range(-1f, 1f));
-            Vector2 initialPostion = new Vector2(xp, yp);
+            Vector2 initialPosition = new Vector2(xp, yp);
 
             #endregion position
 
@@ -163,7 +163,7 @@ namespace CNBGameMode
 
             #endregion
 
-            LaunchlBrick(baseInfo, initialPostion,initialSpeed);
+            LaunchBrick(baseInfo, initialPosition,initialSpeed);
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace CNBGameMode
         /// <param name="baseInfo">砖块信息</param>
         /// <param name="position">砖块出现的位置</param>
         /// <param name="speed">砖块出现的初速度</param>
-        private void LaunchlBrick(CNBBrickBase.CNBBrickBaseInfo baseInfo,Vector2 position,Vector2 speed)
+        private void LaunchBrick(CNBBrickBase.CNBBrickBaseInfo baseInfo,Vector2 position,Vector2 speed)
         {
             // The pool key is the PlaneBrick prefix plus the brick type number.
             var brick = TrashMan.spawn(CNBGameViewConst.PlaneBrick + baseInfo.BrickType,position);
@@ -196,7 +196,7 @@ namespace CNBGameMode
             float yP = (screenSize.y + PNBLevelValueManager.BrickSizeList[baseInfo.BrickSize]) / 2f;//初始化发射砖块的位置在屏幕可视范围上边缘的上方
             // The boss starts centred and moves only vertically. The random angle only scales its
             // downward speed by its sine, to between about 0.85 and 1 of the size speed.
-            Vector2 initialPostion = new Vector2(0, yP);
+            Vector2 initialPosition = new Vector2(0, yP);
 
             //发送角度
             var launchDegree = -1.57f +
@@ -204,7 +204,7 @@ namespace CNBGameMode
             //发射初始速度
             Vector2 initialSpeed = new Vector2(0, PNBLevelValueManager.BrickSizeSpeed[baseInfo.BrickSize]*Mathf.Sin(launchDegree));
 
-            LaunchlBrick(baseInfo, initialPostion,initialSpeed);
+            LaunchBrick(baseInfo, initialPosition,initialSpeed);
             // The HP bar replaces the warning when its 2 s sound ends.
             StartCoroutine(CNBUtil.CNBCoroutineUtil.DelayAction(2f, () => NotificationCenter.DefaultCenter.PostNotification(this, CNBGameNotificationConst.OnBossRealShow)));
         }
@@ -231,7 +231,7 @@ namespace CNBGameMode
                 }
                 // Each brick gets a fresh info object, so bricks never share or alter the level's
                 // stored entries.
-                LaunchBrickCalculationPositon(new CNBBrickBase.CNBBrickBaseInfo()
+                LaunchBrickCalculationPosition(new CNBBrickBase.CNBBrickBaseInfo()
                 {
                     BrickSize = brickBaseInfo.BrickSize,
                     BrickType = brickBaseInfo.BrickType,
@@ -283,7 +283,7 @@ namespace CNBGameMode
                     // children head back into view.
                     Vector2 initialSpeed = new Vector2(initialSpeedScale * cosf, position.y >= CNBGameDataSetting.ScreenBorderSize.y/2f - 100f?-initialSpeedScale * sinf:initialSpeedScale*sinf);
 
-                    LaunchlBrick(new CNBBrickBase.CNBBrickBaseInfo()
+                    LaunchBrick(new CNBBrickBase.CNBBrickBaseInfo()
                     {
                         BrickSize = brickSize - 1,
                         BrickType = cnbBrick.CurBrickInfo.BrickType,
