@@ -119,9 +119,9 @@ namespace CNBGameMode
                 // Victory needs an exact count match and IsPlaneAboveAllBalls, and is checked only
                 // when a smallest brick is destroyed.
                 MonoSingleton<CNBGunCarriage>.Instance.ChangeLayer(CNBGameController.CNBGunCarriageInvincibleLayer);
-                int upgradeLevel = 2;
-                WindowManager.ShowView("CNBGameTipView",10).GetComponent<CNBGameTipView>().Init("VICTORY", upgradeLevel, false);
-                MonoSingleton<CNBGameController>.Instance.LevelUpGrade(upgradeLevel);
+                int animationTime = 2;
+                WindowManager.ShowView("CNBGameTipView",10).GetComponent<CNBGameTipView>().Init("VICTORY", animationTime, false);
+                MonoSingleton<CNBGameController>.Instance.LevelUpGrade(animationTime);
             }
         }
 
