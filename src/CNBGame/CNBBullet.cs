@@ -21,7 +21,7 @@ namespace CNBGame
         {
             _allObjects = GameUIUtils.CollectAllGameObjects(this.gameObject);
             
-            gameObject.layer = (int)CNBGameController.CNBBulletLayer;
+            gameObject.layer = CNBGameController.CNBBulletLayer;
             
             GameObjectType = CNBGameObjectType.Bullet;
 

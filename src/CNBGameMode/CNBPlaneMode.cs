@@ -290,7 +290,7 @@ namespace CNBGameMode
                         InitialNumber = cnbBrick.CurBrickInfo.InitialNumber / splitCount,
                         BrickSizeNum = PNBLevelValueManager.BrickSizeList[brickSize-1],
                         AttackIndex = attackIndex
-                    },(Vector2)cnbBrick.transform.localPosition,initialSpeed);
+                    },cnbBrick.transform.localPosition,initialSpeed);
                 }
             }
             else
