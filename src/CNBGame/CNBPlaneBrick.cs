@@ -65,12 +65,12 @@ namespace CNBGame
 
         protected void OnAdditionFunctionStart(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType type, long time)
         {
-            ChangeAdditionFuction(type);
+            ChangeAdditionFunction(type);
         }
 
         protected void OnAdditionFunctionFinish(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType type)
         {
-            ChangeAdditionFuction(type);
+            ChangeAdditionFunction(type);
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace CNBGame
         /// kept so a finished boost divides its effect back out, e.g. speed 4 with add 2 gives 8,
         /// and back to 4 when it drops to 1.
         /// </summary>
-        protected void ChangeAdditionFuction(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType type)
+        protected void ChangeAdditionFunction(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType type)
         {
             // A zero speed means the target has not been launched, and Launch reads the current
             // factors itself.
@@ -173,7 +173,7 @@ namespace CNBGame
             _addSpeed = CNBTimeLimitAdditionFunctionManager.Instance.AdditionFunctionValue(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.AddBrickSpeed);
             _reduceSpeed = CNBTimeLimitAdditionFunctionManager.Instance.AdditionFunctionValue(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.ReduceBrickSpeed);
             _addBrickSize = CNBTimeLimitAdditionFunctionManager.Instance.AdditionFunctionValue(CNBTimeLimitAdditionFunctionManager.DoubleFunctionType.AddBrickSize);
-            // Boost factors are applied once here; ChangeAdditionFuction applies later changes
+            // Boost factors are applied once here; ChangeAdditionFunction applies later changes
             // relative to these values.
             _curSpeed = initialSpeed * _reduceSpeed * _addSpeed;
             // BrickSizeNum is a percentage, e.g. 80 with a size boost of 1.5 gives a scale of 1.2.
@@ -187,9 +187,9 @@ namespace CNBGame
             attackCoroutine = null;
             // Picks a random direction and a period of 5 to 10 seconds per spin, so targets do not
             // rotate in step.
-            int angel = UnityEngine.Random.Range(0, 2) == 0 ? 360 : -360;
+            int angle = UnityEngine.Random.Range(0, 2) == 0 ? 360 : -360;
             var time = UnityEngine.Random.Range(5f, 10f);
-            _baseImg.transform.DORotate(new Vector3(0f, 0f, angel), time, RotateMode.LocalAxisAdd).SetEase(Ease.Linear).SetLoops(-1);
+            _baseImg.transform.DORotate(new Vector3(0f, 0f, angle), time, RotateMode.LocalAxisAdd).SetEase(Ease.Linear).SetLoops(-1);
         }
 
         public override void Split()
@@ -253,14 +253,14 @@ namespace CNBGame
                 //大招伤害数值影响
                 if (bulletBase != null)
                 {
-                    double bulleBaseProperty = bulletBase.PowerProperty;
-                    bulleBaseProperty = _curNumber - bulleBaseProperty < 0 ? _curNumber : bulleBaseProperty; //子弹伤害和砖块血量至少应该相等
-                    MonoSingleton<CNBGameController>.Instance.ChangeUpGradeProcess(bulleBaseProperty);
-                    MonoSingleton<CNBGameController>.Instance.AddScore(bulleBaseProperty);
+                    double bulletBaseProperty = bulletBase.PowerProperty;
+                    bulletBaseProperty = _curNumber - bulletBaseProperty < 0 ? _curNumber : bulletBaseProperty; //子弹伤害和砖块血量至少应该相等
+                    MonoSingleton<CNBGameController>.Instance.ChangeUpGradeProcess(bulletBaseProperty);
+                    MonoSingleton<CNBGameController>.Instance.AddScore(bulletBaseProperty);
                     // The full pre-hit count is passed, so the helper bullet loses life by what
                     // the target had, not by the damage dealt.
                     bulletBase.ReduceLife(_curNumber); //僚机子弹会影响砖块血量
-                    _curNumber -= bulleBaseProperty;
+                    _curNumber -= bulletBaseProperty;
                 }
                 else
                 {
@@ -366,7 +366,7 @@ namespace CNBGame
             attackCoroutine = null;
         }
 
-        private void OnReduceBriceScore(long attackIndex)
+        private void OnReduceBrickScore(long attackIndex)
         {
             ShowBrickScore();
             CheckSplit(attackIndex);
@@ -402,7 +402,7 @@ namespace CNBGame
                             : Mathf.Abs(_curSpeed.y));
                     _curSpeed = curSpeed;
                     ChangeNumber(null, wingBullet);
-                    OnReduceBriceScore(0);
+                    OnReduceBrickScore(0);
                 }
                 else if (bulletId == 5)
                 {
@@ -411,13 +411,13 @@ namespace CNBGame
                     if (CurBrickInfo.AttackIndex != wingBullet.CurCreatTime)
                     {
                         ChangeNumber(null, wingBullet);
-                        OnReduceBriceScore(wingBullet.CurCreatTime);
+                        OnReduceBrickScore(wingBullet.CurCreatTime);
                     }
                 }
                 else
                 {
                     ChangeNumber(null, wingBullet);
-                    OnReduceBriceScore(0); //三发子弹每发都对砖块造成伤害
+                    OnReduceBrickScore(0); //三发子弹每发都对砖块造成伤害
                 }
             }
         }
@@ -458,7 +458,7 @@ namespace CNBGame
                     return;
                 }
                 ChangeNumber(collisionObject);
-                OnReduceBriceScore(0);
+                OnReduceBrickScore(0);
                 MonoSingleton<CNBGameCoinCollectionLauncher>.Instance.CheckCoinTool(GetComponent<RectTransform>().anchoredPosition);
                 NormalSlowDown();
                 // Stamped after the damage and the slowdown, for the slowdown timing.
@@ -483,7 +483,7 @@ namespace CNBGame
                         : Mathf.Abs(_curSpeed.y));
                 _curSpeed = curSpeed;
                 ChangeNumber(collisionObject);
-                OnReduceBriceScore(0);
+                OnReduceBrickScore(0);
             }
             else
             {
