@@ -81,8 +81,7 @@ namespace CNBGame
             // During the bonus the random count is replaced by a flat 10, e.g. a golden drop
             // (param 5) becomes 50 coins.
             num = _additionFunctionValue > 1 ? 10 : num;
-            int launchNum = param * num;
-            LaunchSeveralItems(DropType.Coin, launchNum, curCoinProperty, position);
+            LaunchSeveralItems(DropType.Coin, param * num, curCoinProperty, position);
         }
 
     

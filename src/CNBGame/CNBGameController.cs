@@ -424,9 +424,8 @@ namespace CNBGame
         /// </summary>
         public bool CanShowGameResultBonus()
         {
-            var result = (CurUpGradeProcess >= CNBGameDataSetting.ResultBonusTriggerPercent ||
+            return (CurUpGradeProcess >= CNBGameDataSetting.ResultBonusTriggerPercent ||
                           _curLevelUpTimes > 0) && _curLevelCoin > 0;
-            return result;
         }
 
         /// <summary>

@@ -168,8 +168,7 @@ public class CNBGunCarriageMoveController : CNBGameBaseObject {
 				var seconds = _ignoreTimeScale ? 0.015f : Time.deltaTime;
 				_oldPosition.x = _transform.localPosition.x;
 				_oldPosition.y = _transform.localPosition.y;
-                var pos = Vector2.SmoothDamp(_oldPosition,_targetPosition,ref _curVelocity,_smoothTime,Mathf.Infinity,seconds);
-				_transform.localPosition = pos;
+                _transform.localPosition = Vector2.SmoothDamp(_oldPosition,_targetPosition,ref _curVelocity,_smoothTime,Mathf.Infinity,seconds);
 			}	
 		}
 		

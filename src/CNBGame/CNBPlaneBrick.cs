@@ -241,8 +241,7 @@ namespace CNBGame
         protected void ShowBrickScore()
         {
             RefreshBrickColor();
-            var showNumber = CNBDataMananger.DoubleNumberFormat(_curNumber, false);
-            _numberText.text = showNumber;
+            _numberText.text = CNBDataMananger.DoubleNumberFormat(_curNumber, false);
         }
 
         //子弹造成伤害
@@ -394,13 +393,12 @@ namespace CNBGame
                 // downward when it is within 100 of the top.
                 if (bulletId == 1 || bulletId == 7)
                 {
-                    Vector2 curSpeed = new Vector2(transform.position.x - other.gameObject.transform.position.x > 0
+                    _curSpeed = new Vector2(transform.position.x - other.gameObject.transform.position.x > 0
                             ? _curSpeed.x
                             : -_curSpeed.x,
                         transform.localPosition.y >= CNBGameDataSetting.ScreenBorderSize.y / 2 - 100
                             ? -Mathf.Abs(_curSpeed.y)
                             : Mathf.Abs(_curSpeed.y));
-                    _curSpeed = curSpeed;
                     ChangeNumber(null, wingBullet);
                     OnReduceBrickScore(0);
                 }
@@ -475,13 +473,12 @@ namespace CNBGame
                 {
                     return;
                 }
-                Vector2 curSpeed = new Vector2(transform.position.x - other.gameObject.transform.position.x > 0
+                _curSpeed = new Vector2(transform.position.x - other.gameObject.transform.position.x > 0
                         ? _curSpeed.x
                         : -_curSpeed.x,
                     transform.localPosition.y >= CNBGameDataSetting.ScreenBorderSize.y / 2 - 100
                         ? -Mathf.Abs(_curSpeed.y)
                         : Mathf.Abs(_curSpeed.y));
-                _curSpeed = curSpeed;
                 ChangeNumber(collisionObject);
                 OnReduceBrickScore(0);
             }

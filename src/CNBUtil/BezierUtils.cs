@@ -49,8 +49,7 @@ namespace CNBUtil
             for (int i = 1; i <= segmentNum; i++)
             {
                 float t = i / (float)segmentNum;
-                Vector3 pixel = CalculateCubicBezierPoint(t, startPoint, controlPoint, endPoint);
-                path[i - 1] = pixel;
+                path[i - 1] = CalculateCubicBezierPoint(t, startPoint, controlPoint, endPoint);
             }
             return path;
         }

@@ -69,8 +69,7 @@ namespace CNBUtil
             // LoadSprite.
             foreach (var item in spriteDatas)
             {
-                var value = item.Value;
-                value.Init();
+                item.Value.Init();
             }
         }
         
