@@ -55,12 +55,11 @@ public class CNBGunCarriageMoveController : CNBGameBaseObject {
 
 	public void OnDrag(DragGesture gesture) {
 		// Dragging works while gaming. During an upgrade it works only outside plane mode.
-		bool cond1 = MonoSingleton<CNBGameController>.Instance.CurGameStatus == CNBGameStatus.UpGrade;
-		bool cond2 = MonoSingleton<CNBGameController>.Instance.CurGameMode != CNBGameModeConfig.CNBGameModeType.Plane;
-		bool cond3 = MonoSingleton<CNBGameController>.Instance.CurGameStatus == CNBGameStatus.Gaming;
+		bool isInUpgrade = MonoSingleton<CNBGameController>.Instance.CurGameStatus == CNBGameStatus.UpGrade;
+		bool isNotPlane = MonoSingleton<CNBGameController>.Instance.CurGameMode != CNBGameModeConfig.CNBGameModeType.Plane;
+		bool isInGamePlay = MonoSingleton<CNBGameController>.Instance.CurGameStatus == CNBGameStatus.Gaming;
 		
-		bool isInUpgradeAndNotPlane = cond1 && cond2;
-		bool isInGamePlay = cond3;
+		bool isInUpgradeAndNotPlane = isInUpgrade && isNotPlane;
 
 		if (isInUpgradeAndNotPlane || isInGamePlay)
 		{
