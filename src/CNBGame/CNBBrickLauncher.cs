@@ -124,9 +124,9 @@ namespace CNBGame
             gameModeBase.StopLaunch();
         }
 
-        public void AfterBigBricksCrash(EvveRix.CNBBrickBase cnbBBrick,Vector3 position,long attackIndex)
+        public void AfterBigBricksCrash(EvveRix.CNBBrickBase cnbBrick,Vector3 position,long attackIndex)
         {
-            gameModeBase.AfterBigBricksCrash(cnbBBrick,position,attackIndex);
+            gameModeBase.AfterBigBricksCrash(cnbBrick,position,attackIndex);
         }
 
         public void ClearScene()
