@@ -9,10 +9,10 @@ namespace CNBUtil
         /// <summary>
         /// Waits in unscaled time, so the callback still runs while Time.timeScale is 0.
         /// </summary>
-        public static System.Collections.IEnumerator DelayAction(float time,Action callback2)
+        public static System.Collections.IEnumerator DelayAction(float time,Action callback)
         {
             yield return new WaitForSecondsRealtime(time);
-            callback2?.Invoke();
+            callback?.Invoke();
         }
     }
 }
