@@ -15,9 +15,9 @@ namespace CNBUtil
         /// <param name="p1"></param>
         /// <param name="p2"></param>
         /// <returns></returns>
-        static Vector3 CalculateCubicBezierPoint(float t, Vector3 p0, Vector3 p1, Vector3 p2)
+        static Vector3 CalculateQuadraticBezierPoint(float t, Vector3 p0, Vector3 p1, Vector3 p2)
         {
-            // Despite the name this is a quadratic curve: u²·p0 + 2ut·p1 + t²·p2, so p1 is a pull
+            // A quadratic curve: u²·p0 + 2ut·p1 + t²·p2, so p1 is a pull
             // point, not a point the curve passes through.
             float u = 1 - t;
             float tt = t * t;
@@ -38,7 +38,7 @@ namespace CNBUtil
         /// <param name="endPoint">终点</param>
         /// <param name="segmentNum">采样点数</param>
         /// <returns></returns>
-        public static Vector3[] GetBeizerList(Vector3 startPoint, Vector3 controlPoint, Vector3 endPoint,int segmentNum)
+        public static Vector3[] GetBezierList(Vector3 startPoint, Vector3 controlPoint, Vector3 endPoint,int segmentNum)
         {
             // Samples start at t = 1/segmentNum, so startPoint itself is never in the array and
             // the last entry is endPoint; with segmentNum 4 the t values are 0.25, 0.5, 0.75 and
@@ -49,7 +49,7 @@ namespace CNBUtil
             for (int i = 1; i <= segmentNum; i++)
             {
                 float t = i / (float)segmentNum;
-                path[i - 1] = CalculateCubicBezierPoint(t, startPoint, controlPoint, endPoint);
+                path[i - 1] = CalculateQuadraticBezierPoint(t, startPoint, controlPoint, endPoint);
             }
             return path;
         }
