@@ -23,10 +23,10 @@ namespace CNBUtil
             {
                 total += kv.Value;
             }
-            // A total of zero makes seed 0, which then matches the first entry because of the <=
+            // A total of zero makes randomValue 0, which then matches the first entry because of the <=
             // test.
-            float seed = Random.Range(0,total);
-            Debug.Log("[CNBHitTarggetByWeightUtil] : total -> "+total+"; random -> "+seed);
+            float randomValue = Random.Range(0,total);
+            Debug.Log("[CNBHitTarggetByWeightUtil] : total -> "+total+"; random -> "+randomValue);
             var count = 0f;
             // Dictionary order decides which key owns each weight range, so equal inputs can map
             // keys to different ranges between runs.
@@ -34,7 +34,7 @@ namespace CNBUtil
             {
                 count += kv.Value;
             
-                if (seed <= count)
+                if (randomValue <= count)
                 {
                     return kv.Key;
                 }
