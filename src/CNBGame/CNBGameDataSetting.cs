@@ -402,11 +402,11 @@ namespace CNBGame
         /// <summary>
         /// 己方小怪物在建立时，飞行速度随着其等级而变化
         /// </summary>
-        /// <param name="split"></param>
-        public static int GetSinglePlaneBrickSpeedBySize(int split)
+        /// <param name="size"></param>
+        public static int GetSinglePlaneBrickSpeedBySize(int size)
         {
             int speed = 25;
-            switch (split)
+            switch (size)
             {
                 //小球
                 case 0:
