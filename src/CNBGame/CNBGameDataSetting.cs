@@ -39,7 +39,7 @@ namespace CNBGame
         /// <summary>
         /// 每关掉落Gem几率的额外概率总和
         /// </summary>
-        private static readonly float DropGemsAddstionProbability = 0.0001f;
+        private static readonly float DropGemsAdditionProbability = 0.0001f;
 
         /*Revival Stage */
         public static readonly int MaxGameRevivalTimes = 1;
