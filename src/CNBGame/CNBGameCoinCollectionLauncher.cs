@@ -72,16 +72,16 @@ namespace CNBGame
             }
         }
 
-        private void BaseLaunch(Vector2 position, int param = 1)
+        private void BaseLaunch(Vector2 position, int multiple = 1)
         {
             //普通金币
             int curCoinProperty = (int)CNBData.CNBUpgradeManager.Instance.CurCoinProperty();
             // The upper bound is exclusive, so a normal drop is 0 to 3 coins and may drop none.
             int num = Random.Range(0, 4);
             // During the bonus the random count is replaced by a flat 10, e.g. a golden drop
-            // (param 5) becomes 50 coins.
+            // (multiple 5) becomes 50 coins.
             num = _additionFunctionValue > 1 ? 10 : num;
-            LaunchSeveralItems(DropType.Coin, param * num, curCoinProperty, position);
+            LaunchSeveralItems(DropType.Coin, multiple * num, curCoinProperty, position);
         }
 
     
