@@ -53,8 +53,6 @@ namespace CNBGame
             gameObject.layer = CNBGameController.CNBCollectionLayer;
 
             GameObjectType = CNBGameObjectType.Collection;
-            
-            _allObjects = GameUIUtils.CollectAllGameObjects(gameObject);
         }
 
         /// <summary>
