@@ -168,10 +168,10 @@ namespace CNBGame
         void GetBullet(float deltaDistance)
         {
             // Spawns at the carriage x and 50 units below its anchored y.
-            GameObject obj = TrashMan.spawn(CNBGameViewConst.Bullet, new Vector2(CNBGunCarriage.Instance.gameObject.transform.localPosition.x, CNBGunCarriage.Instance.gameObject.GetComponent<RectTransform>().anchoredPosition.y-50));
-            obj.transform.SetParent(this.transform, false);
-            obj.GetComponent<CNBBullet>().ChangeSkin(_bulletSkin);
-            obj.GetComponent<CNBBullet>().Launch(deltaDistance);
+            GameObject bullet = TrashMan.spawn(CNBGameViewConst.Bullet, new Vector2(CNBGunCarriage.Instance.gameObject.transform.localPosition.x, CNBGunCarriage.Instance.gameObject.GetComponent<RectTransform>().anchoredPosition.y-50));
+            bullet.transform.SetParent(this.transform, false);
+            bullet.GetComponent<CNBBullet>().ChangeSkin(_bulletSkin);
+            bullet.GetComponent<CNBBullet>().Launch(deltaDistance);
         }
 
         public void OnFingerUp()

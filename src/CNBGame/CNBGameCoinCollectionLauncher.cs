@@ -115,11 +115,11 @@ namespace CNBGame
         {
             for (int i = 0; i < count; i++)
             {
-                GameObject view = TrashMan.spawn(CNBGameViewConst.CoinCollection, position);
+                GameObject coin = TrashMan.spawn(CNBGameViewConst.CoinCollection, position);
                 // worldPositionStays false keeps the spawn position as local coordinates under the
                 // launcher, which the drop's local-space scatter relies on.
-                view.transform.SetParent(transform,false);
-                view.GetComponent<CNBGameCoinCollection>().Launch(type,coinValue);
+                coin.transform.SetParent(transform,false);
+                coin.GetComponent<CNBGameCoinCollection>().Launch(type,coinValue);
             }
         }
 

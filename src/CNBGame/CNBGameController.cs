@@ -464,7 +464,7 @@ namespace CNBGame
         /// A despawned brick is handled only while Gaming or Guide, so bricks cleared during reset
         /// or game over do not trigger further effects.
         /// </summary>
-        private void BinOnDespawnedEvent(GameObject obj)
+        private void BinOnDespawnedEvent(GameObject brick)
         {
             lock (new object())
             {
@@ -473,16 +473,16 @@ namespace CNBGame
                     Vector3 brickPosition;
                     // UI bricks report their anchored position; world bricks report their local
                     // position.
-                    var tmpRectObj = obj.transform as RectTransform;
-                    if (tmpRectObj != null)
+                    var brickRect = brick.transform as RectTransform;
+                    if (brickRect != null)
                     {
-                        brickPosition = tmpRectObj.anchoredPosition;
+                        brickPosition = brickRect.anchoredPosition;
                     }
                     else
                     {
-                        brickPosition = obj.transform.localPosition;
+                        brickPosition = brick.transform.localPosition;
                     }
-                    var brickBase = obj.GetComponent<CNBBrickBase>();
+                    var brickBase = brick.GetComponent<CNBBrickBase>();
                     if (brickBase != null)
                     {
 		                EventLogger.Instance.LogEvent("ball_blast", "size", brickBase.CurBrickInfo.BrickSize.ToString());

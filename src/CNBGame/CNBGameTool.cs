@@ -135,19 +135,19 @@ namespace CNBGame
         //检测碰撞
         private void OnCollisionEnter2D(Collision2D other)
         {
-            CNBGameBaseObject obj = other.gameObject.GetComponent<CNBGameBaseObject>();
-            if (obj != null)
+            CNBGameBaseObject otherObject = other.gameObject.GetComponent<CNBGameBaseObject>();
+            if (otherObject != null)
             {
-                if (obj.GameObjectType == CNBGameObjectType.GunCarriage)
+                if (otherObject.GameObjectType == CNBGameObjectType.GunCarriage)
                 {
                     // Collecting the pickup despawns it, so a single contact grants the effect
                     // once.
                     AddItem();
                 }
 
-                if (obj.GameObjectType == CNBGameObjectType.Border)
+                if (otherObject.GameObjectType == CNBGameObjectType.Border)
                 {
-                    CNBBorder border = obj as CNBBorder;
+                    CNBBorder border = otherObject as CNBBorder;
 
                     if (border != null)
                     {

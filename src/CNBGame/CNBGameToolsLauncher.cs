@@ -88,9 +88,9 @@ public class CNBGameToolsLauncher : MonoSingleton<CNBGameToolsLauncher> {
 	/// Pooled tools are parented to this launcher so Init and ClearScene can despawn them all.
 	/// </summary>
 	void LaunchGameTool(GamePropType type,Vector2 position) {
-		var obj = TrashMan.spawn(CNBGameViewConst.GameTool,position);
-		obj.transform.SetParent(transform,false);
-		obj.GetComponent<CNBGameTool>().Launch(type, 0);
+		var tool = TrashMan.spawn(CNBGameViewConst.GameTool,position);
+		tool.transform.SetParent(transform,false);
+		tool.GetComponent<CNBGameTool>().Launch(type, 0);
 	}
 
 	/// <summary>

@@ -20,9 +20,9 @@ namespace CNBGame
         /// </summary>
         public void LaunchBullet(int planeId, double power, Vector3 position)
         {
-            var obj = TrashMan.spawn(WingPlaneBullet + planeId, position);
-            obj.transform.SetParent(transform, true);
-            obj.GetComponent<PNBWingPlaneBulletBase>().Launch(planeId, power);
+            var bullet = TrashMan.spawn(WingPlaneBullet + planeId, position);
+            bullet.transform.SetParent(transform, true);
+            bullet.GetComponent<PNBWingPlaneBulletBase>().Launch(planeId, power);
         }
 
         /// <summary>
