@@ -51,7 +51,7 @@ namespace CNBGame
                     // Music and addition-function countdowns follow the status only after the
                     // field is updated, and only on a real change, so assigning the same status
                     // twice never restarts the gaming music.
-                    OnCurStatuChange(value);    
+                    OnCurStatusChange(value);    
                 }
             }
         }
@@ -500,7 +500,7 @@ namespace CNBGame
         /// status (Wait, GameOver, UpGrade, Guide and so on) stops countdowns and only lowers the
         /// gaming music to 0.2 instead of stopping it.
         /// </summary>
-        private void OnCurStatuChange(CNBGameStatus value)
+        private void OnCurStatusChange(CNBGameStatus value)
         {
             switch (value)
             {
