@@ -139,20 +139,20 @@ public class CNBGameToolsLauncher : MonoSingleton<CNBGameToolsLauncher> {
 		percentArr[0] = new float[GameToolCount];
 		percentArr[1] = new float[GameToolCount];
 		percentArr[2] = new float[GameToolCount];
-		float tmpValue = 0;
+		float cumulativePercent = 0;
 		for(int i = 0;i < GameToolCount;i ++) {
-			tmpValue += toolPercentList[i].Stage1Percent;
-			percentArr[0][i] = tmpValue;
+			cumulativePercent += toolPercentList[i].Stage1Percent;
+			percentArr[0][i] = cumulativePercent;
 		}
-		tmpValue = 0;
+		cumulativePercent = 0;
 		for(int i = 0;i < GameToolCount;i ++) {
-			tmpValue += toolPercentList[i].Stage2Percent;
-			percentArr[1][i] = tmpValue;
+			cumulativePercent += toolPercentList[i].Stage2Percent;
+			percentArr[1][i] = cumulativePercent;
 		}
-		tmpValue = 0;
+		cumulativePercent = 0;
 		for(int i = 0;i < GameToolCount;i ++) {
-			tmpValue += toolPercentList[i].Stage3Percent;
-			percentArr[2][i] = tmpValue;
+			cumulativePercent += toolPercentList[i].Stage3Percent;
+			percentArr[2][i] = cumulativePercent;
 		}
 		return percentArr;
 	}
