@@ -15,7 +15,7 @@ namespace CNBUtil
         /// </summary>
         private Dictionary<string, int> Index = new Dictionary<string, int>();   //此字典用于把Dictionary的值用索引保存到这个字典中填充
  
-        private int indexS;  //中间值
+        private int spriteIndex;  //中间值
  
         public Sprite[] SetSP
         {
@@ -40,9 +40,9 @@ namespace CNBUtil
         public Sprite GetSprite(string spName)//Sprite获取函数
         {
             // Returns null until Init has run, since the index starts empty.
-            if (Index.TryGetValue(spName, out indexS))
+            if (Index.TryGetValue(spName, out spriteIndex))
             {//tryGet能尝试获取，获取不到，不会报错
-                return sprites[indexS];
+                return sprites[spriteIndex];
             }
  
             return null;
