@@ -484,10 +484,10 @@ namespace CNBGame
             }
             else
             {
-                var tempCNBBorder = collisionObject as CNBBorder;
-                if (tempCNBBorder)
+                var border = collisionObject as CNBBorder;
+                if (border)
                 {
-                    if (tempCNBBorder.BorderType == CNBBorderType.Bottom)
+                    if (border.BorderType == CNBBorderType.Bottom)
                     {
                         transform.localPosition =
                             new Vector3(transform.localPosition.x,
@@ -495,7 +495,7 @@ namespace CNBGame
                                 CNBGameDataSetting.ScreenBorderSize.y / 2); //一碰到地面就往上移动 防止边缘推拉太久卡屏幕边缘
                         StartCoroutine(OverLookGravityInTime(true));
                     }
-                    else if (tempCNBBorder.BorderType == CNBBorderType.Top)
+                    else if (border.BorderType == CNBBorderType.Top)
                     {
                         // Only flips upward motion, so repeated contacts cannot send the target
                         // back up.
@@ -504,13 +504,13 @@ namespace CNBGame
                             _curSpeed = new Vector2(_curSpeed.x, -_curSpeed.y);
                         }
                     }
-                    else if (tempCNBBorder.BorderType == CNBBorderType.Left)
+                    else if (border.BorderType == CNBBorderType.Left)
                     {
                         // Absolute values instead of a sign flip, so repeated contacts in one step
                         // still point away from the wall.
                         _curSpeed = new Vector2(Mathf.Abs(_curSpeed.x), _curSpeed.y);
                     }
-                    else if (tempCNBBorder.BorderType == CNBBorderType.Right)
+                    else if (border.BorderType == CNBBorderType.Right)
                     {
                         _curSpeed = new Vector2(-Mathf.Abs(_curSpeed.x), _curSpeed.y);
                     }
@@ -521,12 +521,12 @@ namespace CNBGame
         private void OnCollisionExit2D(Collision2D other)
         {
             var otherObject = other.gameObject.GetComponent<CNBGameBaseObject>();
-            var tempCNBBorder = otherObject as CNBBorder;
-            if (tempCNBBorder == null)
+            var border = otherObject as CNBBorder;
+            if (border == null)
             {
                 return;
             }
-            if (tempCNBBorder.BorderType == CNBBorderType.Top)
+            if (border.BorderType == CNBBorderType.Top)
             {
                 // Repeats the Top check on exit, in case the speed turned upward while still
                 // touching.
