@@ -19,7 +19,7 @@ namespace FennoTro
         private Button getRewardBtn;
         private Text conditionText, rewardText, progressText;
         private Image progressImg, coinImg, progressBgImg;
-        private Sprite ongoingImgAsset, claimImgAsset, receivedAsset, afterGetCoinAsset, buleProgressBgAsset;
+        private Sprite ongoingImgAsset, claimImgAsset, receivedAsset, afterGetCoinAsset, blueProgressBgAsset;
 
         //Ui Logic
         private CNBBtnFlashAnimation btnFlashAni = null;
@@ -27,7 +27,7 @@ namespace FennoTro
         public const string claimImgPath = "cnb_dailyTask_claim";
         public const string receivedImgPath = "cnb_dailyTask_done";
         public const string afterGetCoinImgPath = "cnb_after_coin";
-        public const string buleProgressBgPath = "cnb_dailyTask_progressBg";
+        public const string blueProgressBgPath = "cnb_dailyTask_progressBg";
 
         private int currentTypeNum = 0;
         private int rewardCount = 0;
@@ -57,7 +57,7 @@ namespace FennoTro
             claimImgAsset = CNBSpriteLoadHelper.LoadSprite("DailyTasks", claimImgPath);
             receivedAsset = CNBSpriteLoadHelper.LoadSprite("DailyTasks", receivedImgPath);
             afterGetCoinAsset = CNBSpriteLoadHelper.LoadSprite("DailyTasks", afterGetCoinImgPath);
-            buleProgressBgAsset = CNBSpriteLoadHelper.LoadSprite("DailyTasks", buleProgressBgPath);
+            blueProgressBgAsset = CNBSpriteLoadHelper.LoadSprite("DailyTasks", blueProgressBgPath);
         }
         #endregion
 
@@ -94,7 +94,7 @@ namespace FennoTro
                     var condition = CNBDailyFunctionDataManager.Instance.DailyTasksConditionCount(model.Type);
                     progressText.text = currentTypeNum + "/" + condition;
                     progressImg.sprite = ongoingImgAsset;
-                    progressBgImg.sprite = buleProgressBgAsset;
+                    progressBgImg.sprite = blueProgressBgAsset;
                     progressImg.gameObject.SetActive(true);
                     // Gives the fraction of progress. For example, 3 of 5 gives 0.6. A condition
                     // of 0 gives Infinity or NaN rather than throwing, because this is float
@@ -136,7 +136,7 @@ namespace FennoTro
                     RefreshTextColor(ColorUtil.HexToColor("#6fc1ff"));
                     progressText.text = string.Empty;
                     progressImg.sprite = receivedAsset;
-                    progressBgImg.sprite = buleProgressBgAsset;
+                    progressBgImg.sprite = blueProgressBgAsset;
                     progressImg.gameObject.SetActive(true);
                     coinImg.sprite = afterGetCoinAsset;
                     break;
