@@ -42,7 +42,7 @@ namespace FennoTro
             boxProgress = _allObjects["BoxProgress"].GetComponent<Image>();
             // These are unsubscribed in OnDestroy so the singleton does not call into a destroyed
             // view.
-            CNBDailyFunctionDataManager.Instance.OnCompleteTask += RefreshStarColor;
+            CNBDailyFunctionDataManager.Instance.OnCompleteTask += RefreshChest;
             CNBDailyFunctionDataManager.Instance.OnCountDownFinish += OnCountDownFinish;
         }
 
@@ -50,13 +50,13 @@ namespace FennoTro
         {
             var day = Singleton<CNBDataMananger>.Instance.GameDay;
             Singleton<EventLogger>.Instance.LogEvent("daily_quest", $"day_" + (day > 30 ? 30 : day), "show");
-            RefreshStarColor();
+            RefreshChest();
             CreatItem();
         }
 
         void OnDestroy()
         {
-            CNBDailyFunctionDataManager.Instance.OnCompleteTask -= RefreshStarColor;
+            CNBDailyFunctionDataManager.Instance.OnCompleteTask -= RefreshChest;
             CNBDailyFunctionDataManager.Instance.OnCountDownFinish -= OnCountDownFinish;
             // countDown may be null, and OnCountDown is only subscribed in the Received chest
             // state.
@@ -89,10 +89,10 @@ namespace FennoTro
             {
                 Destroy(scrollContent.GetChild(i).gameObject);
             }
-            // Drops the countdown handler, since RefreshStarColor adds it again only if the chest
+            // Drops the countdown handler, since RefreshChest adds it again only if the chest
             // is still Received.
             CNBDailyFunctionDataManager.Instance.countDown.OnCountDown -= OnCountDown;
-            RefreshStarColor();
+            RefreshChest();
             CreatItem();
         }
 
@@ -100,7 +100,7 @@ namespace FennoTro
         /// Refreshes the chest area to match the Box status. It runs on enable, on start, on task
         /// completion and after the chest is claimed.
         /// </summary>
-        private void RefreshStarColor()
+        private void RefreshChest()
         {
             var _dailyTasksBoxStatus = CNBDailyFunctionDataManager.Instance.GetDailyTasksStatus(DailyTasksType.Box);
 
@@ -143,7 +143,7 @@ namespace FennoTro
                             Singleton<CNBDataMananger>.Instance.Coin += reward;
                         });
                         CNBDailyFunctionDataManager.Instance.SetDailyTasksStatu(DailyTasksType.Box, DailyTasksStatus.Received);
-                        RefreshStarColor();
+                        RefreshChest();
                     });
                     boxParticle.Play();
                     star.Play();
@@ -179,7 +179,7 @@ namespace FennoTro
 
         void OnEnable()
         {
-            RefreshStarColor();
+            RefreshChest();
         }
     }
 }
