@@ -102,13 +102,13 @@ namespace FennoTro
         /// </summary>
         private void RefreshChest()
         {
-            var _dailyTasksBoxStatus = CNBDailyFunctionDataManager.Instance.GetDailyTasksStatus(DailyTasksType.Box);
+            var boxStatus = CNBDailyFunctionDataManager.Instance.GetDailyTasksStatus(DailyTasksType.Box);
 
             Button chestClickBtn = chestClickObj.GetComponent<Button>();
             var reward = CNBDailyFunctionDataManager.Instance.DailyTasksRewardCount(CNBDailyFunctionDataManager.Instance.DailyTasksBoxRewardCount);
             chestReward.text = CNBDataMananger.NumberFormat(reward, false);
 
-            switch (_dailyTasksBoxStatus)
+            switch (boxStatus)
             {
                 case DailyTasksStatus.Received:
                     chestClickBtn.interactable = false;
