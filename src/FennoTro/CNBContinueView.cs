@@ -214,7 +214,7 @@ namespace FennoTro
             if (CountDown && time <= countDownTime)
             {
                 time += Time.unscaledDeltaTime;
-                process.fillAmount = 1 - ((float)time / countDownTime);
+                process.fillAmount = 1 - (time / countDownTime);
             }
             else if (CountDown && time > countDownTime && !HasOpenView)
             {

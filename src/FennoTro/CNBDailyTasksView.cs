@@ -74,7 +74,7 @@ namespace FennoTro
             var view = AssetUtils.GetView(itemPrefabPath);
             for (int i = 0; i < tasksList.Count; i++)
             {
-                var item = GameObject.Instantiate(view, scrollContent) as GameObject;
+                var item = GameObject.Instantiate(view, scrollContent);
                 item.GetComponent<CNBDailyTasksItem>().RefreshUI(tasksList[i]);
             }
         }
