@@ -100,8 +100,7 @@ namespace FennoTro
 
         private void ShowCoin()
         {
-            var coin = Singleton<CNBDataMananger>.Instance.Coin;
-            coinNum.text = CNBDataMananger.NumberFormat(coin);
+            coinNum.text = CNBDataMananger.NumberFormat(Singleton<CNBDataMananger>.Instance.Coin);
         }
 
         public void CoinScaleAnimation()

@@ -145,9 +145,8 @@ namespace FennoTro
                     }
                     else
                     {
-                        GameObject view1 = Singleton<CNBTopWindow>.Instance.ShowView("CNBInternetLoadingView");
-                        CNBInternetLoadingView v1 = view1.GetComponent<CNBInternetLoadingView>();
-                        v1.OnNoVideo();
+                        GameObject loading = Singleton<CNBTopWindow>.Instance.ShowView("CNBInternetLoadingView");
+                        loading.GetComponent<CNBInternetLoadingView>().OnNoVideo();
 
                         // Countdown keeps running while the notice is shown, and the player may
                         // tap the video button again.
@@ -184,8 +183,7 @@ namespace FennoTro
                     {
                         GameObject view = Singleton<CNBTopWindow>.Instance.ShowView("StoreView/CNBDiamondStoreView");
                         //更新钻石界面
-                        CNBDiamondStoreView v = view.GetComponent<CNBDiamondStoreView>();
-                        v.OnClickBackBtn = () =>
+                        view.GetComponent<CNBDiamondStoreView>().OnClickBackBtn = () =>
                         {
                             CountDown = true;
                         };
@@ -204,7 +202,7 @@ namespace FennoTro
                 MonoSingleton<CNBGameController>.Instance.GameContinue();
             });
             this.RefreshVideoIconUI(CNBGlobalFunctionSwitchManager.Instance.ShowVideoIconSwitcher);
-            GameObject obj = Instantiate(AssetUtils.GetView("Animation/BtnFlashAnimation"), videoBtn.transform);
+            Instantiate(AssetUtils.GetView("Animation/BtnFlashAnimation"), videoBtn.transform);
         }
 
 

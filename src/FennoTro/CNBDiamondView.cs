@@ -30,7 +30,7 @@ namespace FennoTro
             {
                 MonoSingleton<CNBTransitionMask>.Instance.PlayOnce(delegate
                 {
-                    GameObject view = Singleton<CNBTopWindow>.Instance.ShowView("StoreView/CNBDiamondStoreView");
+                    Singleton<CNBTopWindow>.Instance.ShowView("StoreView/CNBDiamondStoreView");
                 }, null);
             });
             // Must be removed in OnDestroy, or the data manager keeps calling into a destroyed
@@ -55,8 +55,7 @@ namespace FennoTro
 
         void ShowDiamonds()
         {
-            int showNum = Singleton<CNBDataMananger>.Instance.Diamond;
-            diamondNum.text = CNBDataMananger.NumberFormat(showNum);
+            diamondNum.text = CNBDataMananger.NumberFormat(Singleton<CNBDataMananger>.Instance.Diamond);
         }
 
         public void UpdateAddImg(bool show, bool withAnim = true)
