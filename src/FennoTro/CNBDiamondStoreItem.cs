@@ -185,8 +185,7 @@ namespace FennoTro
 			}
 
 			// Applied to both store types alike; only the currency sprite differs.
-			Vector2 size = new Vector2(220, 46);
-			(_allObjects["Diamond"].transform as RectTransform).sizeDelta = size;
+			(_allObjects["Diamond"].transform as RectTransform).sizeDelta = new Vector2(220, 46);
 			Image diamondIcon = _allObjects["DiamondIcon"].GetComponent<Image>();
 			diamondIcon.sprite = CNBSpriteLoadHelper.LoadSprite("MainView", imgPath);
 		}

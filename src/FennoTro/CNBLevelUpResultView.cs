@@ -114,8 +114,7 @@ namespace FennoTro
                     {
                         _startRating = true;
                         Singleton<EventLogger>.Instance.LogEvent("dialog_rate_us", "action", "rate");
-                        var appID = Application.identifier;
-                        OpenAppStore(appID);
+                        OpenAppStore(Application.identifier);
                         // The button is disabled after the first tap, so one press gives at most
                         // one store visit and one reward.
                         RateUsActionBtn.GetComponent<Button>().interactable = false;

@@ -58,8 +58,7 @@ namespace FennoTro
 
         private void SetLoadingImgSize()
         {
-            Vector2 realSize;
-            realSize = new Vector2();
+            Vector2 realSize = new Vector2();
             Vector2 loadingBgSize = new Vector2(1080f, 1920f);
             Vector2 canvasSize = _canvas.sizeDelta;
             // This scales the 1080x1920 background to cover the canvas. For example, on a
@@ -132,8 +131,7 @@ namespace FennoTro
                 if (currentProgress >= 1)
                     currentProgress = 1;
                 // 866 is the full bar width. For example, progress 0.5 gives a width of 433.
-                var value = currentProgress * 866f;
-                process.sizeDelta = new Vector2(value, 76f);
+                process.sizeDelta = new Vector2(currentProgress * 866f, 76f);
                 if (currentProgress == 1)
                 {
                     StartMainSence();
