@@ -22,9 +22,9 @@ namespace FennoTro
         public static List<CNBDailyTasksItemModel> GetDailyTasksItemConfig(string fileName)
         {
             List<CNBDailyTasksItemModel> configList = new List<CNBDailyTasksItemModel>();
-            var ins = new CSVLoader();
-            CSVTable table = ins.LoadCSV("CSVTable/" + fileName);
-            foreach (var rows in table.Records)
+            var loader = new CSVLoader();
+            CSVTable table = loader.LoadCSV("CSVTable/" + fileName);
+            foreach (var row in table.Records)
             {
                 CNBDailyTasksItemModel config = new CNBDailyTasksItemModel();
                 foreach (var name in table.Headers)
@@ -32,15 +32,15 @@ namespace FennoTro
                     // Columns are matched by exact header name, and unknown headers are ignored. A
                     // bad number or an unknown enum name throws and stops the whole load.
                     if (string.Equals(name, "Order"))
-                        config.Order = Convert.ToInt32(rows.GetField(name));
+                        config.Order = Convert.ToInt32(row.GetField(name));
                     else if (string.Equals(name, "Type"))
-                        config.Type = (DailyTasksType)Enum.Parse(typeof(DailyTasksType), rows.GetField(name));
+                        config.Type = (DailyTasksType)Enum.Parse(typeof(DailyTasksType), row.GetField(name));
                     else if (string.Equals(name, "Description"))
-                        config.Description = rows.GetField(name);
+                        config.Description = row.GetField(name);
                     else if (string.Equals(name, "Condition"))
-                        config.Condition = float.Parse(rows.GetField(name), CultureInfo.InvariantCulture);
+                        config.Condition = float.Parse(row.GetField(name), CultureInfo.InvariantCulture);
                     else if (string.Equals(name, "Reward"))
-                        config.Reward = float.Parse(rows.GetField(name), CultureInfo.InvariantCulture);
+                        config.Reward = float.Parse(row.GetField(name), CultureInfo.InvariantCulture);
                 }
                 configList.Add(config);
             }

@@ -66,9 +66,9 @@ namespace FennoTro
 			backBtn.onClick.AddListener(OnBackClick);
 
 			// Order here sets the vertical order of the sections.
-			foreach (var t in storeTypes)
+			foreach (var storeType in storeTypes)
 			{
-				CreatSingleStore(t);
+				CreatSingleStore(storeType);
 			}
 
             // MoveToCoinView can be called before Start; the canvas has to be rebuilt so the

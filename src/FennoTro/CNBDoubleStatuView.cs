@@ -38,8 +38,8 @@ namespace FennoTro
             if (!MonoSingleton<CNBGameData>.Instance.doubleFunctionTypeList.Contains(type))
             {
                 MonoSingleton<CNBGameData>.Instance.doubleFunctionTypeList.Add(type);
-                GameObject obj = Instantiate(statuPlane, statusContent);
-                obj.GetComponent<CNBStatusPlaneWidget>().Init(type, time);
+                GameObject badge = Instantiate(statuPlane, statusContent);
+                badge.GetComponent<CNBStatusPlaneWidget>().Init(type, time);
             }
         }
 

@@ -64,9 +64,9 @@ namespace FennoTro
                     // With no offline coins nothing opens and the queue stops here.
                     if (MonoSingleton<CNBOfflineDataManager>.Instance.HasOfflineCoins())
                     {
-                        var g = Singleton<CNBTopWindow>.Instance.ShowView("CNBOfflineCoinView");
-                        g.GetComponent<CNBOfflineCoinView>().InitUI(MonoSingleton<CNBOfflineDataManager>.Instance.OfflineCoins());
-                        g.GetComponent<CNBOfflineCoinView>().OnCloseWindow = OpenViewInQueue;
+                        var view = Singleton<CNBTopWindow>.Instance.ShowView("CNBOfflineCoinView");
+                        view.GetComponent<CNBOfflineCoinView>().InitUI(MonoSingleton<CNBOfflineDataManager>.Instance.OfflineCoins());
+                        view.GetComponent<CNBOfflineCoinView>().OnCloseWindow = OpenViewInQueue;
                     }
                     break;
                 case WindowType.DailyReward:
@@ -94,8 +94,8 @@ namespace FennoTro
                                 {"WithAnim", false}
                             };
                             NotificationCenter.DefaultCenter.PostNotification(this, CNBGame.CNBGameNotificationConst.OnUserPackageShowStateChange, hashtable);
-                            var g = Singleton<CNBNormalWindow>.Instance.ShowView("DailyReward/DALTALINDailyRewardView");
-                            g.GetComponent<DALTALINDailyRewardView>().OnCloseWindow = OpenViewInQueue;
+                            var view = Singleton<CNBNormalWindow>.Instance.ShowView("DailyReward/DALTALINDailyRewardView");
+                            view.GetComponent<DALTALINDailyRewardView>().OnCloseWindow = OpenViewInQueue;
                         });
                     }));
                     break;
