@@ -112,25 +112,25 @@ namespace FennoTro
 			
 			RefreshUIByStoreType();
 			
-			var index = string.Empty;
+			var iconName = string.Empty;
 			if (iconData.ContainsKey(iconIndex))
 			{
-				index = iconData[iconIndex];
+				iconName = iconData[iconIndex];
 			}
 			else
 			{
 				// Unknown positions reuse the largest pack's icon and star settings, so lookups in
 				// the star tables never miss.
-				index = "cnb_more_diamonds_99.99";
+				iconName = "cnb_more_diamonds_99.99";
 			}
 
 			if (_curStoreType == CNBIapStoreManager.StoreType.Coin)
 			{
 				// Coin store icons share the diamond names with "diamonds" swapped for "coins",
 				// e.g. cnb_more_diamonds_4.99 becomes cnb_more_coins_4.99.
-				index = index.Replace("diamonds", "coins");
+				iconName = iconName.Replace("diamonds", "coins");
 			}
-			ResetStar(index);
+			ResetStar(iconName);
 			
 			price.text = "$ " + iapInfo.price;
 			rewardCount.text = CNBDataMananger.NumberFormat(iapInfo.reward_count);
@@ -149,7 +149,7 @@ namespace FennoTro
 			});
 
 
-			itemImg.sprite = CNBSpriteLoadHelper.LoadSprite("DiamondStore", index);
+			itemImg.sprite = CNBSpriteLoadHelper.LoadSprite("DiamondStore", iconName);
 			
 			// The tag is expected as "<sprite>_<text>"; a non-empty tag without an underscore
 			// makes the index 1 lookup throw.
@@ -239,7 +239,7 @@ namespace FennoTro
 					break;
 			}
 						
-			var coin = iapInfo.reward_count + iapInfo.free_reward;
+			var amount = iapInfo.reward_count + iapInfo.free_reward;
 			
 			// Plays toward the user package view when it is open, otherwise toward the home
 			// package.
@@ -252,11 +252,11 @@ namespace FennoTro
 						{
 							case CNBIapStoreManager.StoreType.Coin:
 								CNBUserPackage.Instance.CoinScaleAnimation();
-								CNBDataMananger.Instance.Coin += coin;
+								CNBDataMananger.Instance.Coin += amount;
 								break;
 							case CNBIapStoreManager.StoreType.Diamond:
 								CNBUserPackage.Instance.DiamondScaleAnimation();
-								CNBDataMananger.Instance.Diamond += coin;
+								CNBDataMananger.Instance.Diamond += amount;
 								break;
 						}
 					}, animationType);
@@ -272,11 +272,11 @@ namespace FennoTro
 						{
 							case CNBIapStoreManager.StoreType.Coin:
 								CNBHomeUserPackage.Instance.CoinScaleAnimation();
-								CNBDataMananger.Instance.Coin += coin;
+								CNBDataMananger.Instance.Coin += amount;
 								break;
 							case CNBIapStoreManager.StoreType.Diamond:
 								CNBHomeUserPackage.Instance.DiamondScaleAnimation();
-								CNBDataMananger.Instance.Diamond += coin;
+								CNBDataMananger.Instance.Diamond += amount;
 								break;
 						}
 					}, animationType);
@@ -315,19 +315,19 @@ namespace FennoTro
 		}
 		
 		
-		private void ResetStar(string iconDataIndex)
+		private void ResetStar(string iconName)
 		{
 			if (_curStoreType == CNBIapStoreManager.StoreType.Coin)
 			{
 				// Undoes the coin rename from InitItem so the diamond-keyed star tables can be
 				// read.
-				iconDataIndex = iconDataIndex.Replace("coins", "diamonds");
+				iconName = iconName.Replace("coins", "diamonds");
 			}
-			star.localPosition = starPoss[iconDataIndex];
+			star.localPosition = starPoss[iconName];
 			var shapeModule = star.GetComponent<ParticleSystem>().shape;
-			shapeModule.scale = starScale[iconDataIndex];
+			shapeModule.scale = starScale[iconName];
 			var emissionModule = star.GetComponent<ParticleSystem>().emission;
-			emissionModule.rateOverTimeMultiplier = starCount[iconDataIndex];
+			emissionModule.rateOverTimeMultiplier = starCount[iconName];
 			
 		}
 
