@@ -91,7 +91,7 @@ namespace FennoTro
                     "collect");
                 Singleton<EventLogger>.Instance.LogEvent("offline_dialog_duration", "duration",
                     showDuration.ToString("F1"));
-                HasClickBtn();
+                DisableBtns();
                 AfterClickCollectCoins(_showOriginCoinNum);
             });
             diamondBtn.onClick.AddListener(() =>
@@ -100,7 +100,7 @@ namespace FennoTro
                     "diamond_double");
                 if (Singleton<CNBData.CNBDataMananger>.Instance.Diamond >= offlineDiamondNum)
                 {
-                    HasClickBtn();
+                    DisableBtns();
                     Singleton<CNBData.CNBDataMananger>.Instance.Diamond -= offlineDiamondNum;
                     // The diamond option pays three times the raw offline coins, not the adjusted
                     // amount shown.
@@ -146,7 +146,7 @@ namespace FennoTro
                             "video_double_showed");
                     }
 
-                    HasClickBtn();
+                    DisableBtns();
                     // Both branches pay the multiplied amount, so a video that gives no reward
                     // still grants it.
                     if (reward)
@@ -171,7 +171,7 @@ namespace FennoTro
             }
         }
 
-        private void HasClickBtn()
+        private void DisableBtns()
         {
             backButton.interactable = false;
             diamondBtn.interactable = false;
