@@ -241,17 +241,17 @@ namespace FennoTro
 
         private void AdjustMultipleShow()
         {
-            var _multiple =
+            var rewardMultiple =
                 CNBGame.CNBGameDataSetting.GetGameResultRewardMultipleByPercent(true);
             // The displayed base amount comes from the run's coins adjusted against the reward
             // multiple. Both buttons pay out from these displayed values.
             _showOriginCoinNum = Singleton<CNBData.CNBMultipleShowManager>.Instance
-                .AdjustMultipleRewardShow(MonoSingleton<CNBGame.CNBGameController>.Instance.CurCoin, _multiple.x);
-            var multipleShow = Singleton<CNBData.CNBMultipleShowManager>.Instance.GetMultipleShow(_multiple.x);
+                .AdjustMultipleRewardShow(MonoSingleton<CNBGame.CNBGameController>.Instance.CurCoin, rewardMultiple.x);
+            var multipleShow = Singleton<CNBData.CNBMultipleShowManager>.Instance.GetMultipleShow(rewardMultiple.x);
             // For example, a base of 40 with a shown multiple of 3 displays and pays 120 coins.
             _showMultipleCoinNum =
                 _showOriginCoinNum * multipleShow;
-            _showBonusMultiple = new Vector2(multipleShow, _multiple.y);
+            _showBonusMultiple = new Vector2(multipleShow, rewardMultiple.y);
             baseCoins.text = CNBData.CNBDataMananger.NumberFormat(_showOriginCoinNum, false);
             multiple.text = "x" + _showBonusMultiple.x;
             multipleCoins.text = CNBData.CNBDataMananger.NumberFormat(_showMultipleCoinNum, false);

@@ -207,13 +207,13 @@ namespace FennoTro
 
         private void AdjustMultipleShow(int coin)
         {
-            var multiple = MonoSingleton<CNBData.CNBOfflineDataManager>.Instance.GetOfflineRewardMultiple();
+            var rewardMultiple = MonoSingleton<CNBData.CNBOfflineDataManager>.Instance.GetOfflineRewardMultiple();
             _showOriginCoinNum = Singleton<CNBData.CNBMultipleShowManager>.Instance
-                .AdjustMultipleRewardShow(coin, multiple.x);
-            var multipleShow = Singleton<CNBData.CNBMultipleShowManager>.Instance.GetMultipleShow(multiple.x);
+                .AdjustMultipleRewardShow(coin, rewardMultiple.x);
+            var multipleShow = Singleton<CNBData.CNBMultipleShowManager>.Instance.GetMultipleShow(rewardMultiple.x);
             _showMultipleCoinNum =
                 _showOriginCoinNum * multipleShow;
-            _showBonusMultiple = new Vector2(multipleShow, multiple.y);
+            _showBonusMultiple = new Vector2(multipleShow, rewardMultiple.y);
         }
     }
 }
