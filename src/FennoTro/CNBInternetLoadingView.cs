@@ -21,9 +21,9 @@ namespace FennoTro
         private Text titleText;
         private Text contentText;
 
-        public void Init(string titile, string content)
+        public void Init(string title, string content)
         {
-            this.titleText.text = titile;
+            this.titleText.text = title;
             this.contentText.text = content;
         }
 

@@ -114,7 +114,7 @@ namespace FennoTro
             }
         }
 
-        void StartMainSence()
+        void StartMainScene()
         {
             SceneManager.LoadScene("CNB_Main");
         }
@@ -134,7 +134,7 @@ namespace FennoTro
                 process.sizeDelta = new Vector2(currentProgress * 866f, 76f);
                 if (currentProgress == 1)
                 {
-                    StartMainSence();
+                    StartMainScene();
                 }
             }
         }

@@ -212,12 +212,12 @@ namespace FennoTro
         }
 
         private void RefreshValueFunction(string curPropertyValueStr, string titleStr, int curPriceCount,
-            int curProertyLevel)
+            int propertyLevel)
         {
             curPropertyValue.text = curPropertyValueStr;
             title.text = titleStr;
             curPrice = curPriceCount;
-            curPropertyLevel = curProertyLevel;
+            curPropertyLevel = propertyLevel;
         }
 
         /// <summary>
