@@ -39,8 +39,8 @@ namespace FennoTro
         private void OnMapSkinChange()
         {
             // Throws if the current skin ID has no entry in MapConditionDic.
-            string name = Singleton<CNBSkinManager>.Instance.MapConditionDic[Singleton<CNBDataMananger>.Instance.CurrentMapSkinID].Name;
-            background.sprite = AssetUtils.GetSprite("GameBG/" + name + "_bg");
+            string skinName = Singleton<CNBSkinManager>.Instance.MapConditionDic[Singleton<CNBDataMananger>.Instance.CurrentMapSkinID].Name;
+            background.sprite = AssetUtils.GetSprite("GameBG/" + skinName + "_bg");
         }
 
         private void OnGameStart()
