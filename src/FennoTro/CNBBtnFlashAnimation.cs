@@ -14,7 +14,7 @@ namespace FennoTro
         [SerializeField] private Image flash;
         [SerializeField] private Image line1;
         [SerializeField] private Image line2;
-        private Transform parent;
+        private Transform grandparent;
         
         private float posX = 180f;
         private Image mask;
@@ -24,15 +24,15 @@ namespace FennoTro
         {
             // Scales the grandparent, so the prefab must put this object two levels under the
             // button.
-            parent = transform.parent.parent;
+            grandparent = transform.parent.parent;
             _sequence = DOTween.Sequence();
             _sequence.Append(line.DOLocalMoveX(posX, 0.55f)).Insert(0, line1.DOFade(1, 0.3f)).Insert(0, line2.DOFade(1, 0.3f))
                 .Insert(0.36f, line1.DOFade(0, 0.1f)).Insert(0.36f, line2.DOFade(0, 0.1f))
                 .Insert(0.23f, flash.DOFade(0.9f, 0.1f)).Insert(0.36f, flash.DOFade(0, 0.3f))
-                .Insert(0.15f, parent.DOScale(0.9f, 0.1f))
-                .Insert(0.25f, parent.DOScale(1.1f, 0.15f))
-                .Insert(0.4f, parent.DOScale(0.95f, 0.17f))
-                .Insert(0.57f, parent.DOScale(Vector3.one, 0.2f))
+                .Insert(0.15f, grandparent.DOScale(0.9f, 0.1f))
+                .Insert(0.25f, grandparent.DOScale(1.1f, 0.15f))
+                .Insert(0.4f, grandparent.DOScale(0.95f, 0.17f))
+                .Insert(0.57f, grandparent.DOScale(Vector3.one, 0.2f))
                 .AppendInterval(2f)
                 .SetLoops(-1)
                 .SetEase(Ease.Linear).SetUpdate(true);
