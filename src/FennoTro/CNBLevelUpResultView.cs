@@ -287,7 +287,7 @@ namespace FennoTro
             {
                 // Playing the next level needs at least 5 vitality. Below that, the energy store
                 // opens, sorted above this view, and nothing else happens.
-                if (Singleton<CNBData.CNBDataMananger>.Instance.Vitality < 5)
+                if (Singleton<CNBData.CNBDataMananger>.Instance.Vitality < CNBGame.CNBGameController.PNBEachGameNeedEnergy)
                 {
                     var view = Singleton<CNBWindow.CNBTopWindow>.Instance.ShowView("PNBEnergyStoreView");
                     view.GetComponent<Canvas>().overrideSorting = true;
