@@ -28,7 +28,7 @@ namespace FennoTro {
         private List<int> _unlockedSkinIdList;
 
         //当前炮台ID
-        private int _currentConnonSkinID;
+        private int _currentCannonSkinID;
 
         //当前背景的ID
         private int _currentMapSkinID;
@@ -159,7 +159,7 @@ namespace FennoTro {
         //初始化当前皮肤的ID
         private void InitCurrentSkinID() {
             _currentMapSkinID = Singleton<CNBDataMananger>.Instance.CurrentMapSkinID;
-            _currentConnonSkinID = Singleton<CNBDataMananger>.Instance.CurrentCannonSkinID;
+            _currentCannonSkinID = Singleton<CNBDataMananger>.Instance.CurrentCannonSkinID;
         }
 
         //初始化解锁的皮肤名
@@ -201,7 +201,7 @@ namespace FennoTro {
         private void InitLockSkinCondition() {
             var bgConditionList = CNBCSVModelManager.GetUnlockBackGroundConditionModels(
                 Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBStoreBackgroundItemConfigPlaneMode"));
-            var connonConditionList = CNBCSVModelManager.GetUnlockCannonConditionModels(
+            var cannonConditionList = CNBCSVModelManager.GetUnlockCannonConditionModels(
                 Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBStoreCannonItemConfigPlaneMode"));
             var bulletConditionList = CNBCSVModelManager.GetUnlockBulletConditionModels(
                 Singleton<CNBDivideGroupManager>.Instance.AdjustResourcePath("CNBStoreBulletItemConfigPlaneMode"));
@@ -209,7 +209,7 @@ namespace FennoTro {
                 _mapConditionDic.Add(item.ID, item);
             }
 
-            foreach (var item in connonConditionList) {
+            foreach (var item in cannonConditionList) {
                 _cannonConditionDic.Add(item.ID, item);
                 CannonAllIdList.Add(item.ID);
             }
