@@ -536,27 +536,27 @@ namespace FennoTro {
         }
 
         public int GetUnlockMapCount() {
-            int newMapConut = 0;
+            int unlockMapCount = 0;
             foreach (var item in _mapConditionDic) {
                 if (_unlockedSkinIdList.Contains(item.Key)) {
-                    newMapConut++;
+                    unlockMapCount++;
                 }
             }
 
-            return newMapConut;
+            return unlockMapCount;
         }
 
         public int GetCannonCount() {
             return _cannonConditionDic.Count;
         }
         public int GetUnlockCannonCount() {
-            int newMapConut = 0;
+            int unlockCannonCount = 0;
             foreach (var item in _cannonConditionDic) {
                 if (_unlockedSkinIdList.Contains(item.Key)) {
-                    newMapConut++;
+                    unlockCannonCount++;
                 }
             }
-            return newMapConut;
+            return unlockCannonCount;
         }    
         /// <summary>
         /// These return the live lists, not copies, so changes made by callers affect the lock
