@@ -22,7 +22,7 @@ namespace FennoTro {
         /// <summary>
         /// This is the scale used to turn the BasicPower multiplier into a percentage.
         /// </summary>
-        private const int RandomConditionValue = 100;
+        private const int BasicPowerPercentScale = 100;
 
         //解锁的皮肤ID 
         private List<int> _unlockedSkinIdList;
@@ -720,7 +720,7 @@ namespace FennoTro {
 
             // The threshold is greater than 1 because a multiplier of 1 means no bonus.
             if (planeModel.BasicPower > 1) {
-                description.Add(string.Format("Basic Power + {0}%", planeModel.BasicPower * RandomConditionValue));
+                description.Add(string.Format("Basic Power + {0}%", planeModel.BasicPower * BasicPowerPercentScale));
             }
             return description;
         }
