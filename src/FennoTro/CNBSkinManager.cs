@@ -691,11 +691,10 @@ namespace FennoTro {
                 colorList.Add(color);
             }
 
-            List<List<string>> returnList = new List<List<string>> {
+            return new List<List<string>> {
                 conditionList,
                 colorList,
             };
-            return returnList;
         }
 
         /// <summary>
@@ -726,8 +725,7 @@ namespace FennoTro {
         }
 
         public int GetCurrentPlaneBasicPower() {
-            int basicPower = 1;
-            return basicPower;
+            return 1;
         }
 
         /// <summary>
