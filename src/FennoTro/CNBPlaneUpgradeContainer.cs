@@ -65,7 +65,7 @@ namespace FennoTro
         /// Type whose free offer came from paying coins several times in a row; none means no such
         /// offer is open.
         /// </summary>
-        private CNBUpgradeManager.GameUpgradeType _freeTypeByTypeByUseServralCoins = CNBUpgradeManager.GameUpgradeType.none;
+        private CNBUpgradeManager.GameUpgradeType _freeTypeByUseSeveralCoins = CNBUpgradeManager.GameUpgradeType.none;
 
         private CNBUpgradeManager.GameUpgradeType _curType;
         private CNBUpgradeManager.GameUpgradeType CurType
@@ -132,21 +132,21 @@ namespace FennoTro
             }
 
             //当升级次数大于N时，有概率免费（广告类型）如果广告无填充，消费类型就消耗金币
-            CNBUpgradeManager.GameUpgradeType gameUpgradeTypeByUseServralCoins = CNBUpgradeManager.Instance.CanShowFreeUpgradeAfterUpgradeUseCoinsSeveralTimes(_continuousUpgradeCurItemByCoinsTimes, CurType);
-            if (gameUpgradeTypeByUseServralCoins != CNBUpgradeManager.GameUpgradeType.none)
+            CNBUpgradeManager.GameUpgradeType gameUpgradeTypeByUseSeveralCoins = CNBUpgradeManager.Instance.CanShowFreeUpgradeAfterUpgradeUseCoinsSeveralTimes(_continuousUpgradeCurItemByCoinsTimes, CurType);
+            if (gameUpgradeTypeByUseSeveralCoins != CNBUpgradeManager.GameUpgradeType.none)
             {
                 //能否展示视频广告
                 if (CNBADShowManager.Instance.IsVideoReady())
                 {
-                    EventLogger.Instance.LogEvent("free_upgrade", gameUpgradeTypeByUseServralCoins.ToString(), "show");
+                    EventLogger.Instance.LogEvent("free_upgrade", gameUpgradeTypeByUseSeveralCoins.ToString(), "show");
                     EventLogger.Instance.LogVideoStatus(_FreeUpgradeVideoShowPlace, true);
-                    _curUpgradeConsumeType[gameUpgradeTypeByUseServralCoins] = CNBUpgradeManager.UpgradeConsumeType.after_upgrade_use_coins_several_times;
-                    _freeTypeByTypeByUseServralCoins = gameUpgradeTypeByUseServralCoins;
+                    _curUpgradeConsumeType[gameUpgradeTypeByUseSeveralCoins] = CNBUpgradeManager.UpgradeConsumeType.after_upgrade_use_coins_several_times;
+                    _freeTypeByUseSeveralCoins = gameUpgradeTypeByUseSeveralCoins;
                 }
                 else
                 {
                     EventLogger.Instance.LogVideoStatus(_FreeUpgradeVideoShowPlace, false);
-                    _curUpgradeConsumeType[gameUpgradeTypeByUseServralCoins] = CNBUpgradeManager.UpgradeConsumeType.Coin;
+                    _curUpgradeConsumeType[gameUpgradeTypeByUseSeveralCoins] = CNBUpgradeManager.UpgradeConsumeType.Coin;
                 }
             }
 
@@ -199,7 +199,7 @@ namespace FennoTro
         /// <summary>
         /// 检查是看当前升级类型是否免费
         /// </summary>
-        void CheckIsUseCoinsSevealTimes(int curPrice)
+        void CheckIsUseCoinsSeveralTimes(int curPrice)
         {
             if (CNBDataMananger.Instance.Coin < curPrice)
             {
@@ -219,7 +219,7 @@ namespace FennoTro
                             EventLogger.Instance.LogVideoStatus(_FreeUpgradeVideoShowPlace, true);
 
                             _curUpgradeConsumeType[gameType] = CNBUpgradeManager.UpgradeConsumeType.after_upgrade_use_coins_several_times;
-                            _freeTypeByTypeByUseServralCoins = gameType;
+                            _freeTypeByUseSeveralCoins = gameType;
                             RefreshAllItemUI();
                         }
                         else
@@ -242,7 +242,7 @@ namespace FennoTro
             // once.
             return
                 (_freeUpgradeByTypeNature != CNBUpgradeManager.GameUpgradeType.none && statu == _freeUpgradeByTypeNature)
-                || (_freeTypeByTypeByUseServralCoins != CNBUpgradeManager.GameUpgradeType.none && statu == _freeTypeByTypeByUseServralCoins);
+                || (_freeTypeByUseSeveralCoins != CNBUpgradeManager.GameUpgradeType.none && statu == _freeTypeByUseSeveralCoins);
         }
 
         void UpgradePlaneFunction(NotificationCenter.Notification notification)
@@ -421,7 +421,7 @@ namespace FennoTro
                         CNBDataMananger.Instance.SetFreeUpgradeAppearLastTime(CNBUpgradeManager.UpgradeConsumeType.after_upgrade_use_coins_several_times.ToString(), TimeUtils.GetCurrentUTSeconds());
                         CNBDataMananger.Instance.SetFreeUpgradeAppearLastType(CNBUpgradeManager.UpgradeConsumeType.after_upgrade_use_coins_several_times.ToString(), string.Empty);
                         _curUpgradeConsumeType[statu] = statu == _freeUpgradeByTypeNature ? CNBUpgradeManager.UpgradeConsumeType.nature : CNBUpgradeManager.UpgradeConsumeType.Coin;
-                        _freeTypeByTypeByUseServralCoins = CNBUpgradeManager.GameUpgradeType.none;
+                        _freeTypeByUseSeveralCoins = CNBUpgradeManager.GameUpgradeType.none;
                         break;
                 }
                 MonoSingleton<CNBGameData>.Instance.UpgradeFunction(statu);
@@ -438,7 +438,7 @@ namespace FennoTro
             }
 
             //为了重置使用金币次数的升级数
-            CheckIsUseCoinsSevealTimes(curPrice);
+            CheckIsUseCoinsSeveralTimes(curPrice);
 
             RefreshAllItemUI();
 
