@@ -234,15 +234,15 @@ namespace FennoTro
         /// <summary>
         /// 是否免费升级
         /// </summary>
-        /// <param name="statu"></param>
+        /// <param name="upgradeType"></param>
         /// <returns></returns>
-        bool IsFreeUpgrade(CNBUpgradeManager.GameUpgradeType statu)
+        bool IsFreeUpgrade(CNBUpgradeManager.GameUpgradeType upgradeType)
         {
             // A type is free if it holds either open offer; both can point at the same type at
             // once.
             return
-                (_freeUpgradeByTypeNature != CNBUpgradeManager.GameUpgradeType.none && statu == _freeUpgradeByTypeNature)
-                || (_freeTypeByUseSeveralCoins != CNBUpgradeManager.GameUpgradeType.none && statu == _freeTypeByUseSeveralCoins);
+                (_freeUpgradeByTypeNature != CNBUpgradeManager.GameUpgradeType.none && upgradeType == _freeUpgradeByTypeNature)
+                || (_freeTypeByUseSeveralCoins != CNBUpgradeManager.GameUpgradeType.none && upgradeType == _freeTypeByUseSeveralCoins);
         }
 
         void UpgradePlaneFunction(NotificationCenter.Notification notification)
@@ -265,14 +265,14 @@ namespace FennoTro
         /// <summary>
         /// 升级具体功能
         /// </summary>
-        /// <param name="statu"></param>
-        void UpgradeFunction(CNBUpgradeManager.GameUpgradeType statu, int curPrice)
+        /// <param name="upgradeType"></param>
+        void UpgradeFunction(CNBUpgradeManager.GameUpgradeType upgradeType, int curPrice)
         {
             // Setting the type first makes the streak reset before the free check and the coin
             // count.
-            CurType = statu;
+            CurType = upgradeType;
             //是否免费升级
-            if (IsFreeUpgrade(statu))
+            if (IsFreeUpgrade(upgradeType))
             {
                 //是免费升级
                 //防止多次点击
@@ -283,16 +283,16 @@ namespace FennoTro
 
                 hasClickVideo = true;
 
-                EventLogger.Instance.LogEvent("free_upgrade", statu.ToString(), "click");
+                EventLogger.Instance.LogEvent("free_upgrade", upgradeType.ToString(), "click");
                 //免费升级按钮点击数
                 EventLogger.Instance.LogEvent("main_scene", "click", "free_upgrade");
                 if (CNBADShowManager.Instance.IsVideoReady())
                 {
-                    EventLogger.Instance.LogEvent("free_upgrade", statu.ToString(), "video");
+                    EventLogger.Instance.LogEvent("free_upgrade", upgradeType.ToString(), "video");
                     CNBADShowManager.Instance.ShowVideo(_FreeUpgradeVideoShowPlace, (reward, hasShowVideo) =>
                     {
                         //经检测,unity视频播放时，视频界面的消失先与回调
-                        StartCoroutine(DelayReward(reward, statu, curPrice));
+                        StartCoroutine(DelayReward(reward, upgradeType, curPrice));
                         hasClickVideo = false;
                     });
                 }
@@ -303,7 +303,7 @@ namespace FennoTro
                     if (!CNBGlobalFunctionSwitchManager.Instance.UpgradeNoAdsSwitcher)
                     {
                         hasClickVideo = false;
-                        RealUpgradeItem(statu, curPrice);
+                        RealUpgradeItem(upgradeType, curPrice);
                     }
                     else
                     {
@@ -320,7 +320,7 @@ namespace FennoTro
                 {
                     //使用金币升级
                     _continuousUpgradeCurItemByCoinsTimes++;
-                    RealUpgradeItem(statu, curPrice);
+                    RealUpgradeItem(upgradeType, curPrice);
                 }
                 else
                 {
@@ -340,26 +340,26 @@ namespace FennoTro
         /// 为了视频消失后再有升级
         /// </summary>
         /// <param name="reward"></param>
-        /// <param name="statu"></param>
+        /// <param name="upgradeType"></param>
         /// <param name="curPrice"></param>
         /// <returns></returns>
-        IEnumerator DelayReward(bool reward, CNBUpgradeManager.GameUpgradeType statu, int curPrice)
+        IEnumerator DelayReward(bool reward, CNBUpgradeManager.GameUpgradeType upgradeType, int curPrice)
         {
             // Real time is used, so the wait still ends if the game's time scale is zero.
             yield return new WaitForSecondsRealtime(0.2f);
             // No reward means the ad was not watched through, and nothing is upgraded.
             if (reward)
             {
-                RealUpgradeItem(statu, curPrice);
+                RealUpgradeItem(upgradeType, curPrice);
             }
         }
 
         /// <summary>
         /// 真正的升级操作
         /// </summary>
-        /// <param name="statu"></param>
+        /// <param name="upgradeType"></param>
         /// <param name="curPrice"></param>
-        void RealUpgradeItem(CNBUpgradeManager.GameUpgradeType statu, int curPrice)
+        void RealUpgradeItem(CNBUpgradeManager.GameUpgradeType upgradeType, int curPrice)
         {
             // The level-up sound is skipped in plane mode.
             if (MonoSingleton<CNBGameController>.Instance.CurGameMode != CNBGameModeConfig.CNBGameModeType.Plane)
@@ -373,7 +373,7 @@ namespace FennoTro
             string upgradeDetailKey = string.Empty;
             string levelKey = string.Empty;
 
-            switch (statu)
+            switch (upgradeType)
             {
                 case CNBUpgradeManager.GameUpgradeType.fire_speed:
                     level = MonoSingleton<CNBGameData>.Instance.CurSpeedLevel;
@@ -400,19 +400,19 @@ namespace FennoTro
             //升级详情
             EventLogger.Instance.LogEvent(levelKey, "level", level.ToString());
             EventLogger.Instance.LogEvent("ability_level_up", upgradeDetailKey + "num", MonoSingleton<CNBGameData>.Instance.GameLevel.ToString());
-            if (IsFreeUpgrade(statu))
+            if (IsFreeUpgrade(upgradeType))
             {
                 // The consume type tells which offer is used. Its daily count and last time are
                 // stored, the type goes back to coins (or to the start-up offer still open on it)
                 // and that offer is closed, so one offer gives one free upgrade.
-                switch (_curUpgradeConsumeType[statu])
+                switch (_curUpgradeConsumeType[upgradeType])
                 {
                     case CNBUpgradeManager.UpgradeConsumeType.nature:
                         CNBDataMananger.Instance.SetCurDayFreeUpgradeTimes(CNBUpgradeManager.UpgradeConsumeType.nature.ToString(), CNBDataMananger.Instance.GetCurDayFreeUpgradeTimes(CNBUpgradeManager.UpgradeConsumeType.nature.ToString()) + 1);
                         CNBDataMananger.Instance.SetFreeUpgradeAppearLastTime(CNBUpgradeManager.UpgradeConsumeType.nature.ToString(), TimeUtils.GetCurrentUTSeconds());
                         // This round trip of the enum name through parse gives the same name back.
                         CNBDataMananger.Instance.SetFreeUpgradeAppearLastType(CNBUpgradeManager.UpgradeConsumeType.nature.ToString(), Enum.Parse(typeof(CNBUpgradeManager.GameUpgradeType), _freeUpgradeByTypeNature.ToString()).ToString());
-                        _curUpgradeConsumeType[statu] = CNBUpgradeManager.UpgradeConsumeType.Coin;
+                        _curUpgradeConsumeType[upgradeType] = CNBUpgradeManager.UpgradeConsumeType.Coin;
                         _freeUpgradeByTypeNature = CNBUpgradeManager.GameUpgradeType.none;
                         break;
                     case CNBUpgradeManager.UpgradeConsumeType.after_upgrade_use_coins_several_times:
@@ -420,18 +420,18 @@ namespace FennoTro
                         CNBDataMananger.Instance.SetCurDayFreeUpgradeTimes(CNBUpgradeManager.UpgradeConsumeType.after_upgrade_use_coins_several_times.ToString(), CNBDataMananger.Instance.GetCurDayFreeUpgradeTimes(CNBUpgradeManager.UpgradeConsumeType.after_upgrade_use_coins_several_times.ToString()) + 1);
                         CNBDataMananger.Instance.SetFreeUpgradeAppearLastTime(CNBUpgradeManager.UpgradeConsumeType.after_upgrade_use_coins_several_times.ToString(), TimeUtils.GetCurrentUTSeconds());
                         CNBDataMananger.Instance.SetFreeUpgradeAppearLastType(CNBUpgradeManager.UpgradeConsumeType.after_upgrade_use_coins_several_times.ToString(), string.Empty);
-                        _curUpgradeConsumeType[statu] = statu == _freeUpgradeByTypeNature ? CNBUpgradeManager.UpgradeConsumeType.nature : CNBUpgradeManager.UpgradeConsumeType.Coin;
+                        _curUpgradeConsumeType[upgradeType] = upgradeType == _freeUpgradeByTypeNature ? CNBUpgradeManager.UpgradeConsumeType.nature : CNBUpgradeManager.UpgradeConsumeType.Coin;
                         _freeTypeByUseSeveralCoins = CNBUpgradeManager.GameUpgradeType.none;
                         break;
                 }
-                MonoSingleton<CNBGameData>.Instance.UpgradeFunction(statu);
+                MonoSingleton<CNBGameData>.Instance.UpgradeFunction(upgradeType);
             }
             else
             {
                 // The buy is logged with the level before the upgrade, e.g. "coins_4" when going
                 // from level 4.
                 Singleton<EventLogger>.Instance.OnGameBuy(upgradeDetailKey + level, 1, curPrice);
-                MonoSingleton<CNBGameData>.Instance.UpgradeFunction(statu);
+                MonoSingleton<CNBGameData>.Instance.UpgradeFunction(upgradeType);
                 // Coins are taken after the upgrade. The balance change fires OnCoinsChange, which
                 // redraws all rows.
                 CNBDataMananger.Instance.Coin -= curPrice;
