@@ -410,8 +410,7 @@ namespace FennoTro
                     case CNBUpgradeManager.UpgradeConsumeType.nature:
                         CNBDataMananger.Instance.SetCurDayFreeUpgradeTimes(CNBUpgradeManager.UpgradeConsumeType.nature.ToString(), CNBDataMananger.Instance.GetCurDayFreeUpgradeTimes(CNBUpgradeManager.UpgradeConsumeType.nature.ToString()) + 1);
                         CNBDataMananger.Instance.SetFreeUpgradeAppearLastTime(CNBUpgradeManager.UpgradeConsumeType.nature.ToString(), TimeUtils.GetCurrentUTSeconds());
-                        // This round trip of the enum name through parse gives the same name back.
-                        CNBDataMananger.Instance.SetFreeUpgradeAppearLastType(CNBUpgradeManager.UpgradeConsumeType.nature.ToString(), Enum.Parse(typeof(CNBUpgradeManager.GameUpgradeType), _freeUpgradeByTypeNature.ToString()).ToString());
+                        CNBDataMananger.Instance.SetFreeUpgradeAppearLastType(CNBUpgradeManager.UpgradeConsumeType.nature.ToString(), _freeUpgradeByTypeNature.ToString());
                         _curUpgradeConsumeType[upgradeType] = CNBUpgradeManager.UpgradeConsumeType.Coin;
                         _freeUpgradeByTypeNature = CNBUpgradeManager.GameUpgradeType.none;
                         break;
