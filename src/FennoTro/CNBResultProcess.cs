@@ -47,16 +47,16 @@ namespace FennoTro
         /// Labels for block n (zero-based): n=1 shows Lv.16, Lv.20, Lv.25, Lv.30 and rewards 12,
         /// 15, 18.
         /// </summary>
-        private void Init(int curLevelMutiple)
+        private void Init(int curLevelMultiple)
         {
-            level1.text = LevelUIFormat(curLevelMutiple * 15 + 1);
-            level2.text = LevelUIFormat(curLevelMutiple * 15 + 5);
-            level3.text = LevelUIFormat(curLevelMutiple * 15 + 10);
-            level4.text = LevelUIFormat(curLevelMutiple * 15 + 15);
+            level1.text = LevelUIFormat(curLevelMultiple * 15 + 1);
+            level2.text = LevelUIFormat(curLevelMultiple * 15 + 5);
+            level3.text = LevelUIFormat(curLevelMultiple * 15 + 10);
+            level4.text = LevelUIFormat(curLevelMultiple * 15 + 15);
 
-            reward2.text = (curLevelMutiple * 9 +3).ToString();  
-            reward3.text = (curLevelMutiple * 9 +6).ToString(); 
-            reward4.text = (curLevelMutiple * 9 +9).ToString(); 
+            reward2.text = (curLevelMultiple * 9 +3).ToString();  
+            reward3.text = (curLevelMultiple * 9 +6).ToString(); 
+            reward4.text = (curLevelMultiple * 9 +9).ToString(); 
             
             HasGotRewardBg = CNBUtil.CNBSpriteLoadHelper.LoadSprite("MainView", CNB_Result_Process_Bg);
         }
@@ -157,11 +157,11 @@ namespace FennoTro
         /// <summary>
         /// The sprite swap and diamond grant wait until the particle effect completes.
         /// </summary>
-        void OnGetLevelReward(Image targetIamge)
+        void OnGetLevelReward(Image targetImage)
         {
-            CNBUtil.CNBCoinAnimationUtil.BlastParticleEffect(targetIamge.transform, () =>
+            CNBUtil.CNBCoinAnimationUtil.BlastParticleEffect(targetImage.transform, () =>
             {
-                targetIamge.sprite = HasGotRewardBg;
+                targetImage.sprite = HasGotRewardBg;
                 // Grant scales with level: GameLevel 10 gives 10/5*3 = 6 diamonds.
                 Singleton<CNBDataMananger>.Instance.Diamond += MonoSingleton<CNBGameData>.Instance.GameLevel /5 * 3;
             }, AnimationType.diamond);
