@@ -133,14 +133,14 @@ namespace FennoTro
         void AdjustMultipleShow()
         {
             // x is the reward multiplier and y is kept in _showBonusMultiple.
-            Vector2 reewardConfig = CNBGameDataSetting.GetGameResultRewardMultipleByPercent(false);
+            Vector2 rewardConfig = CNBGameDataSetting.GetGameResultRewardMultipleByPercent(false);
             _showOriginCoinNum = Singleton<CNBMultipleShowManager>.Instance.AdjustMultipleRewardShow(MonoSingleton<CNBGameController>.Instance.CurCoin,
-                reewardConfig.x);//reewardConfig.x 是输入的reward倍数 也是初始metrics reward倍数
-            int showMultiplye = Singleton<CNBMultipleShowManager>.Instance.GetMultipleShow(reewardConfig.x);
+                rewardConfig.x);//rewardConfig.x 是输入的reward倍数 也是初始metrics reward倍数
+            int showMultiple = Singleton<CNBMultipleShowManager>.Instance.GetMultipleShow(rewardConfig.x);
             // The doubled amount is the displayed base times the displayed multiplier, so the
             // shown figures always match what is granted.
-            _showMultipleCoinNum = _showOriginCoinNum * showMultiplye;
-            _showBonusMultiple = new Vector2(showMultiplye, reewardConfig.y);//记录展示的倍数以及留存的值
+            _showMultipleCoinNum = _showOriginCoinNum * showMultiple;
+            _showBonusMultiple = new Vector2(showMultiple, rewardConfig.y);//记录展示的倍数以及留存的值
 
             baseCoins.text = CNBDataMananger.NumberFormat(_showOriginCoinNum);
             multiple.text = "x" + _showBonusMultiple.x;
