@@ -153,7 +153,7 @@ namespace FennoTro
             {
                 // Restarting needs at least 5 vitality; otherwise the energy store opens above
                 // this dialog.
-                if (Singleton<CNBDataMananger>.Instance.Vitality < 5)
+                if (Singleton<CNBDataMananger>.Instance.Vitality < CNBGameController.PNBEachGameNeedEnergy)
                 {
                     GameObject view = Singleton<CNBTopWindow>.Instance.ShowView("PNBEnergyStoreView");
                     view.GetComponent<Canvas>().overrideSorting = true;

@@ -115,7 +115,7 @@ namespace FennoTro
             }
             // Starting needs at least 5 vitality; below that the energy store opens, drawn above
             // other canvases with sorting order 24.
-            if (CNBDataMananger.Instance.Vitality < 5)
+            if (CNBDataMananger.Instance.Vitality < CNBGameController.PNBEachGameNeedEnergy)
             {
                 GameObject energyView = CNBTopWindow.Instance.ShowView("PNBEnergyStoreView");
                 energyView.GetComponent<Canvas>().overrideSorting = true;
