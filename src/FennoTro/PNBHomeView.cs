@@ -137,7 +137,7 @@ namespace FennoTro
         {
             Singleton<EventLogger>.Instance.LogEvent("main_scene", "click", "start_area");
             // The first start marks the guide as done and logs the guide level as finished, so the
-            // start log at line 499 is matched once.
+            // start log in Start is matched once.
             if (!CNBDataMananger.Instance.HasShowGuide)
             {
                 Singleton<EventLogger>.Instance.OnFinishGameLevel("swipe_to_shoot");
