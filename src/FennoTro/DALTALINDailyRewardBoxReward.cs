@@ -128,7 +128,7 @@ namespace FennoTro
             {
                 if (item.Key == "Coin")
                 {
-                    coinValue = (int)MonoSingleton<CNBDailyFunctionDataManager>.Instance.DailyRewardCoinCount(item.Value);
+                    coinValue = MonoSingleton<CNBDailyFunctionDataManager>.Instance.DailyRewardCoinCount(item.Value);
                 }
                 else
                 {

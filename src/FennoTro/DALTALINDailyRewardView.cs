@@ -174,9 +174,9 @@ namespace FennoTro
             {
                 case CNBData.DailyRewardType.Coin:
                     OnClickItemEffect();
-                    // Coins are scaled before the multiply and cast after it; diamonds are cast
+                    // Coins are scaled and cut to an int before the multiply; diamonds are cast
                     // before the multiply, so 2.5 diamonds give 2, or 4 when doubled.
-                    CoinDiamondAnimation(CNBUtil.AnimationType.coin, (int)(MonoSingleton<CNBDailyFunctionDataManager>.Instance.DailyRewardCoinCount(CurrentReward.RewardCount)*rate));
+                    CoinDiamondAnimation(CNBUtil.AnimationType.coin, MonoSingleton<CNBDailyFunctionDataManager>.Instance.DailyRewardCoinCount(CurrentReward.RewardCount)*rate);
                     break;
                 case CNBData.DailyRewardType.Diamond:
                     OnClickItemEffect();
