@@ -25,7 +25,7 @@ namespace FennoTro
             TenSecondsRefresh();
             _getRewardBtn.onClick.AddListener(GetOfflineCoins);
             CNBOfflineDataManager.Instance.OnRewardTimeCountDown += OneSecondsRefresh;
-            SetShowCountDonw();
+            SetShowCountDown();
         }
 
         private void OnDestroy()
@@ -60,11 +60,11 @@ namespace FennoTro
                 // Stops the running fill tweens before new ones are built, otherwise two sets of
                 // ring loops would overlap.
                 _countDownImg.DOKill();
-                SetShowCountDonw();
+                SetShowCountDown();
             };
         }
 
-        private void SetShowCountDonw()
+        private void SetShowCountDown()
         {
             var remainTime = CNBOfflineDataManager.Instance.GetOfflineRemainTime();
             if (remainTime > 0)
