@@ -71,8 +71,8 @@ namespace FennoTro
             {
                 // Splits the remaining time into full 10-second rings plus a shorter last ring,
                 // e.g. 35 s gives 3 loops and a 5-second tail.
-                var cycle = (int) remainTime / RefreshInterval;
-                var time = (int) remainTime % RefreshInterval;
+                var cycle = remainTime / RefreshInterval;
+                var time = remainTime % RefreshInterval;
                 if (cycle > 0)
                 {
                     _countDownImg.DOFillAmount(1, RefreshInterval).SetEase(Ease.Linear).OnStepComplete(TenSecondsRefresh)
