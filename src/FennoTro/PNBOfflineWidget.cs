@@ -36,9 +36,9 @@ namespace FennoTro
         private void OneSecondsRefresh()
         {
             _timeText.text = CNBDataMananger.TimeFormat(CNBOfflineDataManager.Instance.GetOfflineRemainTime());
-            // Progress is measured against a full day of 86400 seconds, so 43200 seconds of
+            // Progress is measured against the offline maximum of 86400 seconds, so 43200 seconds of
             // offline time fills half the bar.
-            _progressImg.fillAmount = CNBOfflineDataManager.Instance.CurOfflineTime / 86400f;
+            _progressImg.fillAmount = CNBOfflineDataManager.Instance.CurOfflineTime / (float)CNBOfflineDataManager.OfflineEarningMaxTime;
         }
 
         private void TenSecondsRefresh()
