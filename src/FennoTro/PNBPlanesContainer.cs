@@ -35,7 +35,7 @@ namespace FennoTro
         /// </summary>
         private void Start()
         {
-            AddBtnsLinstener();
+            AddBtnsListener();
             RefreshWingPlaneIcon();
             ShowUpgradeArrow();
 
@@ -61,7 +61,7 @@ namespace FennoTro
             NotificationCenter.DefaultCenter.RemoveObserver(this, "OnUpgradeWingPlane");
         }
 
-        private void AddBtnsLinstener()
+        private void AddBtnsListener()
         {
             _planeTabBtn.onClick.AddListener(() =>
             {
