@@ -14,7 +14,7 @@ namespace FennoTro
     /// </summary>
     public class PNBWingPlaneUpgradeItem : MonoBehaviour
     {
-        private const string TITLE_FONT_MATERIAL_BULE_PATH = "Font/Hind-Bold UpgradeItem(Blue)";
+        private const string TITLE_FONT_MATERIAL_BLUE_PATH = "Font/Hind-Bold UpgradeItem(Blue)";
         private const string TITLE_FONT_MATERIAL_GRAY_PATH = "Font/Hind-Bold UpgradeItem(Gray)";
         private const string TITLE_FONT_MATERIAL_ORANGE_PATH = "Font/Hind-Bold UpgradeItem(Orange)";
 
@@ -91,7 +91,7 @@ namespace FennoTro
             if (Singleton<CNBData.CNBDataMananger>.Instance.Coin >= curPrice && !isMaxLvl)
             {
                 SetPropertyColor(ColorUtil.HexToColor(isPowerProperty? "#0061a9" : "#8e2e00"));
-                _itemTitleText.fontMaterial = Resources.Load<Material>(isPowerProperty? TITLE_FONT_MATERIAL_BULE_PATH : TITLE_FONT_MATERIAL_ORANGE_PATH);
+                _itemTitleText.fontMaterial = Resources.Load<Material>(isPowerProperty? TITLE_FONT_MATERIAL_BLUE_PATH : TITLE_FONT_MATERIAL_ORANGE_PATH);
                 _upgradeBtn.GetComponent<Image>().sprite = CNBSpriteLoadHelper.LoadSprite("MainView", isPowerProperty? "cnb_plane_power_bg" : "cnb_plane_speed_bg");
                 _coinIcon.sprite = CNBSpriteLoadHelper.LoadSprite("MainView", "coins_main_icon");
             }
