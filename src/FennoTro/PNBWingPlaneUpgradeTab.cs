@@ -39,7 +39,7 @@ namespace FennoTro
         {
             var obj = AssetUtils.GetView("HomeView/WingPlane/PNBWingPlaneItem");
             // Ids run 1 to 7; SetTargetPos divides by 6 on the same assumption of seven items.
-            for (var i = 1; i <= 7; i++)
+            for (var i = 1; i <= PNBWingPlaneManager.AllWingPlaneCount; i++)
             {
                 var item = Instantiate(obj, _wingPlaneItemContent).GetComponent<PNBWingPlaneItem>();
                 item.Init(i);
