@@ -32,7 +32,7 @@ namespace FennoTro
         private DALTALINDailyRewardItemModel CurrentReward;
         private GameObject videoBtnTag;
         private CNBBtnFlashAnimation btnFlashAnimation;
-        private CNBBtnFlashAnimation btnFlashAnimation2;
+        private CNBBtnFlashAnimation videoBtnFlashAnimation;
         private Text clickDes;
         private Text curRewardText;
         private Text videoDes;
@@ -48,7 +48,7 @@ namespace FennoTro
             claimBtn = _allObjects["ClickBtn"].GetComponent<Button>();
             videoClaimBtn = _allObjects["DoubleBtn"].GetComponent<Button>();
             btnFlashAnimation = _allObjects["BtnFlashAnimation"].GetComponent<CNBBtnFlashAnimation>();
-            btnFlashAnimation2 = _allObjects["BtnFlashAnimation2"].GetComponent<CNBBtnFlashAnimation>();
+            videoBtnFlashAnimation = _allObjects["BtnFlashAnimation2"].GetComponent<CNBBtnFlashAnimation>();
             clickDes = _allObjects["ClickDes"].GetComponent<Text>();
             videoDes = _allObjects["VideoDes"].GetComponent<Text>();
             curRewardText = _allObjects["curRewardCount"].GetComponent<Text>();
@@ -115,12 +115,12 @@ namespace FennoTro
                 rect.anchorMax = new Vector2(0.5f, rect.anchorMax.y);
                 rect.anchoredPosition = new Vector2(0, rect.anchoredPosition.y);
                 btnFlashAnimation.gameObject.SetActive(true);
-                btnFlashAnimation2.gameObject.SetActive(false);
-                btnFlashAnimation2.StopFlashAnimation();
+                videoBtnFlashAnimation.gameObject.SetActive(false);
+                videoBtnFlashAnimation.StopFlashAnimation();
             }
             else
             {
-                btnFlashAnimation2.gameObject.SetActive(true);
+                videoBtnFlashAnimation.gameObject.SetActive(true);
                 btnFlashAnimation.gameObject.SetActive(false);
                 btnFlashAnimation.StopFlashAnimation();
             }
@@ -208,7 +208,7 @@ namespace FennoTro
                 videoDes.text = "Claimed";
                 videoDes.color = ColorUtil.HexToColor("#FFFFFF5C");
                 videoBtnTag.SetActive(false);
-                btnFlashAnimation2.StopFlashAnimation();
+                videoBtnFlashAnimation.StopFlashAnimation();
             }
 
         }
