@@ -31,20 +31,20 @@ namespace FennoTro
             CSVTable table = loader.LoadCSV("CSVTable/" + fileName);
             foreach (var record in table.Records)
             {
-                DALTALINDailyRewardItemModel cycleInfo = new DALTALINDailyRewardItemModel();
+                DALTALINDailyRewardItemModel itemModel = new DALTALINDailyRewardItemModel();
                 foreach (string header in table.Headers)
                 {
                     if (string.Equals(header, "Day"))
                     {
-                        cycleInfo.Day = Convert.ToInt32(record.GetField(header));
+                        itemModel.Day = Convert.ToInt32(record.GetField(header));
                     }
                     else if (string.Equals(header, "Type"))
                     {
-                        cycleInfo.Type = (CNBData.DailyRewardType)Enum.Parse(typeof(CNBData.DailyRewardType), record.GetField(header));
+                        itemModel.Type = (CNBData.DailyRewardType)Enum.Parse(typeof(CNBData.DailyRewardType), record.GetField(header));
                     }
                     else if (string.Equals(header, "RewardCount"))
                     {
-                        cycleInfo.RewardCount = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
+                        itemModel.RewardCount = float.Parse(record.GetField(header), CultureInfo.InvariantCulture);
                     }
                     else if (string.Equals(header, "BoxReward"))
                     {
@@ -54,11 +54,11 @@ namespace FennoTro
                         var arr = record.GetField(header).Split('_');
                         for (int i=0;i< arr.Length / 2; i++)
                         {
-                            cycleInfo.BoxReward.Add(arr[i*2], float.Parse(arr[i*2+1], CultureInfo.InvariantCulture));
+                            itemModel.BoxReward.Add(arr[i*2], float.Parse(arr[i*2+1], CultureInfo.InvariantCulture));
                         }
                     }
                 }
-                listInfo.Add(cycleInfo);
+                listInfo.Add(itemModel);
             }
             // Subtraction is fine as a comparer because day numbers are small.
             listInfo.Sort((a, b) => a.Day - b.Day);
