@@ -93,10 +93,10 @@ namespace FennoTro
 
         private void MoveToIapInMap()
         {
-            var ht1 = new Hashtable { { "show", true } };
-            NotificationCenter.DefaultCenter.PostNotification(this, "OnMainTabHide", ht1);
-            var ht = new Hashtable { { "pageIndex", 4 } };
-            NotificationCenter.DefaultCenter.PostNotification(this, "ChangeMainTab", ht);
+            var showTable = new Hashtable { { "show", true } };
+            NotificationCenter.DefaultCenter.PostNotification(this, "OnMainTabHide", showTable);
+            var pageTable = new Hashtable { { "pageIndex", 4 } };
+            NotificationCenter.DefaultCenter.PostNotification(this, "ChangeMainTab", pageTable);
         }
 
         protected override void DestroyAction()

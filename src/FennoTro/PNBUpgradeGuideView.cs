@@ -39,8 +39,8 @@ namespace FennoTro
                 if (CNBUpgradeManager.Instance.CanUpgrade())
                 {
                     _step1.SetActive(false);
-                    Hashtable ho = new Hashtable { { "pageIndex", 3 } };
-                    NotificationCenter.DefaultCenter.PostNotification(this, "ChangeMainTab", ho);
+                    Hashtable pageTable = new Hashtable { { "pageIndex", 3 } };
+                    NotificationCenter.DefaultCenter.PostNotification(this, "ChangeMainTab", pageTable);
                     // A mask blocks input for 0.5 s while the tab switches, and step 2 appears
                     // only once that time has passed.
                     CNBMaskUtil.ShowMask();
@@ -60,12 +60,12 @@ namespace FennoTro
 
             _guideBtn2.onClick.AddListener(() =>
             {
-                Hashtable ho = new Hashtable
+                Hashtable upgradeTable = new Hashtable
                 {
                     {"NotificationUpgradeType", CNBUpgradeManager.GameUpgradeType.fire_speed},
                     {"NotificationUpgradePrice", CNBUpgradeManager.Instance.CurSpeedCost()}
                 };
-                NotificationCenter.DefaultCenter.PostNotification(this, "UpgradePlaneFunction", ho);
+                NotificationCenter.DefaultCenter.PostNotification(this, "UpgradePlaneFunction", upgradeTable);
                 ExitView();
             });
 
