@@ -126,9 +126,9 @@ namespace FennoTro
                 coinNum.text = _coinValue.ToString();
                 
                 // A 0.1 s pulse up to 1.2 and back shows each pickup.
-                DG.Tweening.Sequence newsqe = DOTween.Sequence();
-                newsqe.Append(coinUI.DOScale(Vector3.one * 1.2f, 0.1f).SetEase(Ease.Linear));
-                newsqe.Append(coinUI.DOScale(Vector3.one, 0.1f).SetEase(Ease.Linear));
+                DG.Tweening.Sequence pulseSequence = DOTween.Sequence();
+                pulseSequence.Append(coinUI.DOScale(Vector3.one * 1.2f, 0.1f).SetEase(Ease.Linear));
+                pulseSequence.Append(coinUI.DOScale(Vector3.one, 0.1f).SetEase(Ease.Linear));
             }
         }
     }
