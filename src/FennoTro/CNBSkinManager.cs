@@ -466,7 +466,7 @@ namespace FennoTro {
         }
 
         //添加成就解锁的皮肤Id
-        public void AddUnlockedSkinName(int id) {
+        public void AddUnlockedSkinId(int id) {
             // Each new ID is written back to the data manager as JSON right away, so the saved
             // copy always matches the in-memory list.
             if (!_unlockedSkinIdList.Contains(id)) {
@@ -604,7 +604,7 @@ namespace FennoTro {
                 break;
             }
             if (randomId >= 0) {
-                AddUnlockedSkinName(randomId);
+                AddUnlockedSkinId(randomId);
                 if (_readyUnlockSkinDic.ContainsKey(randomId)) {
                     _readyUnlockSkinDic.Remove(randomId);
                 }
