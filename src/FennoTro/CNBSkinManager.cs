@@ -701,7 +701,7 @@ namespace FennoTro {
         /// Only bonuses above their neutral value are listed. BasicPower is a multiplier: a value
         /// of 2 shows as "Basic Power + 200%" because it is scaled by 100.
         /// </summary>
-        public List<string> GetPlaneAddtionDescription(int id) {
+        public List<string> GetPlaneAdditionDescription(int id) {
             List<string> description = new List<string>();
             CNBCannonConditionModel planeModel = _cannonConditionDic[id];
 
