@@ -130,7 +130,7 @@ namespace PNBViewMap
         {
             // Entering a level needs at least 5 energy; with less, the energy store opens above
             // the map at sorting order 24 instead.
-            if (Singleton<CNBDataMananger>.Instance.Vitality < 5)
+            if (Singleton<CNBDataMananger>.Instance.Vitality < CNBGameController.PNBEachGameNeedEnergy)
             {
                 var view = Singleton<CNBTopWindow>.Instance.ShowView("PNBEnergyStoreView");
                 view.GetComponent<Canvas>().overrideSorting = true;
