@@ -31,8 +31,8 @@ namespace PNBRank
             if (MonoSingleton<PNBRankManager>.Instance.CanShowLoopRank() &&
                 MonoSingleton<PNBRankManager>.Instance.CountDownUtil != null)
             {
-                SetCounDownUI(MonoSingleton<PNBRankManager>.Instance.CountDownUtil.GetRemainTime());
-                MonoSingleton<PNBRankManager>.Instance.CountDownUtil.OnCountDown += SetCounDownUI;
+                SetCountDownUI(MonoSingleton<PNBRankManager>.Instance.CountDownUtil.GetRemainTime());
+                MonoSingleton<PNBRankManager>.Instance.CountDownUtil.OnCountDown += SetCountDownUI;
                 NotificationCenter.DefaultCenter.AddObserver(this, "OnRankCountDownFinish");
             }
 
@@ -43,7 +43,7 @@ namespace PNBRank
             if (MonoSingleton<PNBRankManager>.Instance.CanShowLoopRank() &&
                 MonoSingleton<PNBRankManager>.Instance.CountDownUtil != null)
             {
-                MonoSingleton<PNBRankManager>.Instance.CountDownUtil.OnCountDown -= SetCounDownUI;
+                MonoSingleton<PNBRankManager>.Instance.CountDownUtil.OnCountDown -= SetCountDownUI;
                 NotificationCenter.DefaultCenter.RemoveObserver(this, "OnRankCountDownFinish");
             }
         }
@@ -104,7 +104,7 @@ namespace PNBRank
             _loopListView.RefreshAllShownItem();
         }
 
-        private void SetCounDownUI(long remainTime)
+        private void SetCountDownUI(long remainTime)
         {
             var timeSpan = TimeSpan.FromSeconds(remainTime);
             // The two largest non-zero units are shown, e.g. 90061 s gives "1d 1h". Under a
