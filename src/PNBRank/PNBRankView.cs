@@ -51,21 +51,21 @@ namespace PNBRank
         private void CreatItem()
         {
             var loading = Instantiate(AssetUtils.GetView("Animation/FennoTroLoadingWidget"), transform);
-            MonoSingleton<PNBRankManager>.Instance.FetchLeaderBoardInfo(onSuccess =>
+            MonoSingleton<PNBRankManager>.Instance.FetchLeaderBoardInfo(success =>
             {
                 Destroy(loading);
-                MonoSingleton<PNBRankManager>.Instance.CurUserRank = onSuccess.user_rank;
-                if (onSuccess.nearby_list.Count > 0)
+                MonoSingleton<PNBRankManager>.Instance.CurUserRank = success.user_rank;
+                if (success.nearby_list.Count > 0)
                 {
                     MonoSingleton<PNBRankManager>.Instance.ResultLeaderBoardNearbyList.Clear();
-                    MonoSingleton<PNBRankManager>.Instance.ResultLeaderBoardNearbyList.AddRange(onSuccess.nearby_list);
+                    MonoSingleton<PNBRankManager>.Instance.ResultLeaderBoardNearbyList.AddRange(success.nearby_list);
                     MonoSingleton<PNBRankManager>.Instance.SaveResultLeaderBoardNearbyList();
                 }
                 
-                _topList.AddRange(onSuccess.top_list);
+                _topList.AddRange(success.top_list);
                 // When the user ranks below the top list, one extra slot is added. It has no entry
                 // in _topList, so OnGetItemByIndex hides it.
-                if (onSuccess.user_rank > _topList.Count)
+                if (success.user_rank > _topList.Count)
                 {
                     _loopListView.InitListView(_topList.Count + 1, OnGetItemByIndex);
                 }
@@ -76,18 +76,18 @@ namespace PNBRank
 
                 // The pinned row is filled only for rank 8 or worse, and only if the user appears
                 // in the nearby list.
-                if (onSuccess.user_rank >= 8)
+                if (success.user_rank >= 8)
                 {
-                    foreach (var rank in onSuccess.nearby_list)
+                    foreach (var rank in success.nearby_list)
                     {
-                        if (onSuccess.user_rank == rank.rank)
+                        if (success.user_rank == rank.rank)
                         {
                             _curUserRankItem.gameObject.SetActive(true);
                             _curUserRankItem.RefreshUI(rank);
                         }
                     }
                 }
-            }, onFail =>
+            }, fail =>
             {
                 Destroy(loading);
             });

@@ -154,7 +154,7 @@ namespace PNBRank{
                             if (!value.Equals(userName.text))
                             {
                                 userName.text = value;
-                                Client.UpdateCurrentUserInfo(value, null, delegate(UpdateCurrentUserAPIOutput onSuccess)
+                                Client.UpdateCurrentUserInfo(value, null, delegate(UpdateCurrentUserAPIOutput success)
                                     {
                                         // Update copies myName into the label every frame. The new
                                         // name therefore only stays once this success callback has
