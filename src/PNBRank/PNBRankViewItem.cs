@@ -197,15 +197,15 @@ namespace PNBRank{
                 
                 // user_id must contain at least one '_' or this throws. For example, "a_123" gives
                 // "123".
-                var tempStr = info.user_id.Split('_')[1];
+                var suffix = info.user_id.Split('_')[1];
 
                 // If user_id has a non-empty third part, the suffix comes from user_name instead,
                 // which must then contain '_'. For example, user_name "p_77" gives "Player_77", or
                 // "VIP_77" when vip_user >= 1.
                 if (info.user_id.Split('_').Length > 2 && !info.user_id.Split('_')[2].IsNullOrEmpty())
                 {
-                    tempStr = info.user_name.Split('_')[1];
-                    userName.text = info.vip_user < 1 ? "Player_" + tempStr : "VIP_" + tempStr;
+                    suffix = info.user_name.Split('_')[1];
+                    userName.text = info.vip_user < 1 ? "Player_" + suffix : "VIP_" + suffix;
                 }
                 else if (info.user_name != null)
                 {
@@ -213,7 +213,7 @@ namespace PNBRank{
                 }
                 else
                 {
-                    userName.text = info.vip_user < 1 ? "Player_" + tempStr : "VIP_" + tempStr;
+                    userName.text = info.vip_user < 1 ? "Player_" + suffix : "VIP_" + suffix;
                 }
                 
                 if (info.vip_user >= 1)
