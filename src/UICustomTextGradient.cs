@@ -58,8 +58,7 @@ public class UICustomTextGradient : BaseMeshEffect
         for (int i = 0; i < count; i++)
         {
             UIVertex uiv = verts[i];
-            Color32 color = CenterColor(this.bottomColor, this.topColor, (uiv.position.y - bottomY) / uiElementHeight);
-            uiv.color = color;
+            uiv.color = CenterColor(this.bottomColor, this.topColor, (uiv.position.y - bottomY) / uiElementHeight);
             vh.SetUIVertex(uiv, i);
         }
     }

@@ -45,8 +45,7 @@ namespace CNBDebug
 				{
 					// int.Parse throws on non-numeric text. A level with no entry in the upgrade
 					// tables will make later cost lookups throw.
-					int customLevel = int.Parse(value);
-                    MonoSingleton<CNBData.CNBGameData>.Instance.GameLevel = customLevel;
+					MonoSingleton<CNBData.CNBGameData>.Instance.GameLevel = int.Parse(value);
 				}
 			};
 
@@ -55,8 +54,7 @@ namespace CNBDebug
 				string value = _allObjects["SpeedInputField"].GetComponent<InputField>().text;
 				if (!string.IsNullOrEmpty(value))
 				{
-					int speedLevel = int.Parse(value);
-                    MonoSingleton<CNBData.CNBGameData>.Instance.CurSpeedLevel = speedLevel;
+					MonoSingleton<CNBData.CNBGameData>.Instance.CurSpeedLevel = int.Parse(value);
 				}
 			};
 
@@ -64,8 +62,7 @@ namespace CNBDebug
 				string value = _allObjects["PowerInputField"].GetComponent<InputField>().text;
 				if (!string.IsNullOrEmpty(value))
 				{
-					int powerLevel = int.Parse(value);
-                    MonoSingleton<CNBData.CNBGameData>.Instance.CurPowerLevel = powerLevel;
+					MonoSingleton<CNBData.CNBGameData>.Instance.CurPowerLevel = int.Parse(value);
 				}
 			};
 
@@ -73,8 +70,7 @@ namespace CNBDebug
 				string value = _allObjects["CoinLevelInputField"].GetComponent<InputField>().text;
 				if (!string.IsNullOrEmpty(value))
 				{
-					int coinLevel = int.Parse(value);
-                    MonoSingleton<CNBData.CNBGameData>.Instance.CurCoinLevel = coinLevel;
+					MonoSingleton<CNBData.CNBGameData>.Instance.CurCoinLevel = int.Parse(value);
 				}
 			};
 

@@ -22,8 +22,7 @@ namespace CNBWindow
 
         public GameObject ShowView(string windowName)
         {
-            var layerZ = 20;
-            return WindowManagerV2.ShowView(windowName, 5, false, true, true, layerZ);
+            return WindowManagerV2.ShowView(windowName, 5, false, true, true, 20);
         }
 
         /// <summary>

@@ -127,8 +127,7 @@ namespace PNBRank
                 _curTime = time;
                 // The remaining time is clamped to zero once the current time passes the event
                 // end.
-                var remainTime = _curEventEndTime - _curTime < 0 ? 0 : _curEventEndTime - _curTime;
-                CountDownUtil.SetRemainTime(remainTime);
+                CountDownUtil.SetRemainTime(_curEventEndTime - _curTime < 0 ? 0 : _curEventEndTime - _curTime);
             }
         }
 

@@ -284,8 +284,7 @@ namespace PNBRank{
         {
             Gift.Utils.SensitiveWordUtil wordUtil = new Gift.Utils.SensitiveWordUtil("Text/MinGanCi");
             wordUtil.SourctText = newNameInput.text.Trim();
-            string result = wordUtil.Filter('*');
-            return result;
+            return wordUtil.Filter('*');
         }
     }
 }
