@@ -17,9 +17,9 @@ namespace CNBWindow
             return WindowManager.ShowView(windowName, 10);
         }
 
-        public GameObject GetView(string windowNamw)
+        public GameObject GetView(string windowName)
         {
-            return WindowManager.GetView(windowNamw);
+            return WindowManager.GetView(windowName);
         }
 
         public void CloseView(string windowName)
