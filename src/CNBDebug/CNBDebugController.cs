@@ -21,13 +21,13 @@ namespace CNBDebug
                 return;
             }
             GameObject prefab = Resources.Load<GameObject>("Debug/CNBDebugView");
-            GameObject obj = Object.Instantiate(prefab);
-            obj.transform.localPosition = Vector3.zero;
-            obj.transform.localScale = Vector3.one;
+            GameObject view = Object.Instantiate(prefab);
+            view.transform.localPosition = Vector3.zero;
+            view.transform.localScale = Vector3.one;
             // Detached from any parent so that DontDestroyOnLoad in the view applies to a root
             // object.
-            obj.transform.parent = null;
-            debugView = obj;
+            view.transform.parent = null;
+            debugView = view;
         }
 
         public static void DismissDebugView()
