@@ -20,8 +20,7 @@ namespace CNBDebug
             {
                 return;
             }
-            GameObject prefab = Resources.Load<GameObject>("Debug/CNBDebugView");
-            GameObject view = Object.Instantiate(prefab);
+            GameObject view = Object.Instantiate(Resources.Load<GameObject>("Debug/CNBDebugView"));
             view.transform.localPosition = Vector3.zero;
             view.transform.localScale = Vector3.one;
             // Detached from any parent so that DontDestroyOnLoad in the view applies to a root
