@@ -126,29 +126,29 @@ namespace PNBViewMap
             var group = (gameLevel - 1) / 30;
             var value = (gameLevel - 1) % 30 + 1;
             var mod = 0;
-            var index = 0;
+            var slot = 0;
             if (value < 9)
             {
                 mod = 0;
-                index = value - 1;
+                slot = value - 1;
             }
             else if (value < 17)
             {
                 mod = 1;
-                index = value - 9;
+                slot = value - 9;
             }
             else if (value < 24)
             {
                 mod = 2;
-                index = value - 17;
+                slot = value - 17;
             }
             else
             {
                 mod = 3;
-                index = value - 24;
+                slot = value - 24;
             }
             // The offset is (4 - slot) / 4 * 700; e.g. slot 1 gives 525, slot 4 gives 0.
-            _loopListView.MovePanelToItemIndex(group * 4 + mod, (4 - index) / 4f * 700f);
+            _loopListView.MovePanelToItemIndex(group * 4 + mod, (4 - slot) / 4f * 700f);
         }
 
         private int CountInitItemNum(int levelCount)
